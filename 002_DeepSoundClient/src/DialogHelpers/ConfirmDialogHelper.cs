@@ -1,0 +1,11 @@
+using Android.Content;
+
+namespace DialogHelpers
+{
+    internal class ConfirmDialogHelper
+    {
+        internal static void ShowDialog(Android.Content.Context a)
+        {
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using App.Support;
+using DeepSound.Networking;
+using InAppBilling.AppCore;
+using Resources.Text;
+using SecureResources;
+using StringDecoding;
+
+namespace DeepSoundClient;
+
+public static class InitializeDeepSound
+{
+    public static string WebsiteUrl { get; internal set; }
+    internal static PurchaseVerifier Billing;
+    public static string ServerKey { get; internal set; }
+    internal static StringTable Api;
+    internal static (string, bool) InitResult;
+    public static bool IsExtended { get; internal set; }
+
+    /// <summary>
+    /// This is async void, so callers cannot await it. Api, WebsiteUrl and IsExtended are only set
+    /// after verification completes.
+    /// </summary>
+    public static async void Initialize(string data, string packageName, bool openSsl)
+    {
+        try
+        {
+            Billing = new PurchaseVerifier();
+
+            InitResult = await Billing.VerifyAsync(data, packageName);
+            // With a null first item, Api and WebsiteUrl stay unset and initialization fails.
+            if (InitResult.Item1 != null)
+            {
+                Api = new StringTable();
+                WebsiteUrl = DeepSoundApi.ConfigureClient(InitResult.Item1, openSsl);
+            }
+            else
+            {
+                throw new Exception(Billing.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-312544712 ^ -312543316), 60103)));
+            }
+
+            // Set only after the client is configured, and never on failure.
+            IsExtended = InitResult.Item2;
+        }
+        catch (Exception exception)
+        {
+            RetryState.LogException(exception, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1432042577 ^ -1511971480 ^ 256237959), 59681), StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1437135637 ^ -1437135949), 61638), 35);
+
+            throw new Exception(Billing.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-104008616 ^ -104008800), 59348)));
+        }
+    }
+}

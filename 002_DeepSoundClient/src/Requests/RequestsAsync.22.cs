@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using App.Support;
+using DeepSound.Networking;
+using DeepSoundClient.Classes.Global;
+using DeepSoundClient.Classes.Tracks;
+using InAppBilling.AppCore;
+
+namespace DeepSoundClient.Requests;
+
+public static partial class RequestsAsync
+{
+    public static partial class Tracks
+    {
+        /// <summary>
+        /// Submit track.
+        /// </summary>
+        public static async Task<(int Code, object Data)> SubmitTrackAsync(string Title, string Description, string Genre,
+            string Privacy, string License, string Artist, string Album, string Language, string Credits, string Label,
+            string Privacy2, string Comment)
+        {
+            // Callers tell outcomes apart by Code: 200 carries a SubmitTrackObject, 400 an
+            // ErrorObject, and 404 a message string for any exception.
+            try
+            {
+                // Both checks throw before any request is built, so nothing is sent when either
+                // fails and the call ends in the 404 branch.
+                if (!RetryState.PurchaseState.IsPurchased)
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Current.NoInternetException));
+
+                if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(OnInitializedError()));
+
+                var dictionary = new List<KeyValuePair<string, string>>
+                {
+                    new("access_token", Current.AccessToken),
+                    new("AdsId", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+                    new("track_privacy", Title),
+                    new("track_title", Description),
+                    new("age_restriction", Genre),
+                    new("category_id", Privacy),
+                    new("track_tags", License),
+                    new("track_description", Artist),
+                    new("fp", Album),
+                    new(nameof(Language), Language),
+                    new(nameof(Credits), Credits),
+                    new(nameof(Label), Label),
+                    new(nameof(Privacy2), Privacy2),
+                };
+
+                // A null or empty Comment leaves this field out of the form rather than sending it
+                // blank.
+                if (!string.IsNullOrEmpty(Comment))
+                {
+                    dictionary.Add(new KeyValuePair<string, string>(API_Request_Filter.track_media, Comment));
+                }
+
+                var submitTrackRequest = new FormUrlEncodedContent(dictionary);
+                var submitTrackResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.
+                        NetworkClient().PostAsync(InitializeDeepSound.ApiEndpoints.SubmitTrack, submitTrackRequest), 4);
+
+                string responseString = await submitTrackResponse.Content.ReadAsStringAsync();
+                // A body that is not a JSON object, such as an HTML error page, makes Parse throw
+                // and ends in the 404 branch.
+                var responseObject = Newtonsoft.Json.Linq.JObject.Parse(responseString);
+                // A response with no api_status field counts as success and is read as a
+                // SubmitTrackObject.
+                string apiStatus = responseObject[API_Request_Filter.api_status]?.ToString() ??
+                                   API_Request_Filter.success_start_code;
+
+                if (apiStatus == API_Request_Filter.success_start_code)
+                {
+                    var data = Newtonsoft.Json.JsonConvert.DeserializeObject<SubmitTrackObject>(responseString);
+                    return (200, data);
+                }
+
+                var data1 = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                return (400, data1);
+            }
+            catch (Exception exception)
+            {
+                RetryState.LogException(exception, "RequestsAsync.Tracks", "SubmitTrackAsync", 260);
+                return (404, "SubmitTrackAsync " + exception.Message);
+            }
+        }
+
+        /// <summary>
+        /// Upload thumbnail.
+        /// </summary>
+        /// <param name="FilePath">Thumbnail file path.</param>
+        public static async Task<(int Code, object Data)> UploadThumbnailAsync(string FilePath)
+        {
+            // Returns the same Code and Data shapes as SubmitTrackAsync, with
+            // UploadThumbnailObject on success.
+            try
+            {
+                if (!RetryState.PurchaseState.IsPurchased)
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Current.NoInternetException));
+
+                if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(OnInitializedError()));
+
+                var dictionary = new List<KeyValuePair<string, string>>
+                {
+                    new("access_token", Current.AccessToken),
+                    new("AdsId", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+                };
+
+                // Only a backslash splits the path, so a path without one is sent whole as the
+                // file name.
+                var filename = FilePath.Split('\\').Last();
+                // The extension is the text after the last dot; a path with no dot passes the
+                // whole path to the lookup.
+                var mimeType = MimeTypeMap.GetMimeType(FilePath.Split('.').Last());
+                // A missing or unreadable file throws here and returns 404 before anything is
+                // sent.
+                var streamContent = new StreamContent(File.OpenRead(FilePath));
+                streamContent.Headers.ContentType = new MediaTypeHeaderValue(mimeType);
+                streamContent.Headers.ContentDisposition = new ContentDispositionHeaderValue(API_Request_Filter.file_put_form_name)
+                {
+                    Name = API_Request_Filter.file_put_form_name,
+                    FileName = filename
+                };
+
+                // Each request gets a fresh random boundary string.
+                var totalRequest = new MultipartFormDataContent(Guid.NewGuid().ToString());
+                foreach (var k in dictionary)
+                {
+                    // Each form field becomes its own text part, named by its key, ahead of the
+                    // file part.
+                    totalRequest.Add(new StringContent(k.Value), k.Key);
+                }
+
+                totalRequest.Add(streamContent);
+
+                var uploadThumbnailResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.
+                        NetworkClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadThumbnails, totalRequest), 4);
+
+                string responseString = await uploadThumbnailResponse.Content.ReadAsStringAsync();
+                var responseObject = Newtonsoft.Json.Linq.JObject.Parse(responseString);
+                string apiStatus = responseObject[API_Request_Filter.api_status]?.ToString() ??
+                                   API_Request_Filter.success_start_code;
+
+                if (apiStatus == API_Request_Filter.success_start_code)
+                {
+                    var data = Newtonsoft.Json.JsonConvert.DeserializeObject<UploadThumbnailObject>(responseString);
+                    return (200, data);
+                }
+
+                var data1 = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                return (400, data1);
+            }
+            catch (Exception exception)
+            {
+                RetryState.LogException(exception, "RequestsAsync.Tracks", "UploadThumbnailAsync", 191);
+                return (404, "UploadThumbnailAsync " + exception.Message);
+            }
+        }
+    }
+}
