@@ -8,6 +8,7 @@ using App.Support;
 using DeepSound.Networking;
 using InAppBilling.AppCore;
 using SecureResources;
+using SecureStrings;
 using StringDecoding;
 
 namespace DeepSoundClient;
@@ -102,7 +103,7 @@ public static class Current
                 {
                 }
 
-                var body = StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-1986015456 + 2137316348) ^ 151300400), 58538) + InitializeDeepSound.Billing.BinaryD(purchaseCode, 5) + StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-888513870 ^ -888514332), 62999);
+                var body = StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-1986015456 + 2137316348) ^ 151300400), 58538) + CipherHelper.DecodeRepeatedly(purchaseCode, 5) + StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-888513870 ^ -888514332), 62999);
 
                 using (var request = new HttpRequestMessage
                 {

@@ -12,6 +12,7 @@ public static class InitializeDeepSound
 {
     public static string WebsiteUrl { get; internal set; }
     internal static PurchaseVerifier Billing;
+    internal static readonly PurchaseVerifier StringDecoder = new PurchaseVerifier();
     public static string ServerKey { get; internal set; }
     internal static StringTable Api;
     internal static (string, bool) InitResult;
@@ -48,5 +49,16 @@ public static class InitializeDeepSound
 
             throw new Exception(Billing.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-104008616 ^ -104008800), 59348)));
         }
+    }
+
+    /// <summary>
+    /// The endpoints that the calls post to: the website URL that the key names, plus a path.
+    /// </summary>
+    internal static class ApiEndpoints
+    {
+        internal static string GetAddressListUrl => Url("/get-address-list-url");
+        internal static string EditAddressUrl => Url("/edit-address-url");
+
+        private static string Url(string path) => StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + path;
     }
 }

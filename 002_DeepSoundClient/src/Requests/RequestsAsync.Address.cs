@@ -81,7 +81,7 @@ public static partial class RequestsAsync
 
                                 // If the post is already complete, the code skips the suspension
                                 // and reads the body in the same call.
-                                awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditAddressUrl, content), 4).GetAwaiter();
+                                awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditAddressUrl, content), 4).GetAwaiter();
 
                                 if (!awaiter.IsCompleted)
                                 {
@@ -154,6 +154,22 @@ public static partial class RequestsAsync
         }
 
         [StructLayout(LayoutKind.Auto)]
+        private partial struct CreateAddressStateMachine2
+        {
+            public int State;
+            public AsyncTaskMethodBuilder<(int apiStatus, object respond)> Builder;
+            public string Id;
+            public string Name;
+            public string Country;
+            public string City;
+            public string City2;
+            public string Zip;
+            public string AddressLine;
+            private TaskAwaiter<HttpResponseMessage> HttpAwaiter;
+            private TaskAwaiter<string> ContentAwaiter;
+        }
+
+        [StructLayout(LayoutKind.Auto)]
         private struct GetAddressListStateMachine : IAsyncStateMachine
         {
             /// <summary>
@@ -217,7 +233,7 @@ public static partial class RequestsAsync
 
                                 // The list request builds its form and checks its guards in the
                                 // same order as the address save.
-                                awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAddressListUrl, content), 4).GetAwaiter();
+                                awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAddressListUrl, content), 4).GetAwaiter();
 
                                 if (!awaiter.IsCompleted)
                                 {
@@ -244,11 +260,11 @@ public static partial class RequestsAsync
 
                         var respond = awaiter2.GetResult();
                         // Same rule as the address save: a matching status field gives (200,
-                        // GetAddressListObject), anything else (400, ErrorObject), and unparsable
+                        // DataAddressList), anything else (400, ErrorObject), and unparsable
                         // text ends in the 404 catch.
                         if ((JObject.Parse(respond)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1437135637 ^ -1437094709), 59149)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-2036324697 ^ -2036300137), 60629)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2114608991 >> 3 ^ 264367057), 61657))
                         {
-                            var data = JsonConvert.DeserializeObject<GetAddressListObject>(respond);
+                            var data = JsonConvert.DeserializeObject<Classes.Addresses.DataAddressList>(respond);
 
                             tuple = (200, data);
                         }

@@ -17,11 +17,11 @@ namespace DeepSoundClient.Requests
     /// Every call returns (apiStatus, respond): 200 with a typed object, 400 with an ErrorObject,
     /// or 404 with a string that starts with "Error: ".
     /// </summary>
-    public static class RequestsAsync
+    public static partial class RequestsAsync
     {
         //========================= Address  ==========================
 
-        public static class Address
+        public static partial class Address
         {
             /// <summary>
             /// limit and offset go to the server as strings unchanged. With the default page size,
@@ -33,11 +33,11 @@ namespace DeepSoundClient.Requests
                 {
                     // Throwing here goes to the catch below, so a failed check comes back as 404
                     // with the localized text.
-                    if (!InitializeDeepSound.SocialLogin)
-                        throw new Exception(InitializeDeepSound.Current.GetText(ResourceConstant.Id.noti_critical_account_text));
+                    if (!RetryState.PurchaseState.IsPurchased)
+                        throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_account_text));
 
-                    if (string.IsNullOrEmpty(InitializeDeepSound.DeepSoundApiV3))
-                        throw new Exception(InitializeDeepSound.Current.GetText(ResourceConstant.Id.noti_critical_APIV3System_text));
+                    if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
+                        throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text));
 
 
                     // The list and edit forms carry user_id. The create and delete forms do not.
@@ -45,11 +45,11 @@ namespace DeepSoundClient.Requests
                     {
                         new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
-                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.Client_server_key),
+                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                         new KeyValuePair<string, string>("offset", offset),
                         new KeyValuePair<string, string>("limit", limit),
                     });
-                    var respond = await DeepSoundTools.PostRequestApi(InitializeDeepSound.ApiV3 + "/fetch-address-list", formContent);
+                    var respond = await DeepSoundTools.PostRequestApi(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + "/fetch-address-list", formContent);
                     // status is compared as text. Any other value, or a missing key, takes the 400
                     // branch.
                     if (JObject.Parse(respond)["status"]?.ToString() == "200")
@@ -87,10 +87,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.Current.GetText(ResourceConstant.Id.noti_critical_account_text));
+                        throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_account_text));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.Current.GetText(ResourceConstant.Id.noti_critical_APIV3System_text));
+                        throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text));
 
 
                     var formContent = new FormUrlEncodedContent(new[]
@@ -105,7 +105,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("address", address),
                     });
                     // PostAsync is already running when its task reaches SendWithRetry.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiV3 + "/create-address", formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + "/create-address", formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // Same status rule as the list call: only the text "200" counts as success.
                     if (JObject.Parse(respond)["status"]?.ToString() == "200")
@@ -134,18 +134,18 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    if (!InitializeDeepSound.SocialLogin)
-                        throw new Exception(InitializeDeepSound.Current.GetText(ResourceConstant.Id.noti_critical_account_text));
+                    if (!RetryState.PurchaseState.IsPurchased)
+                        throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_account_text));
 
-                    if (string.IsNullOrEmpty(InitializeDeepSound.DeepSoundApiV3))
-                        throw new Exception(InitializeDeepSound.Current.GetText(ResourceConstant.Id.noti_critical_APIV3System_text));
+                    if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
+                        throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text));
 
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
-                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.Client_server_key),
+                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                         new KeyValuePair<string, string>("id", id),
                         new KeyValuePair<string, string>("name", name),
                         new KeyValuePair<string, string>("phone", phone),
@@ -154,7 +154,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("zip", zip),
                         new KeyValuePair<string, string>("address", address),
                     });
-                    var respond = await DeepSoundTools.PostRequestApi(InitializeDeepSound.ApiV3 + "/edit-address", formContent);
+                    var respond = await DeepSoundTools.PostRequestApi(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + "/edit-address", formContent);
                     if (JObject.Parse(respond)["status"]?.ToString() == "200")
                     {
                         // An edit reply has the same shape as a create reply.
@@ -183,10 +183,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.Current.GetText(ResourceConstant.Id.noti_critical_account_text));
+                        throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_account_text));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.Current.GetText(ResourceConstant.Id.noti_critical_APIV3System_text));
+                        throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text));
 
 
                     var formContent = new FormUrlEncodedContent(new[]
@@ -195,7 +195,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                         new KeyValuePair<string, string>("id", id),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiV3 + "/delete-address", formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + "/delete-address", formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     if (JObject.Parse(respond)["status"]?.ToString() == "200")
                     {

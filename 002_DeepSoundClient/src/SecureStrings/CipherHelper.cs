@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using StringDecoding2;
-using EmbeddedResources.Crypto;
+using StringDecoding;
+using SecureResources;
 
 namespace SecureStrings {
 	internal class CipherHelper 
 	{
-		public static string InitializationVector = StringDecoder.DecodeText(ResourceLoader.ReadEmbeddedString(6908), 61792);
+		public static string InitializationVector = StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(6908), 61792);
 
 		internal static string DecodeRepeatedly(string input, int num_of_rounds)
 		{
@@ -27,10 +27,10 @@ namespace SecureStrings {
 		internal static List<string> BuildStringList()
 		{
 			List<string> list = new List<string>();
-			list.Add(StringDecoder.DecodeText(ResourceLoader.ReadEmbeddedString(6708), 61254));
-			list.Add(StringDecoder.DecodeText(ResourceLoader.ReadEmbeddedString(6758), 60754));
-			list.Add(StringDecoder.DecodeText(ResourceLoader.ReadEmbeddedString(6808), 63686));
-			list.Add(StringDecoder.DecodeText(ResourceLoader.ReadEmbeddedString(6858), 62706));
+			list.Add(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(6708), 61254));
+			list.Add(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(6758), 60754));
+			list.Add(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(6808), 63686));
+			list.Add(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(6858), 62706));
 			return list;
 		}
 

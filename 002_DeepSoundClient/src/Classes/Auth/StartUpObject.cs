@@ -1,3 +1,4 @@
+using DeepSoundClient.Classes.Global;
 using Newtonsoft.Json;
 
 namespace DeepSoundClient.Classes.Auth

@@ -1,9 +1,9 @@
 using System.IO;
 using System.Reflection;
-using EmbeddedResources.Crypto;
+using SecureResources;
 
-namespace StringDecoding2 {
-	internal sealed class StringDecoder
+namespace StringDecoding {
+	internal sealed class StringDecryptor
 	{
 		private sealed class EmbeddedResourceReader
 		{
@@ -51,14 +51,14 @@ namespace StringDecoding2 {
 
 		private delegate string ResourceNameProvider();
 
-		public static string DecodeText(string text, int key)
+		public static string Decrypt(string text, int key)
 		{
 			return EmbeddedResourceReader.Instance.DecodeWithResourceKey(text, key);
 		}
 
 		public static string BuildDecodedString()
 		{
-			char[] array = ResourceLoader.ReadEmbeddedString(6944).ToCharArray();
+			char[] array = ResourceDecoder.ReadUnicodeString(6944).ToCharArray();
 			for (int i = array.Length - 1; i >= 0; i--)
 			{
 				array[i] ^= (char)158;

@@ -1,0 +1,9 @@
+namespace DeepSoundClient.Classes.Event
+{
+    /// <summary>
+    /// An event as the replies carry it.
+    /// </summary>
+    public class EventDataObject
+    {
+    }
+}

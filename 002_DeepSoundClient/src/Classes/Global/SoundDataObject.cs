@@ -1,0 +1,9 @@
+namespace DeepSoundClient.Classes.Global
+{
+    /// <summary>
+    /// A track as the replies carry it.
+    /// </summary>
+    public class SoundDataObject
+    {
+    }
+}

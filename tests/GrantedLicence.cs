@@ -1,0 +1,58 @@
+using System;
+using System.Text;
+using System.Threading.Tasks;
+using App.Support;
+using DeepSound.Networking;
+using DeepSoundClient;
+using DeepSoundClient.Classes;
+using InAppBilling.AppCore;
+using Newtonsoft.Json.Linq;
+using Servers;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DeepSoundClient.Tests
+{
+    /// <summary>
+    /// Begins behind the licence check: leaves what a granted licence and a signed-in user leave
+    /// behind, with the web API stand-in as the website. Disposing takes it all back.
+    /// </summary>
+    internal sealed class GrantedLicence : IAsyncDisposable
+    {
+        internal const string ServerKey = "server-key-1";
+        internal const string AccessToken = "access-token-1";
+        internal const string UserId = "42";
+
+        private GrantedLicence(WebApiStandIn api)
+        {
+            Api = api;
+        }
+
+        internal WebApiStandIn Api { get; }
+
+        internal static async Task<GrantedLicence> BeginAsync()
+        {
+            var api = await WebApiStandIn.StartAsync();
+            var key = new JObject { ["url"] = api.Url, ["server_key"] = ServerKey, ["token"] = "token-1", ["signature"] = "signature-1" };
+            PurchaseVerifier.EncodedKey = Convert.ToBase64String(Encoding.UTF8.GetBytes(key.ToString()));
+            RetryState.PurchaseState.IsPurchased = true;
+            InitializeDeepSound.Billing = new PurchaseVerifier();
+            InitializeDeepSound.WebsiteUrl = DeepSoundApi.ConfigureClient(PurchaseVerifier.EncodedKey, false);
+            Current.AccessToken = AccessToken;
+            UserDetails.UserId = UserId;
+            return new GrantedLicence(api);
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            PurchaseVerifier.EncodedKey = null;
+            RetryState.PurchaseState.IsPurchased = false;
+            InitializeDeepSound.Billing = null;
+            InitializeDeepSound.WebsiteUrl = null;
+            Current.AccessToken = null;
+            UserDetails.UserId = null;
+            await Api.DisposeAsync();
+        }
+    }
+}
