@@ -58,6 +58,12 @@ public static class InitializeDeepSound
     {
         internal static string GetAddressListUrl => Url("/get-address-list-url");
         internal static string EditAddressUrl => Url("/edit-address-url");
+        internal static string HandleAdsUrl => Url("/handle-ads-url");
+        internal static string AdvertiseUrl => Url("/advertise-url");
+        internal static string CreateAdvertise => Url("/create-advertise");
+        internal static string GetAdvertise => Url("/get-advertise");
+        internal static string EditAdvertiseUrl => Url("/edit-advertise-url");
+        internal static string DeleteAdvertiseUrl => Url("/delete-advertise-url");
 
         private static string Url(string path) => StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + path;
     }

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
 using InAppBilling.AppCore;
+using MimeTypes;
 
 namespace DeepSoundClient.Requests;
 
@@ -26,7 +27,7 @@ public static partial class RequestsAsync
         /// StatusCode 400 ErrorObject
         /// StatusCode 404 Crashed 
         /// </returns>
-        public static async Task<(int StatusCode, dynamic ResultObject)> CreateAdvertiseAsync(Dictionary<string, string> parameters, string filePath, string type)
+        public static async Task<(int StatusCode, dynamic ResultObject)> CreateAdvertiseByHandleAdsAsync(Dictionary<string, string> parameters, string filePath, string type)
         {
             try
             {
@@ -80,7 +81,7 @@ public static partial class RequestsAsync
 
                 request.Headers.Add("cache-control", "no-cache");
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().SendAsync(request), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().SendAsync(request), 4);
                 var result = await response.Content.ReadAsStringAsync();
 
                 var jsonDataCheck = Newtonsoft.Json.Linq.JObject.Parse(result);
@@ -133,7 +134,7 @@ public static partial class RequestsAsync
                 });
 
                 // The form is URL-encoded with no file part, and "url" is sent as given.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.AdvertiseUrl, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AdvertiseUrl, formContent), 4);
                 var result = await response.Content.ReadAsStringAsync();
 
                 var jsonDataCheck = Newtonsoft.Json.Linq.JObject.Parse(result);

@@ -1,11 +1,17 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
+using App.Support;
+using DeepSound.Networking;
 using DeepSoundClient.Classes.Advertise;
 using DeepSoundClient.Classes.Global;
+using InAppBilling.AppCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -102,6 +108,424 @@ namespace DeepSoundClient.Requests
                 private TaskAwaiter<HttpResponseMessage> HttpAwaiter;
 
                 private TaskAwaiter<string> ReadAwaiter;
+            }
+
+            private partial struct CreateAdvertiseStateMachine
+            {
+                /// <summary>
+                /// Steps by State as in the address machines: -1 checks the guards and starts the
+                /// post, 0 resumes after the post, 1 resumes after the body read, -2 marks the task
+                /// finished.
+                /// </summary>
+                void IAsyncStateMachine.MoveNext()
+                {
+                    var num = State;
+                    (int apiStatus, object respond) tuple;
+
+                    try
+                    {
+                        try
+                        {
+                            TaskAwaiter<HttpResponseMessage> awaiter;
+                            TaskAwaiter<string> awaiter2;
+
+                            if (num == 1)
+                            {
+                                awaiter2 = ReadAwaiter;
+                                ReadAwaiter = default;
+                                State = -1;
+                            }
+                            else
+                            {
+                                if (num == 0)
+                                {
+                                    awaiter = HttpAwaiter;
+                                    HttpAwaiter = default;
+                                    State = -1;
+                                }
+                                else
+                                {
+                                    CheckGuards();
+                                    var content = new MultipartFormDataContent();
+                                    content.Add(new StringContent(Current.AccessToken), "access_token");
+                                    content.Add(new StringContent(InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)), "server_key");
+                                    foreach (var field in FormData)
+                                        content.Add(new StringContent(field.Value), field.Key);
+
+                                    // The file part is named by the type, as in the handle-ads form; a null or
+                                    // empty path sends the form without it.
+                                    if (!string.IsNullOrEmpty(FilePath))
+                                        content.Add(new StreamContent(File.OpenRead(FilePath)), FileName == "image" ? "ad_image" : "video_mp4", Path.GetFileName(FilePath));
+
+                                    awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateAdvertise, content), 4).GetAwaiter();
+
+                                    if (!awaiter.IsCompleted)
+                                    {
+                                        State = 0;
+                                        HttpAwaiter = awaiter;
+                                        Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+                                        return;
+                                    }
+                                }
+
+                                awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
+
+                                if (!awaiter2.IsCompleted)
+                                {
+                                    State = 1;
+                                    ReadAwaiter = awaiter2;
+                                    Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
+                                    return;
+                                }
+                            }
+
+                            tuple = ReadReply<CreateAdvertiseObject>(awaiter2.GetResult());
+                        }
+                        catch (Exception ex)
+                        {
+                            RetryState.LogException(ex, "RequestsAsync.Advertise", nameof(CreateAdvertiseAsync));
+                            tuple = (404, "Error: " + ex.Message);
+                        }
+                    }
+                    catch (Exception exception)
+                    {
+                        State = -2;
+                        Builder.SetException(exception);
+                        return;
+                    }
+
+                    State = -2;
+                    Builder.SetResult(tuple);
+                }
+
+                [DebuggerHidden]
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+                {
+                    Builder.SetStateMachine(a);
+                }
+            }
+
+            [StructLayout(LayoutKind.Auto)]
+            private struct GetAdvertiseListStateMachine : IAsyncStateMachine
+            {
+                public int State;
+                public AsyncTaskMethodBuilder<(int apiStatus, object respond)> Builder;
+                public string Title;
+                public string Subtitle;
+                private TaskAwaiter<HttpResponseMessage> HttpAwaiter;
+                private TaskAwaiter<string> ReadAwaiter;
+
+                /// <summary>
+                /// Posts the page's limit and offset, which the kickoff keeps in Title and Subtitle.
+                /// </summary>
+                void IAsyncStateMachine.MoveNext()
+                {
+                    var num = State;
+                    (int apiStatus, object respond) tuple;
+
+                    try
+                    {
+                        try
+                        {
+                            TaskAwaiter<HttpResponseMessage> awaiter;
+                            TaskAwaiter<string> awaiter2;
+
+                            if (num == 1)
+                            {
+                                awaiter2 = ReadAwaiter;
+                                ReadAwaiter = default;
+                                State = -1;
+                            }
+                            else
+                            {
+                                if (num == 0)
+                                {
+                                    awaiter = HttpAwaiter;
+                                    HttpAwaiter = default;
+                                    State = -1;
+                                }
+                                else
+                                {
+                                    CheckGuards();
+                                    var content = new FormUrlEncodedContent(new[]
+                                    {
+                                        new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+                                        new KeyValuePair<string, string>("limit", Title),
+                                        new KeyValuePair<string, string>("offset", Subtitle),
+                                    });
+                                    awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAdvertise, content), 4).GetAwaiter();
+
+                                    if (!awaiter.IsCompleted)
+                                    {
+                                        State = 0;
+                                        HttpAwaiter = awaiter;
+                                        Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+                                        return;
+                                    }
+                                }
+
+                                awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
+
+                                if (!awaiter2.IsCompleted)
+                                {
+                                    State = 1;
+                                    ReadAwaiter = awaiter2;
+                                    Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
+                                    return;
+                                }
+                            }
+
+                            tuple = ReadReply<GetAdvertiseListObject>(awaiter2.GetResult());
+                        }
+                        catch (Exception ex)
+                        {
+                            RetryState.LogException(ex, "RequestsAsync.Advertise", nameof(GetAdvertiseListAsync));
+                            tuple = (404, "Error: " + ex.Message);
+                        }
+                    }
+                    catch (Exception exception)
+                    {
+                        State = -2;
+                        Builder.SetException(exception);
+                        return;
+                    }
+
+                    State = -2;
+                    Builder.SetResult(tuple);
+                }
+
+                [DebuggerHidden]
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+                {
+                    Builder.SetStateMachine(a);
+                }
+            }
+
+            [StructLayout(LayoutKind.Auto)]
+            private struct AdvertiseStateMachineStub : IAsyncStateMachine
+            {
+                public int State;
+                public AsyncTaskMethodBuilder<(int apiStatus, object respond)> Builder;
+                public string Name;
+                public string Link;
+                public string Headline;
+                public string Placement;
+                public string Country;
+                public string Budget;
+                public string Duration;
+                private TaskAwaiter<HttpResponseMessage> HttpAwaiter;
+                private TaskAwaiter<string> ReadAwaiter;
+
+                /// <summary>
+                /// Posts each argument of the edit under its own name, from the field that the kickoff keeps it in.
+                /// </summary>
+                void IAsyncStateMachine.MoveNext()
+                {
+                    var num = State;
+                    (int apiStatus, object respond) tuple;
+
+                    try
+                    {
+                        try
+                        {
+                            TaskAwaiter<HttpResponseMessage> awaiter;
+                            TaskAwaiter<string> awaiter2;
+
+                            if (num == 1)
+                            {
+                                awaiter2 = ReadAwaiter;
+                                ReadAwaiter = default;
+                                State = -1;
+                            }
+                            else
+                            {
+                                if (num == 0)
+                                {
+                                    awaiter = HttpAwaiter;
+                                    HttpAwaiter = default;
+                                    State = -1;
+                                }
+                                else
+                                {
+                                    CheckGuards();
+                                    var content = new FormUrlEncodedContent(new[]
+                                    {
+                                        new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+                                        new KeyValuePair<string, string>("id", Name),
+                                        new KeyValuePair<string, string>("name", Link),
+                                        new KeyValuePair<string, string>("phone", Headline),
+                                        new KeyValuePair<string, string>("country", Placement),
+                                        new KeyValuePair<string, string>("city", Country),
+                                        new KeyValuePair<string, string>("zip", Budget),
+                                        new KeyValuePair<string, string>("address", Duration),
+                                    });
+                                    awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditAdvertiseUrl, content), 4).GetAwaiter();
+
+                                    if (!awaiter.IsCompleted)
+                                    {
+                                        State = 0;
+                                        HttpAwaiter = awaiter;
+                                        Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+                                        return;
+                                    }
+                                }
+
+                                awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
+
+                                if (!awaiter2.IsCompleted)
+                                {
+                                    State = 1;
+                                    ReadAwaiter = awaiter2;
+                                    Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
+                                    return;
+                                }
+                            }
+
+                            tuple = ReadReply<CreateAdvertiseObject>(awaiter2.GetResult());
+                        }
+                        catch (Exception ex)
+                        {
+                            RetryState.LogException(ex, "RequestsAsync.Advertise", nameof(EditAdvertiseAsync));
+                            tuple = (404, "Error: " + ex.Message);
+                        }
+                    }
+                    catch (Exception exception)
+                    {
+                        State = -2;
+                        Builder.SetException(exception);
+                        return;
+                    }
+
+                    State = -2;
+                    Builder.SetResult(tuple);
+                }
+
+                [DebuggerHidden]
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+                {
+                    Builder.SetStateMachine(a);
+                }
+            }
+
+            [StructLayout(LayoutKind.Auto)]
+            private struct DeleteAdvertiseStateMachine : IAsyncStateMachine
+            {
+                public int State;
+                public AsyncTaskMethodBuilder<(int apiStatus, object respond)> Builder;
+                public string ExtraValue;
+                private TaskAwaiter<HttpResponseMessage> HttpAwaiter;
+                private TaskAwaiter<string> ReadAwaiter;
+
+                /// <summary>
+                /// Posts the id of the ad to delete, which the kickoff keeps in ExtraValue.
+                /// </summary>
+                void IAsyncStateMachine.MoveNext()
+                {
+                    var num = State;
+                    (int apiStatus, object respond) tuple;
+
+                    try
+                    {
+                        try
+                        {
+                            TaskAwaiter<HttpResponseMessage> awaiter;
+                            TaskAwaiter<string> awaiter2;
+
+                            if (num == 1)
+                            {
+                                awaiter2 = ReadAwaiter;
+                                ReadAwaiter = default;
+                                State = -1;
+                            }
+                            else
+                            {
+                                if (num == 0)
+                                {
+                                    awaiter = HttpAwaiter;
+                                    HttpAwaiter = default;
+                                    State = -1;
+                                }
+                                else
+                                {
+                                    CheckGuards();
+                                    var content = new FormUrlEncodedContent(new[]
+                                    {
+                                        new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+                                        new KeyValuePair<string, string>("id", ExtraValue),
+                                    });
+                                    awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAdvertiseUrl, content), 4).GetAwaiter();
+
+                                    if (!awaiter.IsCompleted)
+                                    {
+                                        State = 0;
+                                        HttpAwaiter = awaiter;
+                                        Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+                                        return;
+                                    }
+                                }
+
+                                awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
+
+                                if (!awaiter2.IsCompleted)
+                                {
+                                    State = 1;
+                                    ReadAwaiter = awaiter2;
+                                    Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
+                                    return;
+                                }
+                            }
+
+                            tuple = ReadReply<MessageObject>(awaiter2.GetResult());
+                        }
+                        catch (Exception ex)
+                        {
+                            RetryState.LogException(ex, "RequestsAsync.Advertise", nameof(DeleteAdvertiseAsync));
+                            tuple = (404, "Error: " + ex.Message);
+                        }
+                    }
+                    catch (Exception exception)
+                    {
+                        State = -2;
+                        Builder.SetException(exception);
+                        return;
+                    }
+
+                    State = -2;
+                    Builder.SetResult(tuple);
+                }
+
+                [DebuggerHidden]
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+                {
+                    Builder.SetStateMachine(a);
+                }
+            }
+
+            /// <summary>
+            /// The guards of every ad machine: an unpurchased app or a missing website sends nothing.
+            /// </summary>
+            private static void CheckGuards()
+            {
+                if (!RetryState.PurchaseState.IsPurchased)
+                    throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_account_text));
+
+                if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
+                    throw new Exception(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text));
+            }
+
+            /// <summary>
+            /// Only the status text "200" gives the typed reply; any other status, or none, gives
+            /// the ErrorObject. A body that is not JSON throws.
+            /// </summary>
+            private static (int apiStatus, object respond) ReadReply<T>(string respond)
+            {
+                if (JObject.Parse(respond)["status"]?.ToString() == "200")
+                    return (200, JsonConvert.DeserializeObject<T>(respond));
+
+                return (400, JsonConvert.DeserializeObject<ErrorObject>(respond));
             }
         }
     }
