@@ -52,6 +52,11 @@ public static class InitializeDeepSound
     }
 
     /// <summary>
+    /// The text that a refused call gives: the licence of this app is not verified.
+    /// </summary>
+    internal static string DoGetSystemCacheString() => Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_account_text);
+
+    /// <summary>
     /// The endpoints that the calls post to: the website URL that the key names, plus a path.
     /// </summary>
     internal static class ApiEndpoints
@@ -64,6 +69,16 @@ public static class InitializeDeepSound
         internal static string GetAdvertise => Url("/get-advertise");
         internal static string EditAdvertiseUrl => Url("/edit-advertise-url");
         internal static string DeleteAdvertiseUrl => Url("/delete-advertise-url");
+        internal static string DeleteAlbumUrl => Url("/delete-album-url");
+        internal static string GetAlbumUrl => Url("/get-album-url");
+        internal static string GetAlbumSongsUrl => Url("/get-album-songs-url");
+        internal static string Create_Album => Url("/create_album");
+        internal static string Update_Album => Url("/update_album");
+        internal static string CreateAlbum => Url("/create-album");
+        internal static string DeleteAlbum => Url("/delete-album");
+        internal static string GetAlbumSongs => Url("/get-album-songs");
+        internal static string GetAlbum => Url("/get-album");
+        internal static string UpdateAlbumSongs => Url("/update-album-songs");
 
         private static string Url(string path) => StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + path;
     }

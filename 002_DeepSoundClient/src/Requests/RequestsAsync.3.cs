@@ -6,10 +6,8 @@ using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
-using DeepSoundClient.Classes.Login;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Polly;
 
 namespace DeepSoundClient.Requests
 {
@@ -48,7 +46,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.Create_Album, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Create_Album, formContent), 4);
                     var stringResponse = await response.Content.ReadAsStringAsync();
 
                     // JObject.Parse throws on a body that is not a JSON object, which ends in the
@@ -98,7 +96,7 @@ namespace DeepSoundClient.Requests
 
                     // This awaits without ConfigureAwait(false), unlike the article calls, so the
                     // continuation resumes on the caller's context.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.Update_Album, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Update_Album, formContent), 4);
                     var stringResponse = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(stringResponse)["api_status"]?.ToString() == "200")

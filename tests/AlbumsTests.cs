@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using DeepSoundClient.Classes.Albums;
+using DeepSoundClient.Classes.Global;
+using DeepSoundClient.Requests;
+using Xunit;
+
+namespace DeepSoundClient.Tests
+{
+    public class AlbumsTests
+    {
+        [Fact]
+        public async Task SubmitAlbumPostsTheFieldsAndGivesTheNewAlbum()
+        {
+            await using var licence = await GrantedLicence.BeginAsync();
+            licence.Api.On("/create_album", request => "{\"api_status\":\"200\",\"album_id\":\"" + request.Form["title"] + "-7\"}");
+
+            var (apiStatus, respond) = await RequestsAsync.Albums.SubmitAlbumAsync("1,2", "cover.jpg", "Live", "Songs on stage", "3");
+
+            Assert.Equal(200, apiStatus);
+            Assert.Equal("Live-7", Assert.IsType<SubmitAlbumObject>(respond).AlbumId);
+            var sent = Assert.Single(licence.Api.Requests).Form;
+            Assert.Equal(new[] { "1,2", "cover.jpg", "Live", "Songs on stage", "3", GrantedLicence.AccessToken, GrantedLicence.ServerKey },
+                new[] { sent["song_ids"], sent["cover"], sent["title"], sent["description"], sent["price"], sent["access_token"], sent["hash"] });
+        }
+
+        [Fact]
+        public async Task UpdateAlbumPostsTheCallersFieldsAndGivesTheAlbum()
+        {
+            await using var licence = await GrantedLicence.BeginAsync();
+            licence.Api.On("/update_album", request => "{\"api_status\":\"200\",\"album_data\":{\"id\":\"" + request.Form["album_id"] + "\"}}");
+
+            var (apiStatus, respond) = await RequestsAsync.Albums.UpdateAlbumAsync(new Dictionary<string, string> { ["album_id"] = "7", ["title"] = "Live" });
+
+            Assert.Equal(200, apiStatus);
+            Assert.NotNull(Assert.IsType<UpdateAlbumObject>(respond).AlbumData);
+            var sent = Assert.Single(licence.Api.Requests).Form;
+            Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey, "7", "Live" },
+                new[] { sent["access_token"], sent["hash"], sent["album_id"], sent["title"] });
+        }
+
+        [Fact]
+        public async Task GetAlbumSongsPostsTheAlbumAndGivesItsSongs()
+        {
+            await using var licence = await GrantedLicence.BeginAsync();
+            licence.Api.On("/get-album-songs-url", request => "{\"api_status\":\"200\",\"data\":[{\"id\":\"1\"},{\"id\":\"2\"}]}");
+
+            var (apiStatus, respond) = await RequestsAsync.Albums.GetAlbumSongsAsync("7");
+
+            Assert.Equal(200, apiStatus);
+            Assert.Equal(2, Assert.IsType<GetAlbumSongsObject>(respond).Data.Count);
+            var sent = Assert.Single(licence.Api.Requests).Form;
+            Assert.Equal(new[] { "7", GrantedLicence.AccessToken, GrantedLicence.ServerKey },
+                new[] { sent["album_id"], sent["access_token"], sent["fetch"] });
+        }
+
+        [Fact]
+        public async Task UnpurchasedAppSendsNothing()
+        {
+            await using var licence = await GrantedLicence.BeginAsync();
+            App.Support.RetryState.PurchaseState.IsPurchased = false;
+
+            var (apiStatus, respond) = await RequestsAsync.Albums.UpdateAlbumAsync(new Dictionary<string, string>());
+
+            Assert.Equal(404, apiStatus);
+            Assert.Equal("Error: The licence of this app is not verified.", respond);
+            Assert.Empty(licence.Api.Requests);
+        }
+
+        [Fact]
+        public async Task UnpurchasedAppGetsNoSongsAndSendsNothing()
+        {
+            await using var licence = await GrantedLicence.BeginAsync();
+            App.Support.RetryState.PurchaseState.IsPurchased = false;
+
+            // This call's refusal and catch read hidden text, so the refusal ends in an exception.
+            await Assert.ThrowsAsync<InvalidOperationException>(() => RequestsAsync.Albums.GetAlbumSongsAsync("7"));
+            Assert.Empty(licence.Api.Requests);
+        }
+
+        [Fact]
+        public async Task RefusedCallGivesTheServersError()
+        {
+            await using var licence = await GrantedLicence.BeginAsync();
+            licence.Api.On("/create_album", request => "{\"api_status\":\"400\",\"error\":\"Title is missing\"}");
+
+            var (apiStatus, respond) = await RequestsAsync.Albums.SubmitAlbumAsync("1", "cover.jpg", "", "", "0");
+
+            Assert.Equal(400, apiStatus);
+            Assert.Equal("Title is missing", Assert.IsType<ErrorObject>(respond).Error);
+        }
+
+        [Fact]
+        public async Task ReplyThatIsNotJsonGivesAnError()
+        {
+            await using var licence = await GrantedLicence.BeginAsync();
+            licence.Api.On("/update_album", request => "<html>busy</html>");
+
+            var (apiStatus, respond) = await RequestsAsync.Albums.UpdateAlbumAsync(new Dictionary<string, string>());
+
+            Assert.Equal(404, apiStatus);
+            Assert.StartsWith("Error: ", Assert.IsType<string>(respond));
+        }
+    }
+}
