@@ -79,6 +79,18 @@ public static class InitializeDeepSound
         internal static string GetAlbumSongs => Url("/get-album-songs");
         internal static string GetAlbum => Url("/get-album");
         internal static string UpdateAlbumSongs => Url("/update-album-songs");
+        internal static string GetArticle => Url("/get-article");
+        internal static string GetArticleComments => Url("/get-article-comments");
+        internal static string LikeArticle => Url("/like-article");
+        internal static string CreatePost => Url("/create-post");
+        internal static string UpdateArticle => Url("/update-article");
+        internal static string GetArticles => Url("/get-articles");
+        internal static string Get_Articles => Url("/get_articles");
+        internal static string Get_Article => Url("/get_article");
+        internal static string Get_Comment => Url("/get_comment");
+        internal static string Create_Comment => Url("/create_comment");
+        internal static string Comment_Like_Action => Url("/comment_like_action");
+        internal static string Delete_Comment => Url("/delete_comment");
 
         private static string Url(string path) => StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + path;
     }

@@ -45,7 +45,7 @@ namespace DeepSoundClient.Requests
                     // Without ConfigureAwait(false) the method resumes on the caller's captured
                     // context. The HTTP status of the reply is never read; only the body's
                     // api_status decides the outcome.
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticle, formContent), 4);
+                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticle, formContent), 4);
                     var respond = await result.Content.ReadAsStringAsync();
 
                     // ToString makes a numeric 200 and a string "200" compare the same. A reply
@@ -71,7 +71,7 @@ namespace DeepSoundClient.Requests
             /// <summary>
             /// Get a list of comments in a certain article.
             /// </summary>
-            public static async Task<(int Code, Object Object)> GetCommentsAsync(string id, string type = "lodeComments", string node_type = "article")
+            public static async Task<(int Code, Object Object)> GetCommentsByTypeAsync(string id, string type = "lodeComments", string node_type = "article")
             {
                 // Same result convention as GetAsync, with a GetCommentsArticlesObject on success.
                 try
@@ -93,7 +93,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("node_type", node_type),
                     });
 
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticleComments, formContent), 4);
+                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticleComments, formContent), 4);
                     var respond = await result.Content.ReadAsStringAsync();
 
                     var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
@@ -134,7 +134,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type", like ? "like" : "unlike"),
                     });
 
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.LikeArticle, formContent), 4);
+                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LikeArticle, formContent), 4);
                     var respond = await result.Content.ReadAsStringAsync();
 
                     var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";

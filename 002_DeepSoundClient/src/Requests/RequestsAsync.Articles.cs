@@ -46,7 +46,7 @@ namespace DeepSoundClient.Requests
                     // 404 at once. Because of ConfigureAwait(false), the rest of the method may
                     // run off the UI thread, and callers must switch back before touching views
                     // with the result.
-                    var response = await DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Articles, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Articles, formContent).ConfigureAwait(false);
                     var stringResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     // A non-JSON body makes Parse throw and lands in the 404 branch. A missing
@@ -90,7 +90,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Article, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Article, formContent).ConfigureAwait(false);
                     var stringResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     if (JObject.Parse(stringResponse)["api_status"]?.ToString() == "200")
@@ -137,12 +137,12 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Comment, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Comment, formContent).ConfigureAwait(false);
                     var stringResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     if (JObject.Parse(stringResponse)["api_status"]?.ToString() == "200")
                     {
-                        var data = JsonConvert.DeserializeObject<Classes.Comments.CommentObject>(stringResponse);
+                        var data = JsonConvert.DeserializeObject<Classes.Comments.CommentsObject>(stringResponse);
                         return (200, data);
                     }
 
@@ -179,7 +179,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.Create_Comment, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Create_Comment, formContent).ConfigureAwait(false);
                     var stringResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     if (JObject.Parse(stringResponse)["api_status"]?.ToString() == "200")
@@ -220,7 +220,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.Comment_Like_Action, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Comment_Like_Action, formContent).ConfigureAwait(false);
                     var stringResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     // On success the body is not deserialized and respond is the int 200. Callers
@@ -260,7 +260,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.Delete_Comment, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Delete_Comment, formContent).ConfigureAwait(false);
                     var stringResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     if (JObject.Parse(stringResponse)["api_status"]?.ToString() == "200")
