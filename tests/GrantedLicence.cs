@@ -23,6 +23,7 @@ namespace DeepSoundClient.Tests
         internal const string ServerKey = "server-key-1";
         internal const string AccessToken = "access-token-1";
         internal const string UserId = "42";
+        internal const string Email = "user@example.com";
 
         private GrantedLicence(WebApiStandIn api)
         {
@@ -41,6 +42,7 @@ namespace DeepSoundClient.Tests
             InitializeDeepSound.WebsiteUrl = DeepSoundApi.ConfigureClient(PurchaseVerifier.EncodedKey, false);
             Current.AccessToken = AccessToken;
             UserDetails.UserId = UserId;
+            UserDetails.Email = Email;
             return new GrantedLicence(api);
         }
 
@@ -52,6 +54,7 @@ namespace DeepSoundClient.Tests
             InitializeDeepSound.WebsiteUrl = null;
             Current.AccessToken = null;
             UserDetails.UserId = null;
+            UserDetails.Email = null;
             await Api.DisposeAsync();
         }
     }

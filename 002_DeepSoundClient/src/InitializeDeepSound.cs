@@ -91,6 +91,18 @@ public static class InitializeDeepSound
         internal static string Create_Comment => Url("/create_comment");
         internal static string Comment_Like_Action => Url("/comment_like_action");
         internal static string Delete_Comment => Url("/delete_comment");
+        internal static string Login => Url("/login");
+        internal static string SocialLogin => Url("/social-login");
+        internal static string ForgotPassword => Url("/forgot-password");
+        internal static string DeleteUser => Url("/delete-user");
+        internal static string Register => Url("/register");
+        internal static string DsoundLogin => Url("/dsound-login");
+        internal static string DsoundRegister => Url("/dsound-register");
+        internal static string DsoundResetpass => Url("/dsound-resetpass");
+        internal static string ResetPassword_1 => Url("/reset-password-1");
+        internal static string Logout => Url("/logout");
+        internal static string TwoFactor => Url("/two-factor");
+        internal static string ConfirmUserUnusal => Url("/confirm-user-unusal");
 
         private static string Url(string path) => StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + path;
     }

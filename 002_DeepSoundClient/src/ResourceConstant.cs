@@ -10,5 +10,19 @@ namespace DeepSoundClient
             public const int noti_critical_account_text = 0x7f0b0001;
             public const int noti_critical_APIV3System_text = 0x7f0b0002;
         }
+
+        public partial class String
+        {
+            public const int Lbl_Error_Exception = 0x7f0c0001;
+            public const int Lbl_Error_Network = 0x7f0c0002;
+            public const int Lbl_Error_TripleDesAppServiceProvider = 0x7f0c0003;
+        }
+    }
+
+    /// <summary>
+    /// The same ids under the name that the calls read them by (Resource.String.*).
+    /// </summary>
+    public partial class Resource : ResourceConstant
+    {
     }
 }

@@ -6,5 +6,7 @@ namespace DeepSoundClient.Classes
     public static class UserDetails
     {
         public static string UserId { get; set; }
+
+        public static string Email { get; set; }
     }
 }

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using DeepSoundClient.Classes;
 using DeepSoundClient.Classes.Auth;
 using DeepSoundClient.Classes.Global;
 using InAppBilling.AppCore;
@@ -19,7 +20,7 @@ namespace DeepSoundClient.Requests
             /// <summary>
             /// Login and get user's access token
             /// </summary>
-            public static async Task<(int Code, Object Object)> LoginAsync(string username, string password, string deviceId)
+            public static async Task<(int Code, Object Object)> LoginForAccessTokenAsync(string username, string password, string deviceId)
             {
                 // Result convention as in the article calls: 200 with an AccessTokenObject, 400
                 // with an ErrorObject when api_status is not "200", and 404 with the exception
@@ -48,7 +49,7 @@ namespace DeepSoundClient.Requests
                     // ConfigureAwait(false) lets the rest of this method, and the caller's
                     // continuation, run off the UI thread. Code touching Android views must
                     // marshal back itself.
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4).ConfigureAwait(false);
+                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4).ConfigureAwait(false);
                     var respond = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     // Only a value whose text is "200" counts as success. A missing api_status
@@ -95,7 +96,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device_id", deviceId)
                     });
 
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.SocialLogin, formContent), 4).ConfigureAwait(false);
+                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SocialLogin, formContent), 4).ConfigureAwait(false);
                     var respond = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
@@ -138,7 +139,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("s", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
                      
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.ForgotPassword, formContent), 4).ConfigureAwait(false);
+                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ForgotPassword, formContent), 4).ConfigureAwait(false);
                     var respond = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";

@@ -23,7 +23,7 @@ namespace DeepSoundClient.Requests
             /// throws, including the checks below. Callers must test the code before casting
             /// respond.
             /// </summary>
-            public static async Task<(int apiStatus, object respond)> LoginAsync(string deviceId, string username, string password)
+            public static async Task<(int apiStatus, object respond)> DsoundLoginAsync(string deviceId, string username, string password)
             {
                 try
                 {
@@ -35,15 +35,15 @@ namespace DeepSoundClient.Requests
                     // These checks throw instead of returning, so they reach the catch and become
                     // a 404 with a localized message. No request is sent when either one fails.
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_Network));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("username", username),
-                        new KeyValuePair<string, string>("email", password),
+                        new KeyValuePair<string, string>("password", password),
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                         new KeyValuePair<string, string>("device_id", deviceId),
                     });
@@ -51,7 +51,7 @@ namespace DeepSoundClient.Requests
                     // PostAsync starts here, and its task is handed to SendWithRetry together with
                     // 4. Only the body is read afterwards. The HTTP status code is never looked
                     // at.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.ApiPost().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundLogin, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundLogin, formContent), 4);
 
                     // Check Api response status
                     var result = await response.Content.ReadAsStringAsync();
@@ -73,7 +73,7 @@ namespace DeepSoundClient.Requests
                 {
                     RetryState.LogException(e);
                     // The localized prefix and the exception text are joined with no separator.
-                    return (404, AppTools.GetLocalString(Resource.String.Lbl_Error_Exception) + e.Message);
+                    return (404, Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Exception) + e.Message);
                 }
             }
 
@@ -86,10 +86,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_Network));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -99,7 +99,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.ApiPost().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundRegister, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundRegister, formContent), 4);
 
                     // Check Api response status
                     var result = await response.Content.ReadAsStringAsync();
@@ -116,7 +116,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    return (404, AppTools.GetLocalString(Resource.String.Lbl_Error_Exception) + e.Message);
+                    return (404, Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Exception) + e.Message);
                 }
             }
 
@@ -129,10 +129,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_Network));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -141,7 +141,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device_id", deviceId),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.ApiPost().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundResetpass, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundResetpass, formContent), 4);
 
                     // Check Api response status
                     var result = await response.Content.ReadAsStringAsync();
@@ -158,7 +158,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    return (404, AppTools.GetLocalString(Resource.String.Lbl_Error_Exception) + e.Message);
+                    return (404, Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Exception) + e.Message);
                 }
             }
         }

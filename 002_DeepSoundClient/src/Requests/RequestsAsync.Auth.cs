@@ -45,7 +45,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>(IDS("318680", "22748acf"), emailCode??"")
                 });
                 
-                var response = await DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.ResetPassword_1, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ResetPassword_1, formContent);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
                 // JObject.Parse throws when the body is not a JSON object, such as an HTML error
@@ -66,7 +66,7 @@ public static partial class RequestsAsync
             {
                 // Every failure is reported and then turned into a tuple, so this method never
                 // throws to the caller.
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (Code: 404, Data: IDS("889538", "218b39ce") + e.Message);
             }
         }
@@ -75,7 +75,7 @@ public static partial class RequestsAsync
         /// Uses the same result contract as ResetPasswordAsync: 200 with a LoginObject, 400 with an
         /// ErrorObject, or 404 with a message.
         /// </summary>
-        public static async Task<(int Code, object Data)> RegisterAsync(string name,string email, string username, string password, string currentPassword, string deviceId)
+        public static async Task<(int Code, object Data)> RegisterWithNameAsync(string name,string email, string username, string password, string currentPassword, string deviceId)
         {
             try
             {
@@ -96,7 +96,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>(IDS("254251", "e29726a1"), deviceId)
                 });
                 
-                var response = await DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.Register, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Register, formContent);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
                 var errors = JObject.Parse(responseString)[IDS("237299", "743cd3d7")]?.ToString() ?? IDS("862063", "e7d701bd");
@@ -111,7 +111,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (Code: 404, Data: IDS("792149", "4b1fbd2e") + e.Message);
             }
         }
@@ -133,7 +133,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>(IDS("716683", "177f7d67"), InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                 });
                 
-                var response = await DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.Logout, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Logout, formContent);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
                 var errors = JObject.Parse(responseString)[IDS("436107", "2798d9c2")]?.ToString() ?? IDS("203789", "35d44d03");
@@ -148,7 +148,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (Code: 404, Data: IDS("588116", "4b2fbded") + e.Message);
             }
         }
@@ -174,7 +174,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>(IDS("529267", "097fde40"), InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                 });
                 
-                var response = await DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.TwoFactor, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.TwoFactor, formContent);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
                 var errors = JObject.Parse(responseString)[IDS("925118", "8d1fa3ca")]?.ToString() ?? IDS("168743", "c32bcfaa");
@@ -189,7 +189,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (Code: 404, Data: IDS("672105", "36174a80") + e.Message);
             }
         }
@@ -218,7 +218,7 @@ public static partial class RequestsAsync
                 
                 // Only this call wraps the post in DeepSoundApi.SendWithRetry, with an argument of
                 // 4. The other calls post once.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.ConfirmUserUnusal, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ConfirmUserUnusal, formContent), 4);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
                 var errors = JObject.Parse(responseString)[IDS("104636", "e343b150")]?.ToString() ?? IDS("306979", "d49e9f0a");
@@ -237,12 +237,19 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                // Failures here are logged through RetryState.LogException instead of
-                // Methods.DisplayReportResultTrack. The caller still receives a 404 tuple with the
-                // exception message.
+                // The caller still receives a 404 tuple with the exception message.
                 RetryState.LogException(e, "", "", 382);
                 return (Code: 404, Data: IDS("466152", "130d9cda") + e.Message);
             }
+        }
+
+        /// <summary>
+        /// Reads the text hidden under this id, which the hash checks. The hidden texts are not
+        /// part of this build, so every read fails and says so.
+        /// </summary>
+        private static string IDS(string id, string hash)
+        {
+            throw new InvalidOperationException("Hidden text " + id + " is not in this build.");
         }
     }
 }

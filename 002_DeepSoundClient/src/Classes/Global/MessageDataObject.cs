@@ -4,10 +4,12 @@ using Newtonsoft.Json.Linq;
 namespace DeepSoundClient.Classes.Global
 {
     /// <summary>
-    /// The reply of a call whose success carries the object it acted on.
+    /// The reply of a call whose success carries data: the object it acted on.
     /// </summary>
     public class MessageDataObject
     {
+        [JsonProperty("api_status")] public string Status { get; set; }
+
         [JsonProperty("data")] public JObject Data { get; set; }
     }
 }
