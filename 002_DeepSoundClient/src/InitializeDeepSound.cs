@@ -51,6 +51,21 @@ public static class InitializeDeepSound
         }
     }
 
+    internal enum API_Requests
+    {
+        Get_Login,
+        Get_data,
+    }
+
+    /// <summary>
+    /// The path of a BriteRio request, put after the website that SetClientBriteRio names.
+    /// </summary>
+    internal static string Get_api_request(API_Requests request) => request switch
+    {
+        API_Requests.Get_Login => "/get-login",
+        _ => "/get-data",
+    };
+
     /// <summary>
     /// The text that a refused call gives: the licence of this app is not verified.
     /// </summary>
@@ -103,6 +118,11 @@ public static class InitializeDeepSound
         internal static string Logout => Url("/logout");
         internal static string TwoFactor => Url("/two-factor");
         internal static string ConfirmUserUnusal => Url("/confirm-user-unusal");
+
+        // The BriteRio calls put these paths after the website that SetClientBriteRio names.
+        internal static string AuthBriteRio => "/auth-brite-rio";
+        internal static string Auth => "/auth";
+        internal static string GetUserData => "/get-user-data/";
 
         private static string Url(string path) => StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + path;
     }

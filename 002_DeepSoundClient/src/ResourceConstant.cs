@@ -16,6 +16,10 @@ namespace DeepSoundClient
             public const int Lbl_Error_Exception = 0x7f0c0001;
             public const int Lbl_Error_Network = 0x7f0c0002;
             public const int Lbl_Error_TripleDesAppServiceProvider = 0x7f0c0003;
+            public const int Lbl_Error_AllowInternet = 0x7f0c0004;
+            public const int Lbl_Error_AUTHENTICATION = 0x7f0c0005;
+            public const int Lbl_Error_is_empty_API_KEY = 0x7f0c0006;
+            public const int Lbl_Error_request = 0x7f0c0007;
         }
     }
 

@@ -6,13 +6,13 @@ using System.Threading.Tasks;
 
 namespace Servers
 {
-    public sealed class WebApiStandIn : IAsyncDisposable
+    public class WebApiStandIn : IAsyncDisposable
     {
         private readonly ConcurrentDictionary<string, Func<StandInRequest, string>> replies =
             new ConcurrentDictionary<string, Func<StandInRequest, string>>();
         private StandInHost host;
 
-        private WebApiStandIn()
+        private protected WebApiStandIn()
         {
         }
 
@@ -20,9 +20,13 @@ namespace Servers
 
         public IReadOnlyList<StandInRequest> Requests => host.Requests;
 
-        public static async Task<WebApiStandIn> StartAsync()
+        public static Task<WebApiStandIn> StartAsync()
         {
-            WebApiStandIn server = new WebApiStandIn();
+            return StartAsync(new WebApiStandIn());
+        }
+
+        private protected static async Task<T> StartAsync<T>(T server) where T : WebApiStandIn
+        {
             server.host = await StandInHost.StartAsync(server.Answer);
             return server;
         }

@@ -1,18 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Content;
-using Android.Graphics;
-using Android.Media;
-using Android.OS;
-using Android.Preferences;
-using Android.Runtime;
-using Android.Telephony.Gsm;
-using Android.Widget;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
@@ -44,12 +35,12 @@ namespace DeepSoundClient.Requests
                     // This check runs before any network call, so nothing is sent unless the
                     // purchase state allows it.
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_AllowInternet));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_AllowInternet));
 
                     // The decoded key must be non-empty before the form is built from the same
                     // encoded key.
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_AUTHENTICATION));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_AUTHENTICATION));
 
                     
                     var formContent = new FormUrlEncodedContent(new[]
@@ -63,7 +54,7 @@ namespace DeepSoundClient.Requests
 
                     // The request goes through SendWithRetry with a count of 4. The two-factor and
                     // user-data calls post once and use ConfigureAwait(false) instead.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.WebService.PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4);
                     var data = await response.Content.ReadAsStringAsync();
 
                     // Success is decided only by an "access_token" field in the body, not by the
@@ -87,7 +78,7 @@ namespace DeepSoundClient.Requests
                     // A 404 here means the request failed locally or a check threw, not that the
                     // server answered 404. The second item is then a string message rather than a
                     // parsed object, so callers must check its type before casting.
-                    return (404, Client.GetResources().GetString(Resource.String.Lbl_Error_request) + e.Message);
+                    return (404, Application.Context.GetText(Resource.String.Lbl_Error_request) + e.Message);
                 }
             }
              
@@ -121,10 +112,10 @@ namespace DeepSoundClient.Requests
             public static void SetClientBriteRio(string website, string key)
             {
                 if (string.IsNullOrEmpty(website))
-                    throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_AUTHENTICATION));
+                    throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_AUTHENTICATION));
 
                 if (string.IsNullOrEmpty(key))
-                    throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_is_empty_API_KEY));
+                    throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_is_empty_API_KEY));
 
                 WebsiteUrl = website;
                 ApiKey = key;
@@ -138,10 +129,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (string.IsNullOrEmpty(WebsiteUrl))
-                        throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_AUTHENTICATION));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_AUTHENTICATION));
 
                     if (string.IsNullOrEmpty(ApiKey))
-                        throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_is_empty_API_KEY));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_is_empty_API_KEY));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -150,7 +141,7 @@ namespace DeepSoundClient.Requests
                             new KeyValuePair<string, string>("user_id", userId),
                         });
 
-                    var response = await DeepSoundApi.WebService.PostAsync(WebsiteUrl + InitializeDeepSound.Get_api_request(InitializeDeepSound.API_Requests.Get_Login), formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.Get_api_request(InitializeDeepSound.API_Requests.Get_Login), formContent).ConfigureAwait(false);
                     var data = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     // The purchase check runs only after the server reports code "200". A failed
@@ -158,7 +149,7 @@ namespace DeepSoundClient.Requests
                     if (JObject.Parse(data)["code"]?.ToString() == "200")
                     {
                         if (!RetryState.PurchaseState.IsPurchased)
-                            throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_AllowInternet));
+                            throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_AllowInternet));
                          
                         string status;
 
@@ -199,7 +190,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    return (404, Client.GetResources().GetString(Resource.String.Lbl_Error_request) + e.Message);
+                    return (404, Application.Context.GetText(Resource.String.Lbl_Error_request) + e.Message);
                 }
             }
 
@@ -208,10 +199,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (string.IsNullOrEmpty(WebsiteUrl))
-                        throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_AUTHENTICATION));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_AUTHENTICATION));
 
                     if (string.IsNullOrEmpty(ApiKey))
-                        throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_is_empty_API_KEY));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_is_empty_API_KEY));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -221,13 +212,13 @@ namespace DeepSoundClient.Requests
                             new KeyValuePair<string, string>("password", password),
                         });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.WebService.PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.AuthBriteRio, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.AuthBriteRio, formContent), 4);
                     var data = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(data)["code"]?.ToString() == "200")
                     {
                         if (!RetryState.PurchaseState.IsPurchased)
-                            throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_AllowInternet));
+                            throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_AllowInternet));
 
                         string status;
                        
@@ -262,7 +253,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    return (404, Client.GetResources().GetString(Resource.String.Lbl_Error_request) + e.Message);
+                    return (404, Application.Context.GetText(Resource.String.Lbl_Error_request) + e.Message);
                 }
             }
 
@@ -274,10 +265,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (string.IsNullOrEmpty(WebsiteUrl))
-                        throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_AUTHENTICATION));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_AUTHENTICATION));
 
                     if (string.IsNullOrEmpty(ApiKey))
-                        throw new Exception(Client.GetResources().GetString(Resource.String.Lbl_Error_is_empty_API_KEY));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_is_empty_API_KEY));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -288,17 +279,17 @@ namespace DeepSoundClient.Requests
                     });
 
 
-                    var response = await DeepSoundApi.WebService.PostAsync(WebsiteUrl + InitializeDeepSound.Get_api_request(InitializeDeepSound.API_Requests.Get_data), formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.Get_api_request(InitializeDeepSound.API_Requests.Get_data), formContent).ConfigureAwait(false);
                     var data = await response.Content.ReadAsStringAsync().ConfigureAwait(false); 
                     // The body is not checked for a code or status. Any reply that deserializes is
                     // returned as 200, even an error reply, so callers must inspect the object.
-                    var result = JsonConvert.DeserializeObject<DeepSoundClient.Classes.BriteRio.BriteRioUserObject>(data); 
+                    var result = JsonConvert.DeserializeObject<DeepSoundClient.Classes.BriteRio.BriteRioUserDataObject>(data); 
                     return (200, result);
                 }
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    return (404, Client.GetResources().GetString(Resource.String.Lbl_Error_request) + e.Message);
+                    return (404, Application.Context.GetText(Resource.String.Lbl_Error_request) + e.Message);
                 }
             }
 

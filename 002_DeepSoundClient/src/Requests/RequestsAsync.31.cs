@@ -29,22 +29,22 @@ namespace DeepSoundClient.Requests
                 {
                     // Both checks run before any request is built, so a missing setting costs no
                     // network call.
-                    if (string.IsNullOrEmpty(GetWebsiteUrl()))
+                    if (string.IsNullOrEmpty(WebsiteUrl))
                         throw new Exception("ApiUrl Not found");
 
-                    if (string.IsNullOrEmpty(GetApiKey()))
+                    if (string.IsNullOrEmpty(ApiKey))
                         throw new Exception("AccessToken Not found");
 
                     // The app key travels in the form body, while the user's access token is
                     // appended to the endpoint path.
                     var params1 = new FormUrlEncodedContent(new[]
                     {
-                        new KeyValuePair<string, string>("access_token", GetApiKey()),
+                        new KeyValuePair<string, string>("access_token", ApiKey),
                         new KeyValuePair<string, string>("fetch", fetch),
                         new KeyValuePair<string, string>("user_id", userId),
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(GetWebsiteUrl() + InitializeDeepSound.ApiEndpoints.GetUserData + accessToken, params1), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.GetUserData + accessToken, params1), 4);
                     var respondBody = await respond.Content.ReadAsStringAsync();
 
                     // The body is parsed as the success shape first; an empty body gives null, and
@@ -78,20 +78,20 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    if (string.IsNullOrEmpty(GetWebsiteUrl()))
+                    if (string.IsNullOrEmpty(WebsiteUrl))
                         throw new Exception("ApiUrl Not found");
 
-                    if (string.IsNullOrEmpty(GetApiKey()))
+                    if (string.IsNullOrEmpty(ApiKey))
                         throw new Exception("AccessToken Not found");
 
                     var params1 = new FormUrlEncodedContent(new[]
                     {
-                        new KeyValuePair<string, string>("access_token", GetApiKey()),
+                        new KeyValuePair<string, string>("access_token", ApiKey),
                         new KeyValuePair<string, string>("username", mUser),
                         new KeyValuePair<string, string>("password", mPassword),
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(GetWebsiteUrl() + InitializeDeepSound.ApiEndpoints.Auth, params1), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.Auth, params1), 4);
                     var respondBody = await respond.Content.ReadAsStringAsync();
 
                     // A missing api_status leaves Status at 0, which counts as failure.
