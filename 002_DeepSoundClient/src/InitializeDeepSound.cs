@@ -118,6 +118,14 @@ public static class InitializeDeepSound
         internal static string Logout => Url("/logout");
         internal static string TwoFactor => Url("/two-factor");
         internal static string ConfirmUserUnusal => Url("/confirm-user-unusal");
+        internal static string MessageProtocols => Url("/message-protocols");
+        internal static string UpdateMessageProtocols => Url("/update-message-protocols");
+        internal static string GetUsersListAfterId => Url("/get-users-list-after-id");
+        internal static string GetConversationList => Url("/get-conversation-list");
+        internal static string SendMessage => Url("/send-message");
+        internal static string GetUserMessages => Url("/get-user-messages");
+        internal static string DeleteMessages => Url("/delete-messages");
+        internal static string DeleteChat => Url("/delete-chat");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

@@ -20,6 +20,7 @@ namespace DeepSoundClient
             public const int Lbl_Error_AUTHENTICATION = 0x7f0c0005;
             public const int Lbl_Error_is_empty_API_KEY = 0x7f0c0006;
             public const int Lbl_Error_request = 0x7f0c0007;
+            public const int Lbl_Error_ShowChatBox = 0x7f0c0008;
         }
     }
 

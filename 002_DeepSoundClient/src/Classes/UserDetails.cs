@@ -8,5 +8,7 @@ namespace DeepSoundClient.Classes
         public static string UserId { get; set; }
 
         public static string Email { get; set; }
+
+        public static string Username { get; set; }
     }
 }

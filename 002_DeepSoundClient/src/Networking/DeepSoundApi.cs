@@ -12,6 +12,11 @@ namespace DeepSound.Networking
         private static HttpClient client;
 
         /// <summary>
+        /// The timeout of the clients built for an upload.
+        /// </summary>
+        internal static double timeoutMinutes = 30;
+
+        /// <summary>
         /// openSsl picks the managed handler, whose TLS runs on OpenSSL, over the platform's
         /// handler. Gives the website URL that the encoded key names.
         /// </summary>

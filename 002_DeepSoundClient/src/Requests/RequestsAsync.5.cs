@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using DeepSoundClient.Classes;
 using App.Support;
-using Android.OS;
 using DeepSoundClient.Requests;
 using DeepSoundClient.Classes.Chat;
 using DeepSoundClient.Classes.Global;
@@ -34,19 +33,20 @@ namespace DeepSoundClient.Requests
 
                     // A missing hash stops the call before any request is built, and it reports
                     // 400, not 404.
-                    if (string.IsNullOrEmpty(AppTools.GetDivergedX))
+                    if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)))
                         return (400, Methods.GetException(ExceptionType.AccessToken));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
-                        new KeyValuePair<string, string>("hash", AppTools.GetDivergedX),
+                        new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                         new KeyValuePair<string, string>("recipient_id", id),
+                        new KeyValuePair<string, string>("text", text),
                     });
 
                     // The HTTP status code is never checked, so an error page body reaches the
                     // JSON parse and ends in the 404 branch.
-                    var response = await HttpClientWrapper.GetHttpClientInstance().PostAsync(InitializeHashedVersionApp.MessageProtocols, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageProtocols, formContent).ConfigureAwait(false);
                     var stringContent = await response.Content.ReadAsStringAsync();
 
                     // JObject.Parse throws on an empty body or a top-level array, which also lands
@@ -68,7 +68,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    Methods.DisplayReportResult(Methods.App.Context, e.Message);
+                    Methods.DisplayReportResult(Android.App.Application.Context, e.Message);
                     // Here the bare message is returned with no prefix, unlike the other methods,
                     // which prepend fixed text.
                     return (404, e.Message);
@@ -76,7 +76,7 @@ namespace DeepSoundClient.Requests
             }
 
             /// <summary>
-            /// This posts the same three fields as SendMessageAsync to an endpoint with the same
+            /// This posts the fields of SendMessageAsync, all but its text, to an endpoint with the same
             /// name, and returns the same result shapes.
             /// </summary>
             public static async Task<(int apiStatus, dynamic resultApi)> DeleteConversationAsync(string id)
@@ -100,7 +100,7 @@ namespace DeepSoundClient.Requests
 
                     // PostAsync has already started the request when its task is handed to
                     // SendWithRetry.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClientInstance().PostAsync(InitializeDeepSound.ApiEndpoints.MessageProtocols, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageProtocols, formContent), 4);
                     var stringContent = await response.Content.ReadAsStringAsync();
 
                     var data = JObject.Parse(stringContent);
@@ -149,7 +149,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("recipient_id", recipientId),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClientInstance().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateMessageProtocols, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateMessageProtocols, formContent), 4);
                     var stringContent = await response.Content.ReadAsStringAsync();
                     var data = JObject.Parse(stringContent);
                     if ((data["api_status"]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2019116728 ^ 2019137610), 57921)) == "200")
@@ -191,7 +191,7 @@ namespace DeepSoundClient.Requests
 
                     // The endpoint is GetUsersListAfterId, but the reply is still read as
                     // MessageDataObject.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClientInstance().PostAsync(InitializeDeepSound.ApiEndpoints.GetUsersListAfterId, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUsersListAfterId, formContent), 4);
                     var stringContent = await response.Content.ReadAsStringAsync();
 
                     var data = JObject.Parse(stringContent);

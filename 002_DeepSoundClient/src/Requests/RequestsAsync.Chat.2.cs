@@ -10,6 +10,7 @@ using DeepSound.Networking;
 using DeepSoundClient.Classes.Chat;
 using DeepSoundClient.Classes.Global;
 using InAppBilling.AppCore;
+using MimeTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SecureResources;
@@ -24,7 +25,7 @@ public static partial class RequestsAsync
         /// <summary>
         /// Returns the conversation list of a specific chat.
         /// </summary>
-        public static async Task<(int apiStatus, dynamic respond)> GetConversationListAsync(string chatId, string cursor, string fileHash)
+        public static async Task<(int apiStatus, dynamic respond)> GetConversationListByChatAsync(string chatId, string cursor, string fileHash)
         {
             // Every failure in this method, including the two guard throws, a network error or a
             // body that is not JSON, is caught and returned as status 404 with the exception
@@ -49,7 +50,7 @@ public static partial class RequestsAsync
 
                 // The codes returned here (200, 400, 404) are set by this method from the reply
                 // body; the HTTP status of the response is never inspected.
-                var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetInstance().PostAsync(InitializeDeepSound.ApiEndpoints.GetConversationList, formContent), 4);
+                var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetConversationList, formContent), 4);
 
                 var result = await respond.Content.ReadAsStringAsync();
                 // A missing status field is replaced by a fallback string rather than null, so
@@ -77,7 +78,7 @@ public static partial class RequestsAsync
         /// </summary>
         public static async Task<(int apiStatus, dynamic respond)> SendMessageWithMediaAsync(string chatId, string text, string replyId, string filePath)
         {
-            // Same result contract as GetConversationListAsync: 200 with SendMessageObject, 400
+            // Same result contract as GetConversationListByChatAsync: 200 with SendMessageObject, 400
             // with ErrorObject, and 404 with error text for anything thrown, guard failures
             // included.
             try
@@ -183,7 +184,7 @@ public static partial class RequestsAsync
                     // throw and ends in the catch as 404.
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(keyValues);
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetInstance().PostAsync(InitializeDeepSound.ApiEndpoints.SendMessage, formContent), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendMessage, formContent), 4);
 
                     var result = await respond.Content.ReadAsStringAsync();
                     if ((JObject.Parse(result)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2026746539 ^ 2026723023), 60577)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(983458518 - 1041972262) ^ -58473788), 62563)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1372624250 ^ -1372614920), 61256)) // api_status

@@ -10,6 +10,7 @@ using InAppBilling.AppCore;
 using Exception = System.Exception;
 using Newtonsoft.Json.Linq;
 using DeepSoundClient.Classes.Chat;
+using DeepSoundClient.Classes;
 
 namespace DeepSoundClient.Requests
 {
@@ -19,7 +20,7 @@ namespace DeepSoundClient.Requests
         {
             /// <summary>
             /// Lists the user's conversations, optionally filtered by keyword. The result is (200,
-            /// ConversationObject), (400, ErrorObject), or (404, string) when anything throws.
+            /// GetConversationListObject), (400, ErrorObject), or (404, string) when anything throws.
             /// limit and offset are strings passed through unchanged, so the defaults ask for 15
             /// entries starting at offset 0.
             /// </summary>
@@ -28,16 +29,16 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_Network));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
 
                     // While chat is switched off in AppSettings, every method in this class
                     // returns 404 without contacting the server. This check runs before the key
                     // check, so a disabled chat box is reported ahead of a missing key.
                     if (!AppSettings.ShowChatBox)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_ShowChatBox));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_ShowChatBox));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
 
                     // keyword is always sent, even when it is empty, so the field is present with
                     // an empty value.
@@ -54,7 +55,7 @@ namespace DeepSoundClient.Requests
                     // ConfigureAwait(false) means the rest of this method may run on a thread-pool
                     // thread rather than the caller's context. Callers that touch views after
                     // awaiting should not depend on work done here being on the UI thread.
-                    var response = await DeepSoundApi.ApiPost().PostAsync(InitializeDeepSound.ApiEndpoints.GetConversationList, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetConversationList, formContent).ConfigureAwait(false);
 
                     // Check Api response status 
                     var moreDetails = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -62,7 +63,7 @@ namespace DeepSoundClient.Requests
                     // in JObject.Parse and is returned as 404.
                     if (JObject.Parse(moreDetails)["api_status"]?.ToString() == "200")
                     {
-                        var respond = JsonConvert.DeserializeObject<ConversationObject>(moreDetails);
+                        var respond = JsonConvert.DeserializeObject<GetConversationListObject>(moreDetails);
                         return (200, respond);
                     }
 
@@ -75,7 +76,7 @@ namespace DeepSoundClient.Requests
                     // The exception is logged before it is turned into a string, because the
                     // caller only ever sees the message text.
                     RetryState.LogException(e);
-                    return (404, AppTools.GetLocalString(Resource.String.Lbl_Error_Exception) + e.Message);
+                    return (404, Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Exception) + e.Message);
                 }
             }
 
@@ -89,7 +90,7 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_Network));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
 
                     // An empty userId falls back to the signed-in user's name, which is posted in
                     // the "username" field. The fallback happens after the purchase check but
@@ -98,10 +99,10 @@ namespace DeepSoundClient.Requests
                         userId = UserDetails.Username;
 
                     if (!AppSettings.ShowChatBox)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_ShowChatBox));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_ShowChatBox));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -113,7 +114,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
                     });
 
-                    var response = await DeepSoundApi.ApiPost().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserMessages, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserMessages, formContent).ConfigureAwait(false);
 
                     // Check Api response status
                     var moreDetails = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -131,7 +132,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    return (404, AppTools.GetLocalString(Resource.String.Lbl_Error_Exception) + e.Message);
+                    return (404, Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Exception) + e.Message);
                 }
             }
 
@@ -144,13 +145,13 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_Network));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
 
                     if (!AppSettings.ShowChatBox)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_ShowChatBox));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_ShowChatBox));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -159,7 +160,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
                     });
 
-                    var response = await DeepSoundApi.ApiPost().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteMessages, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteMessages, formContent).ConfigureAwait(false);
 
                     // Check Api response status
                     var moreDetails = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -177,7 +178,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    return (404, AppTools.GetLocalString(Resource.String.Lbl_Error_Exception) + e.Message);
+                    return (404, Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Exception) + e.Message);
                 }
             }
              
@@ -190,13 +191,13 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_Network));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
 
                     if (!AppSettings.ShowChatBox)
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_ShowChatBox));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_ShowChatBox));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetLocalString(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_TripleDesAppServiceProvider));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -205,7 +206,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
                     });
 
-                    var response = await DeepSoundApi.ApiPost().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteChat, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteChat, formContent).ConfigureAwait(false);
 
                     // Check Api response status
                     var moreDetails = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -223,7 +224,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    return (404, AppTools.GetLocalString(Resource.String.Lbl_Error_Exception) + e.Message);
+                    return (404, Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Exception) + e.Message);
                 }
             }
         }
