@@ -77,6 +77,11 @@ public static class Current
     }
 
     /// <summary>
+    /// The result of a like or unlike that the server accepted: 200 and its reply.
+    /// </summary>
+    internal static (int apiStatus, dynamic respond) LikeUnLikeComment(Classes.Global.UserResponseObject data, bool requestAction) => (200, data);
+
+    /// <summary>
     /// Logs, then rethrows, so every failure reaches the caller.
     /// </summary>
     internal static async Task PostRegistrationAsync(string purchaseCode, string packageName)

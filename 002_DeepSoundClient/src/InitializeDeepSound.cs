@@ -72,6 +72,18 @@ public static class InitializeDeepSound
     internal static string DoGetSystemCacheString() => Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_account_text);
 
     /// <summary>
+    /// The store of the library's hidden texts, read by id. The store is not part of this build, so
+    /// every read fails and says so.
+    /// </summary>
+    internal static class PlStorageHelper
+    {
+        internal static class Util
+        {
+            internal static string Get(int id) => throw new InvalidOperationException("Hidden text " + id + " is not in this build.");
+        }
+    }
+
+    /// <summary>
     /// The endpoints that the calls post to: the website URL that the key names, plus a path.
     /// </summary>
     internal static class ApiEndpoints
@@ -126,6 +138,17 @@ public static class InitializeDeepSound
         internal static string GetUserMessages => Url("/get-user-messages");
         internal static string DeleteMessages => Url("/delete-messages");
         internal static string DeleteChat => Url("/delete-chat");
+        internal static string CreateComment => Url("/create-comment");
+        internal static string CommentAction => Url("/comment-action");
+        internal static string GetCommentData => Url("/get-comment-data");
+        internal static string ShowCommentsSongs => Url("/show-comments-songs");
+        internal static string ShowCommentsAudios => Url("/show-comments-audios");
+        internal static string CreateNewCommentSongs => Url("/create-new-comment-songs");
+        internal static string CreateNewCommentAudios => Url("/create-new-comment-audios");
+        internal static string GetComments => Url("/get-comments");
+        internal static string DeleteComment => Url("/delete-comment");
+        internal static string LikeUnlikeComment => Url("/like-unlike-comment");
+        internal static string ReportComment => Url("/report-comment");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

@@ -31,10 +31,10 @@ namespace DeepSoundClient.Requests
                     // Both checks run before any form is built, so no request goes out when either
                     // one fails.
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(ApiRequest.ErrorMessageApiV2());
+                        throw new Exception(InitializeDeepSound.DoGetSystemCacheString());
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
-                        throw new Exception(ApiRequest.ErrorMessageNullAccessToken());
+                        throw new Exception(InitializeDeepSound.DoGetSystemCacheString());
 
                     // Here "type" carries the value derived from the encoded key; CommentAction
                     // uses "type" for the caller's action, so it sends that value as "type2"
@@ -83,10 +83,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(ApiRequest.ErrorMessageApiV2());
+                        throw new Exception(InitializeDeepSound.DoGetSystemCacheString());
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
-                        throw new Exception(ApiRequest.ErrorMessageNullAccessToken());
+                        throw new Exception(InitializeDeepSound.DoGetSystemCacheString());
                      
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -128,10 +128,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(ApiRequest.ErrorMessageApiV2());
+                        throw new Exception(InitializeDeepSound.DoGetSystemCacheString());
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
-                        throw new Exception(ApiRequest.ErrorMessageNullAccessToken());
+                        throw new Exception(InitializeDeepSound.DoGetSystemCacheString());
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {

@@ -38,7 +38,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // Only the api_status field in the body decides the branch below; the HTTP
                     // status code is never read.
@@ -93,7 +93,7 @@ namespace DeepSoundClient.Requests
                     });
 
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     HttpResponseMessage response = isSong ? await DeepSoundApi.SendWithRetry(respond.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentSongs, formContent), 4) : await DeepSoundApi.SendWithRetry(respond.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentAudios, formContent), 4);
                     var contents = await response.Content.ReadAsStringAsync();

@@ -39,7 +39,7 @@ namespace DeepSoundClient.Requests
 
                     // ConfigureAwait(false) lets the rest of this method run off the caller's
                     // synchronization context. The caller's own await is unaffected.
-                    var respond = await DeepSoundApi.GetInstance().PostAsync(InitializeDeepSound.ApiEndpoints.CreateComment, formContent).ConfigureAwait(false);
+                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateComment, formContent).ConfigureAwait(false);
 
                     // The HTTP status is not checked; success depends only on the Code field in
                     // the body matching the expected value.
@@ -47,9 +47,9 @@ namespace DeepSoundClient.Requests
                     // The body is deserialized twice: once to read Code, then again for the
                     // returned object. An empty body makes DeserializeObject return null, so Code
                     // compares as null and the call returns 400 with a null error object.
-                    if (JsonConvert.DeserializeObject<InsertComments>(result)?.Code == InitializeDeepSound.PlStorageHelper.Util.Get(2062489345 ^ 1313147585 ^ 1157634908)) //200 successfully
+                    if (JsonConvert.DeserializeObject<CreateCommentObject>(result)?.Code == InitializeDeepSound.PlStorageHelper.Util.Get(2062489345 ^ 1313147585 ^ 1157634908)) //200 successfully
                     {
-                        var data = JsonConvert.DeserializeObject<InsertComments>(result);
+                        var data = JsonConvert.DeserializeObject<CreateCommentObject>(result);
                         return (apiStatus: 200, respond: data);
                     }
                     else
@@ -90,14 +90,14 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(1866319813 ^ 1866328424), offset), // offset
                     ]);
 
-                    var respond = await DeepSoundApi.GetInstance().PostAsync(InitializeDeepSound.ApiEndpoints.GetComments, formContent).ConfigureAwait(false);
+                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetComments, formContent).ConfigureAwait(false);
 
                     var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // Same double deserialization and null handling as CreateCommentAsync, against
-                    // CommentObject.
-                    if (JsonConvert.DeserializeObject<CommentObject>(result)?.Code == InitializeDeepSound.PlStorageHelper.Util.Get(966290230 ^ 1699714568 ^ 1640469774)) //200 successfully
+                    // CommentsObject.
+                    if (JsonConvert.DeserializeObject<CommentsObject>(result)?.Code == InitializeDeepSound.PlStorageHelper.Util.Get(966290230 ^ 1699714568 ^ 1640469774)) //200 successfully
                     {
-                        var data = JsonConvert.DeserializeObject<CommentObject>(result);
+                        var data = JsonConvert.DeserializeObject<CommentsObject>(result);
                         return (apiStatus: 200, respond: data);
                     }
                     else
@@ -135,7 +135,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(43928881 ^ 43979059), id), // comment_id
                     ]);
 
-                    var respond = await DeepSoundApi.GetInstance().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteComment, formContent).ConfigureAwait(false);
+                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteComment, formContent).ConfigureAwait(false);
 
                     var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // Success needs the Code of DeleteCommentObject to match; an empty or
@@ -178,7 +178,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(1655793650 ^ 1655784949), requestAction ? InitializeDeepSound.PlStorageHelper.Util.Get(1327027199 ^ 1327040196 ^ 143740536) : InitializeDeepSound.PlStorageHelper.Util.Get(2014884397 ^ 2014856830)), // reaction
                     ]);
 
-                    var respond = await DeepSoundApi.GetInstance().PostAsync(InitializeDeepSound.ApiEndpoints.LikeUnlikeComment, formContent).ConfigureAwait(false);
+                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LikeUnlikeComment, formContent).ConfigureAwait(false);
 
                     var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
 
@@ -228,7 +228,7 @@ namespace DeepSoundClient.Requests
 
                     ]);
 
-                    var respond = await DeepSoundApi.GetInstance().PostAsync(InitializeDeepSound.ApiEndpoints.ReportComment, formContent).ConfigureAwait(false);
+                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ReportComment, formContent).ConfigureAwait(false);
 
                     var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // Success is tested against the Code of UserResponseObject, and the body is

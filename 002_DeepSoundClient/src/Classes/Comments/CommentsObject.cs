@@ -5,6 +5,9 @@ namespace DeepSoundClient.Classes.Comments
         [Newtonsoft.Json.JsonProperty("status", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public int Status { get; set; }
 
+        [Newtonsoft.Json.JsonProperty("code", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Code { get; set; }
+
         /// <summary>
         /// This "data" object wraps a second "data" key that holds the comment list.
         /// </summary>

@@ -13,6 +13,9 @@ namespace DeepSoundClient.Classes.Comments
         [JsonProperty("status", NullValueHandling = NullValueHandling.Ignore)]
         public int Status { get; set; }
 
+        [JsonProperty("code", NullValueHandling = NullValueHandling.Ignore)]
+        public string Code { get; set; }
+
         [JsonProperty("data", NullValueHandling = NullValueHandling.Ignore)]
         public CommentsData Data { get; set; }
 

@@ -51,6 +51,11 @@ namespace InAppBilling.AppCore
         /// </summary>
         internal string BinaryD(string text) => text;
 
+        /// <summary>
+        /// Handed the code of a text that the build hides, gives the code back as text.
+        /// </summary>
+        internal string BinaryD(int code) => code.ToString();
+
         internal string GetKey(string encodedKey) => Read(encodedKey, "url");
 
         internal string GetAccessKey(string encodedKey) => Read(encodedKey, "server_key");
