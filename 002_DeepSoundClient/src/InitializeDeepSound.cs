@@ -149,6 +149,18 @@ public static class InitializeDeepSound
         internal static string DeleteComment => Url("/delete-comment");
         internal static string LikeUnlikeComment => Url("/like-unlike-comment");
         internal static string ReportComment => Url("/report-comment");
+        internal static string ContactUs => Url("/contact-us");
+        internal static string GetNotifications => Url("/get-notifications");
+        internal static string GetCountNotifications => Url("/get-count-notifications");
+        internal static string GetPrices => Url("/get-prices");
+        internal static string GetDiscover => Url("/get-discover");
+        internal static string GetSearch => Url("/get-search");
+        internal static string UpdateInterest => Url("/update-interest");
+        internal static string LoginUrl => Url("/login-url");
+        internal static string GetNotificationsCountUrl => Url("/get-notifications-count-url");
+        internal static string GetTrending => Url("/get-trending");
+        internal static string WithdrawalsList => Url("/withdrawals-list");
+        internal static string ImportTrack => Url("/import-track");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

@@ -1,3 +1,4 @@
+using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using DeepSoundClient;
@@ -18,12 +19,13 @@ namespace DeepSound.Networking
 
         /// <summary>
         /// openSsl picks the managed handler, whose TLS runs on OpenSSL, over the platform's
-        /// handler. Gives the website URL that the encoded key names.
+        /// handler. Gives the website URL that the encoded key names, against which the client
+        /// resolves relative paths.
         /// </summary>
         internal static string ConfigureClient(string encodedKey, bool openSsl)
         {
             HttpMessageHandler handler = openSsl ? new SocketsHttpHandler() : new HttpClientHandler();
-            client = new HttpClient(handler);
+            client = new HttpClient(handler) { BaseAddress = new Uri(InitializeDeepSound.StringDecoder.GetKey(encodedKey)) };
             return InitializeDeepSound.StringDecoder.GetKey(encodedKey);
         }
 

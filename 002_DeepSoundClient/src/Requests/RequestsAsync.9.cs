@@ -18,7 +18,7 @@ namespace DeepSoundClient.Requests
         public static partial class Common
         {
             //Get Trending
-            public static async Task<(int Code, object Object)> GetTrendingAsync()
+            public static async Task<(int Code, object Object)> GetTrendingObjectAsync()
             {
                 try
                 {

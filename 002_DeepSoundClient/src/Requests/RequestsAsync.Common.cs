@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
+using DeepSoundClient.Classes;
 using DeepSoundClient.HttpSystem;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -35,7 +36,7 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("SettingsException"));
 
-                    // user_id and access_token are read from Current when the form is built. A
+                    // user_id and access_token are read from UserDetails and Current when the form is built. A
                     // sign-in change after this line does not alter this request. A null name,
                     // email or message is posted as an empty value.
                     var formContent = new FormUrlEncodedContent(new[]
@@ -46,11 +47,11 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("name", name),
                         new KeyValuePair<string, string>("message", message),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // With ConfigureAwait(false), the rest of this method may continue on a pool
                     // thread, so nothing added after this await may touch Android views. The
@@ -86,7 +87,7 @@ namespace DeepSoundClient.Requests
             public static async Task<(int apiStatus, object respond)> GetNotificationsAsync()
             {
                 // Sends only the key, the current user id and the access token; the notifications
-                // returned are those of Current.UserId.
+                // returned are those of UserDetails.UserId.
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
@@ -99,11 +100,11 @@ namespace DeepSoundClient.Requests
                         {
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // The form is sent once; a failed send goes straight to the catch below.
                     HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.GetNotifications, formContent).ConfigureAwait(false);
@@ -146,11 +147,11 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
                         new KeyValuePair<string, string>("device_id", deviceId),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.GetCountNotifications, formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
@@ -190,11 +191,11 @@ namespace DeepSoundClient.Requests
                     var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken)
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // Like the other Common sends, no retry wrapper is used, so a single failed
                     // send is reported to the caller.
@@ -237,11 +238,11 @@ namespace DeepSoundClient.Requests
                     {
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.GetDiscover, formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
@@ -299,11 +300,11 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("offset_products", offsetProducts),
                         new KeyValuePair<string, string>("fetch", fetch),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // The body's api_status alone picks the branch; an empty search result with
                     // status "200" still returns 200.
@@ -342,11 +343,10 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("SettingsException"));
                     
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // The path is relative and hard-coded, not taken from ApiEndpoints. It
-                    // resolves against the client's BaseAddress; HttpClient throws
-                    // InvalidOperationException without one, which ends as a 404.
+                    // resolves against the client's BaseAddress, the website URL.
                     HttpResponseMessage response = await respond.GetAsync("android/get_top_sellers.php").ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
@@ -389,11 +389,11 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("limit", limit),
                         new KeyValuePair<string, string>("offset", offset),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
                     HttpResponseMessage response = await respond.PostAsync("android/get_top_songs.php", formContent).ConfigureAwait(false);
@@ -435,11 +435,11 @@ namespace DeepSoundClient.Requests
                     {
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
                     HttpResponseMessage response = await respond.PostAsync("android/get_trending_artists.php", formContent).ConfigureAwait(false);
@@ -483,11 +483,11 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("limit", limit),
                         new KeyValuePair<string, string>("offset", offset),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
                     HttpResponseMessage response = await respond.PostAsync("android/get_new_releases.php", formContent).ConfigureAwait(false);
@@ -532,11 +532,11 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("id", id),
                         new KeyValuePair<string, string>("description", description),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
                     HttpResponseMessage response = await respond.PostAsync("android/create_copyright.php", formContent).ConfigureAwait(false);
@@ -581,11 +581,11 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("id", id),
                         new KeyValuePair<string, string>("artist_genre", genres),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // Unlike the nearby hard-coded paths, this endpoint comes from ApiEndpoints.
                     HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.UpdateInterest, formContent).ConfigureAwait(false);
@@ -626,11 +626,11 @@ namespace DeepSoundClient.Requests
                     {
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
 
-                        new KeyValuePair<string, string>("user_id", Current.UserId),
+                        new KeyValuePair<string, string>("user_id", UserDetails.UserId),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.HttpClient();
+                    var respond = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
                     HttpResponseMessage response = await respond.PostAsync("android/get_new_music_list.php", formContent).ConfigureAwait(false);
