@@ -161,6 +161,23 @@ public static class InitializeDeepSound
         internal static string GetTrending => Url("/get-trending");
         internal static string WithdrawalsList => Url("/withdrawals-list");
         internal static string ImportTrack => Url("/import-track");
+        internal static string GetNewestMusic => Url("/get-newest-music");
+        internal static string SendWithdrawAsync => Url("/send-withdraw-async");
+        internal static string GetSessionsAsync => Url("/get-sessions-async");
+        internal static string DeleteSessionsAsync => Url("/delete-sessions-async");
+        internal static string UploadBankRecipeAsync => Url("/upload-bank-recipe-async");
+        internal static string importMusicAsync => Url("/import-music-async");
+        internal static string GetWithdrawalsAsync => Url("/get-withdrawals-async");
+        internal static string AddReaction => Url("/add-reaction");
+        internal static string AddPlayAds => Url("/add-play-ads");
+        internal static string ProfileData => Url("/profile-data");
+        internal static string GetSessions => Url("/get-sessions");
+        internal static string ArtistsUrl => Url("/artists-url");
+        internal static string TopSellerUrl => Url("/top-seller-url");
+        internal static string RunUrl => Url("/run-url");
+        internal static string ApiUrlEmailLogin => Url("/api-url-email-login");
+        internal static string ApiUrlPostData => Url("/api-url-post-data");
+        internal static string ApiAdMoneyToWallet => Url("/api-ad-money-to-wallet");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

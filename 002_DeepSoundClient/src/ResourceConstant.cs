@@ -21,6 +21,9 @@ namespace DeepSoundClient
             public const int Lbl_Error_is_empty_API_KEY = 0x7f0c0006;
             public const int Lbl_Error_request = 0x7f0c0007;
             public const int Lbl_Error_ShowChatBox = 0x7f0c0008;
+            public const int Lbl_CheckYourInternetConnection = 0x7f0c0009;
+            public const int Lbl_SomeThingWentWrong = 0x7f0c000a;
+            public const int Lbl_lang = 0x7f0c000b;
         }
     }
 

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Common;
 using DeepSoundClient.Classes.Global;
-using DeepSoundClient.Classes.Message;
-using DeepSoundClient.Classes.Stories;
+using DeepSoundClient.Helpers.Common;
 using InAppBilling.AppCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -134,9 +132,6 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    // If a licence check throws, this holder is dropped unused.
-                    var holder = new RequestHolder();
-
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("Lbl_EnableIsDisabled"));
 
@@ -152,12 +147,10 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("genre", Genre),
                     });
                     var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.RunUrl, formContent), 4);
-                    holder.Response = response;
 
-                    // Status and payload here come from holder.ParseResponseAsync on the thread
-                    // pool, not from the api_status check used above. Its exceptions are awaited
-                    // here, so they still reach the catch below.
-                    return await Task.Run(new Func<Task<(int, object)>>(holder.ParseResponseAsync));
+                    // Status and payload here come from Functions.GetApiReply on the thread pool.
+                    // Its exceptions are awaited here, so they still reach the catch below.
+                    return await Task.Run(() => Functions.GetApiReply(response));
                 }
                 catch (Exception exception)
                 {

@@ -9,8 +9,8 @@ using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
-using DeepSoundClient.Classes.Local;
 using InAppBilling.AppCore;
+using MimeTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -31,13 +31,13 @@ namespace DeepSoundClient.Requests
                     // sees it.
                     if (!RetryState.PurchaseState.IsPurchased)
                     {
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(MethodsDeepSound.API.ApiNotWorkingString));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.DoGetSystemCacheString()));
                     }
 
                     // An empty key stops the call before any request is built or sent.
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                     {
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(MethodsDeepSound.API.DeviceIdString));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
                     }
 
                     var formContent = new FormUrlEncodedContent(new[]
@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("password", password)
                     });
 
-                    HttpClient client = DeepSoundApi.GetHttpClient();
+                    HttpClient client = DeepSoundApi.GetClient();
                     var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.ApiUrlEmailLogin, formContent), 4);
                     var responseString = await response.Content.ReadAsStringAsync();
 
@@ -87,12 +87,12 @@ namespace DeepSoundClient.Requests
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
                     {
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(MethodsDeepSound.API.ApiNotWorkingString));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.DoGetSystemCacheString()));
                     }
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                     {
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(MethodsDeepSound.API.DeviceIdString));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
                     }
 
                     List<KeyValuePair<string, string>> formData = new List<KeyValuePair<string, string>>();
@@ -188,12 +188,12 @@ namespace DeepSoundClient.Requests
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
                     {
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(MethodsDeepSound.API.ApiNotWorkingString));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.DoGetSystemCacheString()));
                     }
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                     {
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(MethodsDeepSound.API.DeviceIdString));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
                     }
 
                     // The caller's json string is sent unchanged as the "request" field,
@@ -206,7 +206,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type", type),
                     });
 
-                    HttpClient client = DeepSoundApi.GetHttpClient();
+                    HttpClient client = DeepSoundApi.GetClient();
                     var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.ApiAdMoneyToWallet, formContent), 4);
                     var responseString = await response.Content.ReadAsStringAsync();
 

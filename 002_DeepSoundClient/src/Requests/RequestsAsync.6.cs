@@ -5,7 +5,9 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Android.App;
+using App.Support;
 using DeepSound.Helpers.Utils;
+using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.User;
 using Newtonsoft.Json;
@@ -29,13 +31,13 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var post = new PostModel
+                    var formContent = new FormUrlEncodedContent(new[]
                     {
-                        limit = limit,
-                        offset = offset
-                    };
+                        new KeyValuePair<string, string>("limit", limit),
+                        new KeyValuePair<string, string>("offset", offset)
+                    });
 
-                    var response = await RestClient.GetNewestMusic(post).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetNewestMusic, formContent).ConfigureAwait(false);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -64,8 +66,8 @@ namespace DeepSoundClient.Requests
                     else
                     {
                         // Only 404, 500 and 400 are handed to the V2 fallback. Any other failure,
-                        // for example 503, becomes an ErrorObject whose ErrorId is "503" and whose
-                        // text is the reason phrase.
+                        // for example 503, becomes an ErrorObject whose Status is "503" and whose
+                        // error is the reason phrase.
                         if (response.StatusCode is HttpStatusCode.NotFound or HttpStatusCode.InternalServerError or HttpStatusCode.BadRequest)
                         {
                             var (apiStatus, respond) = await RequestsAsync.Global.Get_Object_Api_V2(response.StatusCode).ConfigureAwait(false);
@@ -96,7 +98,7 @@ namespace DeepSoundClient.Requests
                                 // turned into 400, so callers only ever see 200, 400 or 404 from
                                 // this method.
                                 default:
-                                    Methods.DisplayReportResult("GetNewMusicLatestAsync", respond);
+                                    DeepSoundTools.PrintConsole("GetNewMusicLatestAsync: " + respond, Console.ForegroundColor, 99);
                                     return (400, respond);
                             }
 
@@ -106,8 +108,8 @@ namespace DeepSoundClient.Requests
                         {
                             var error = new ErrorObject
                             {
-                                ErrorId = ((int)response.StatusCode).ToString(),
-                                ErrorText = response.ReasonPhrase
+                                Status = ((int)response.StatusCode).ToString(),
+                                Error = response.ReasonPhrase
                             };
 
                             return (400, error);
@@ -116,7 +118,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception exception)
                 {
-                    Methods.DisplayReportResultTrack(exception);
+                    RetryState.LogException(exception);
                     // Concatenating with "" guarantees the payload is a string even if the message
                     // is null.
                     return (404, "" + exception.Message);
@@ -127,11 +129,10 @@ namespace DeepSoundClient.Requests
             {
                 // The connectivity check comes first, so no request is built while offline and the
                 // caller gets a ready-to-show message with 404.
-                if (!DeepSoundTools.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                if (!Methods.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
-                // Returns 400 without sending anything when the settings' access token is null or
-                // empty.
-                if (string.IsNullOrEmpty(ListUtils.SettingsSiteList.AccessToken)) return (400, Application.Context.GetText(Resource.String.Lbl_SomeThingWentWrong));
+                // Returns 400 without sending anything when the access token is null or empty.
+                if (string.IsNullOrEmpty(Current.AccessToken)) return (400, Application.Context.GetText(Resource.String.Lbl_SomeThingWentWrong));
 
                 try
                 {
@@ -144,9 +145,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("lang", Application.Context.GetText(Resource.String.Lbl_lang)),
                     });
 
-                    // The request is passed as a lambda, so RunWithResilience can invoke it more
-                    // than once. The same form content instance is given to every invocation.
-                    var response = await RestClient.ApiService.RunWithResilience(() => RestClient.ApiService.PostRequest(RestClient.PostAction.SendWithdrawAsync, formContent), Transient429Retries: 4);
+                    // The post is already running when it reaches SendWithRetry, which awaits its
+                    // one answer.
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendWithdrawAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -173,7 +174,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception exception)
                 {
-                    Methods.DisplayReportResultTrack(exception, "RestClient", Methods.GetLineNumber());
+                    RetryState.LogException(exception, "RestClient");
                     return (404, "" + exception.Message);
                 }
             }
@@ -184,7 +185,7 @@ namespace DeepSoundClient.Requests
             /// </summary>
             public static async Task<(int apiStatus, dynamic respond)> GetSessionsAsync()
             {
-                if (!DeepSoundTools.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                if (!Methods.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                 try
                 {
@@ -194,7 +195,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("lang", Application.Context.GetText(Resource.String.Lbl_lang)),
                     });
 
-                    var response = await RestClient.ApiService.RunWithResilience(() => RestClient.ApiService.PostRequest(RestClient.PostAction.GetSessionsAsync, formContent), Transient429Retries: 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetSessionsAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -215,7 +216,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception exception)
                 {
-                    Methods.DisplayReportResultTrack(exception);
+                    RetryState.LogException(exception);
                     return (404, "" + exception.Message);
                 }
             }
@@ -225,7 +226,7 @@ namespace DeepSoundClient.Requests
             /// </summary>
             public static async Task<(int apiStatus, dynamic respond)> DeleteSessionsAsync(string id)
             {
-                if (!DeepSoundTools.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                if (!Methods.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                 try
                 {
@@ -236,7 +237,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("lang", Application.Context.GetText(Resource.String.Lbl_lang)),
                     });
 
-                    var response = await RestClient.ApiService.RunWithResilience(() => RestClient.ApiService.PostRequest(RestClient.PostAction.DeleteSessionsAsync, formContent), Transient429Retries: 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteSessionsAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -257,16 +258,16 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception exception)
                 {
-                    Methods.DisplayReportResultTrack(exception);
+                    RetryState.LogException(exception);
                     return (404, "" + exception.Message);
                 }
             }
 
             public static async Task<(int apiStatus, dynamic respond)> UploadBankRecipeAsync(string transferMode, string trackId, string price, string description, string pathImage)
             {
-                if (!DeepSoundTools.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                if (!Methods.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
-                if (string.IsNullOrEmpty(ListUtils.SettingsSiteList.AccessToken)) return (400, Application.Context.GetText(Resource.String.Lbl_SomeThingWentWrong));
+                if (string.IsNullOrEmpty(Current.AccessToken)) return (400, Application.Context.GetText(Resource.String.Lbl_SomeThingWentWrong));
 
                 try
                 {
@@ -292,7 +293,7 @@ namespace DeepSoundClient.Requests
 
                     // The open file stream is read as the multipart body goes out, so the file
                     // must stay in place until the request completes.
-                    var response = await RestClient.ApiService.RunWithResilience(() => RestClient.ApiService.PostRequest(RestClient.PostAction.UploadBankRecipeAsync, formContent), Transient429Retries: 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadBankRecipeAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -313,7 +314,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception exception)
                 {
-                    Methods.DisplayReportResultTrack(exception, "RestClient", 520);
+                    RetryState.LogException(exception, "RestClient", lineNumber: 520);
                     // The error text includes the image path so the failing file can be identified
                     // from the message alone.
                     return (404, Methods.FunString.SubStringCutOf(exception.Message + Environment.NewLine + pathImage, "'"));
@@ -322,9 +323,9 @@ namespace DeepSoundClient.Requests
 
             public static async Task<(int apiStatus, dynamic respond)> ImportAsync(string trackLink)
             {
-                if (!DeepSoundTools.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                if (!Methods.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
-                if (string.IsNullOrEmpty(ListUtils.SettingsSiteList.AccessToken)) return (400, Application.Context.GetText(Resource.String.Lbl_SomeThingWentWrong));
+                if (string.IsNullOrEmpty(Current.AccessToken)) return (400, Application.Context.GetText(Resource.String.Lbl_SomeThingWentWrong));
 
                 try
                 {
@@ -337,7 +338,7 @@ namespace DeepSoundClient.Requests
 
                     // The link is forwarded unchanged; any validation of the link happens on the
                     // server.
-                    var response = await RestClient.ApiService.RunWithResilience(() => RestClient.ApiService.PostRequest(RestClient.PostAction.importMusicAsync, formContent), Transient429Retries: 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.importMusicAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -359,16 +360,16 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception exception)
                 {
-                    Methods.DisplayReportResultTrack(exception, "RestClient", Methods.GetLineNumber());
+                    RetryState.LogException(exception, "RestClient");
                     return (404, "" + exception.Message);
                 }
             }
 
             public static async Task<(int apiStatus, dynamic respond)> GetWithdrawalsAsync(string limit, string offset)
             {
-                if (!DeepSoundTools.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                if (!Methods.CheckConnectivity()) return (404, Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
-                if (string.IsNullOrEmpty(ListUtils.SettingsSiteList.AccessToken)) return (400, Application.Context.GetText(Resource.String.Lbl_SomeThingWentWrong));
+                if (string.IsNullOrEmpty(Current.AccessToken)) return (400, Application.Context.GetText(Resource.String.Lbl_SomeThingWentWrong));
 
                 try
                 {
@@ -383,7 +384,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("lang", Application.Context.GetText(Resource.String.Lbl_lang)),
                     });
 
-                    var response = await RestClient.ApiService.RunWithResilience(() => RestClient.ApiService.PostRequest(RestClient.PostAction.GetWithdrawalsAsync, formContent), Transient429Retries: 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetWithdrawalsAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -406,7 +407,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception exception)
                 {
-                    Methods.DisplayReportResultTrack(exception, "RestClient", Methods.GetLineNumber());
+                    RetryState.LogException(exception, "RestClient");
                     return (404, "" + exception.Message);
                 }
             }

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
-using DeepSoundClient.Classes.Common;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.User;
 using DeepSoundClient.Helpers.Common;
@@ -96,7 +95,7 @@ namespace DeepSoundClient.Requests
                     // is read as ErrorObject and returned with 400.
                     if (status == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(781306659 ^ 781241277), 61248))
                     {
-                        var result = JsonConvert.DeserializeObject<GetNewMusicObjectList>(json);
+                        var result = JsonConvert.DeserializeObject<LatestMusicObject>(json);
                         return (200, result);
                     }
 

@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NotificationsObject = DeepSoundClient.Classes.Common.NotificationsObject;
 using PricesObject = DeepSoundClient.Classes.Common.PricesObject;
-using FetchSessionsObject = DeepSoundClient.Classes.Common.FetchSessionsObject;
+using FetchSessionsObject = DeepSoundClient.Classes.User.SessionsObject;
 using ErrorObject = DeepSoundClient.Classes.Global.ErrorObject;
 
 namespace DeepSoundClient.Requests
@@ -30,10 +30,10 @@ namespace DeepSoundClient.Requests
                     // Both checks run before any request is built, so a failure here sends nothing
                     // and ends as (404, message).
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(AppServicesV2.ConstantError.ServiceDisabled));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.DoGetSystemCacheString()));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(AppServicesV2.ConstantError.KeyService));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -77,10 +77,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(AppServicesV2.ConstantError.ServiceDisabled));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.DoGetSystemCacheString()));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(AppServicesV2.ConstantError.KeyService));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -117,10 +117,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(AppServicesV2.ConstantError.ServiceDisabled));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.DoGetSystemCacheString()));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(AppServicesV2.ConstantError.KeyService));
+                        throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {

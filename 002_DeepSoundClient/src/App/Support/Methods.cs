@@ -27,6 +27,14 @@ internal static class Methods
     /// Shows the text to the user in a short toast.
     /// </summary>
     internal static void DisplayReportResult(Context context, string text) => Toast.MakeText(context, text, ToastLength.Short).Show();
+
+    internal static class FunString
+    {
+        /// <summary>
+        /// The text with every occurrence of cut taken out.
+        /// </summary>
+        internal static string SubStringCutOf(string text, string cut) => text.Replace(cut, "");
+    }
 }
 
 /// <summary>

@@ -4,8 +4,8 @@ using Newtonsoft.Json.Linq;
 namespace DeepSoundClient.Classes.Global
 {
     /// <summary>
-    /// The reply of a call whose success carries data: the object it acted on, or for a login the
-    /// access token.
+    /// The reply of a call whose success carries data: the object it acted on, a text, or for a
+    /// login the access token.
     /// </summary>
     public class MessageDataObject
     {
@@ -13,6 +13,6 @@ namespace DeepSoundClient.Classes.Global
 
         [JsonProperty("access_token")] public string AccessToken { get; set; }
 
-        [JsonProperty("data")] public JObject Data { get; set; }
+        [JsonProperty("data")] public JToken Data { get; set; }
     }
 }
