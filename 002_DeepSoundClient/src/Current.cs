@@ -18,6 +18,11 @@ public static class Current
     public static string AccessToken { get; set; }
 
     /// <summary>
+    /// The currency of the PayPal wallet top-up, as the app sets it.
+    /// </summary>
+    public static string PaypalCurrency { get; set; }
+
+    /// <summary>
     /// Never throws: returns 200 with an OptionsObject, 400 with the server's ErrorObject, or 404
     /// with a message string when any step fails, so callers must check Code before casting Value.
     /// </summary>

@@ -178,6 +178,22 @@ public static class InitializeDeepSound
         internal static string ApiUrlEmailLogin => Url("/api-url-email-login");
         internal static string ApiUrlPostData => Url("/api-url-post-data");
         internal static string ApiAdMoneyToWallet => Url("/api-ad-money-to-wallet");
+        internal static string GetEvents => Url("/get-events");
+        internal static string CreateEvent => Url("/create-event");
+        internal static string GetEvent => Url("/get-event");
+        internal static string JoinEvent => Url("/join-event");
+        internal static string DeleteEvent => Url("/delete-event");
+        internal static string BuyTicketEvent => Url("/buy-ticket-event");
+        internal static string DownloadTicketEvent => Url("/download-ticket-event");
+        internal static string GetUserEvents => Url("/get-user-events");
+        internal static string GetDownloadTicket => Url("/get-download-ticket");
+        internal static string EventSubmit => Url("/event-submit");
+        internal static string EventSubmitExtended => Url("/event-submit-extended");
+        internal static string Purchase => Url("/purchase");
+        internal static string TopWalletStripe => Url("/top-wallet-stripe");
+        internal static string TopWalletRazorpay => Url("/top-wallet-razorpay");
+        internal static string Paystack => Url("/paystack");
+        internal static string paystack_request => Url("/paystack_request");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

@@ -5,12 +5,11 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using DeepSoundClient.Classes.Api;
+using MimeTypes;
 using DeepSoundClient.Classes.Common;
 using DeepSoundClient.Classes.Event;
 using DeepSoundClient.Classes.Global;
 using Object = Java.Lang.Object;
-using Org.Json;
 using System.Collections.Generic;
 using App.Support;
 using DeepSound.Networking;
@@ -45,7 +44,7 @@ namespace DeepSoundClient.Requests
                         // ConfigureAwait(false) lets the code after this await run off the
                         // caller's thread. Anything added below that touches views must marshal
                         // back itself.
-                        using var response = await RestClient.ExecuteAsync(HttpMethod.Post, InitializeDeepSound.ApiEndpoints.GetEvents, formContent).ConfigureAwait(false);
+                        using var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetEvents, formContent).ConfigureAwait(false);
                         string respond = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                         // Only the status from ParseDataJson is used here. The body is
@@ -65,11 +64,11 @@ namespace DeepSoundClient.Requests
                     else
                     {
                         // This branch runs before any await, so DisplayReportResult is called on
-                        // the caller's thread. If GlobalContext is null, the return line throws.
+                        // the caller's thread. If the context is null, the return line throws.
                         // The catch then reports that as (404, e.Message) instead of the
                         // connection text.
-                        Methods.DisplayReportResult(ActivityClient.GlobalContext!, ActivityClient.GlobalContext?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
-                        return (404, ActivityClient.GlobalContext!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        Methods.DisplayReportResult(Android.App.Application.Context!, Android.App.Application.Context?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        return (404, Android.App.Application.Context!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
                     }
                 }
                 catch (Exception e)
@@ -157,7 +156,7 @@ namespace DeepSoundClient.Requests
                     // The request goes through DeepSoundApi's client and SendWithRetry, not
                     // RestClient. Response handling differs from the other methods here in the
                     // same way as in BuyTicketEventAsync.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().SendAsync(request), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().SendAsync(request), 4);
                     string respond = await response.Content.ReadAsStringAsync();
 
                     // The status is read as text from the raw JSON, so a numeric 200 and a string
@@ -198,7 +197,7 @@ namespace DeepSoundClient.Requests
                             new KeyValuePair<string, string>("event_id", id)
                         });
 
-                        using var response = await RestClient.ExecuteAsync(HttpMethod.Post, InitializeDeepSound.ApiEndpoints.GetEvent, formContent).ConfigureAwait(false);
+                        using var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetEvent, formContent).ConfigureAwait(false);
                         string respond = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                         var (apiStatus, _) = await ResultJsonParser.ParseDataJson(respond);
@@ -215,8 +214,8 @@ namespace DeepSoundClient.Requests
                     }
                     else
                     {
-                        Methods.DisplayReportResult(ActivityClient.GlobalContext!, ActivityClient.GlobalContext?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
-                        return (404, ActivityClient.GlobalContext!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        Methods.DisplayReportResult(Android.App.Application.Context!, Android.App.Application.Context?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        return (404, Android.App.Application.Context!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
                     }
                 }
                 catch (Exception e)
@@ -244,7 +243,7 @@ namespace DeepSoundClient.Requests
                             new KeyValuePair<string, string>("type", type),
                         });
 
-                        using var response = await RestClient.ExecuteAsync(HttpMethod.Post, InitializeDeepSound.ApiEndpoints.JoinEvent, formContent).ConfigureAwait(false);
+                        using var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.JoinEvent, formContent).ConfigureAwait(false);
                         string respond = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                         var (apiStatus, _) = await ResultJsonParser.ParseDataJson(respond);
@@ -261,8 +260,8 @@ namespace DeepSoundClient.Requests
                     }
                     else
                     {
-                        Methods.DisplayReportResult(ActivityClient.GlobalContext!, ActivityClient.GlobalContext?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
-                        return (404, ActivityClient.GlobalContext!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        Methods.DisplayReportResult(Android.App.Application.Context!, Android.App.Application.Context?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        return (404, Android.App.Application.Context!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
                     }
                 }
                 catch (Exception e)
@@ -288,7 +287,7 @@ namespace DeepSoundClient.Requests
                             new KeyValuePair<string, string>("id", id),
                         });
 
-                        using var response = await RestClient.ExecuteAsync(HttpMethod.Post, InitializeDeepSound.ApiEndpoints.DeleteEvent, formContent).ConfigureAwait(false);
+                        using var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteEvent, formContent).ConfigureAwait(false);
                         string respond = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                         var (apiStatus, _) = await ResultJsonParser.ParseDataJson(respond);
@@ -305,8 +304,8 @@ namespace DeepSoundClient.Requests
                     }
                     else
                     {
-                        Methods.DisplayReportResult(ActivityClient.GlobalContext!, ActivityClient.GlobalContext?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
-                        return (404, ActivityClient.GlobalContext!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        Methods.DisplayReportResult(Android.App.Application.Context!, Android.App.Application.Context?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        return (404, Android.App.Application.Context!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
                     }
                 }
                 catch (Exception e)
@@ -339,7 +338,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("id", id),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.BuyTicketEvent, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BuyTicketEvent, formContent), 4);
                     string respond = await response.Content.ReadAsStringAsync();
 
                     // The status is matched as a string here too. A body without "status" is
@@ -382,7 +381,7 @@ namespace DeepSoundClient.Requests
                             new KeyValuePair<string, string>("id", id),
                         });
 
-                        using var response = await RestClient.ExecuteAsync(HttpMethod.Post, InitializeDeepSound.ApiEndpoints.DownloadTicketEvent, formContent).ConfigureAwait(false);
+                        using var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DownloadTicketEvent, formContent).ConfigureAwait(false);
                         string respond = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                         var (apiStatus, _) = await ResultJsonParser.ParseDataJson(respond);
@@ -399,8 +398,8 @@ namespace DeepSoundClient.Requests
                     }
                     else
                     {
-                        Methods.DisplayReportResult(ActivityClient.GlobalContext!, ActivityClient.GlobalContext?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
-                        return (404, ActivityClient.GlobalContext!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        Methods.DisplayReportResult(Android.App.Application.Context!, Android.App.Application.Context?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        return (404, Android.App.Application.Context!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
                     }
                 }
                 catch (Exception e)
@@ -431,7 +430,7 @@ namespace DeepSoundClient.Requests
 
                         // The user's events are parsed into TheEventsObject, the same shape
                         // GetEventsAsync returns. One list handler can consume both.
-                        using var response = await RestClient.ExecuteAsync(HttpMethod.Post, InitializeDeepSound.ApiEndpoints.GetUserEvents, formContent).ConfigureAwait(false);
+                        using var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserEvents, formContent).ConfigureAwait(false);
                         string respond = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                         var (apiStatus, _) = await ResultJsonParser.ParseDataJson(respond);
@@ -448,8 +447,8 @@ namespace DeepSoundClient.Requests
                     }
                     else
                     {
-                        Methods.DisplayReportResult(ActivityClient.GlobalContext!, ActivityClient.GlobalContext?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
-                        return (404, ActivityClient.GlobalContext!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        Methods.DisplayReportResult(Android.App.Application.Context!, Android.App.Application.Context?.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        return (404, Android.App.Application.Context!.GetText(Resource.String.Lbl_CheckYourInternetConnection));
                     }
                 }
                 catch (Exception e)

@@ -33,7 +33,7 @@ public static partial class RequestsAsync
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                     throw new Exception("Having trouble purchase, please try again later.");
 
-                var client = DeepSoundApi.GetHttpClientApp();
+                var client = DeepSoundApi.GetClient();
 
                 var formContent = new FormUrlEncodedContent(
                 [
@@ -52,7 +52,7 @@ public static partial class RequestsAsync
                 switch (JObject.Parse(stringContent)["api_status"]?.ToString() ?? "400")
                 {
                     case "200":
-                        var respond = JsonConvert.DeserializeObject<GetEventDataObject>(stringContent);
+                        var respond = JsonConvert.DeserializeObject<GetEventObject>(stringContent);
                         return (200, respond);
                     default:
                         // Every non-200 api_status is reported as 400, whatever value the server
@@ -84,7 +84,7 @@ public static partial class RequestsAsync
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                     throw new Exception("Having trouble purchase, please try again later.");
                  
-                var client = DeepSoundApi.GetHttpClientApp();
+                var client = DeepSoundApi.GetClient();
 
                 var formContent = new FormUrlEncodedContent(
                 [
@@ -126,7 +126,7 @@ public static partial class RequestsAsync
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                     throw new Exception("Having trouble purchase, please try again later.");
 
-                var client = DeepSoundApi.GetHttpClientApp();
+                var client = DeepSoundApi.GetClient();
 
                 var formContent = new FormUrlEncodedContent(
                 [

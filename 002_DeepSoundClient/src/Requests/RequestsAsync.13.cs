@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
-using DeepSoundClient.InitializeDeepSound;
+using static DeepSoundClient.InitializeDeepSound;
 using InAppBilling.AppCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
                     // The HTTP status is never examined, so the outcome rests only on the body. A
                     // non-2xx reply whose body is a JSON object still maps to 200 or 400. A body
                     // that is not a JSON object makes JObject.Parse throw and ends as 404.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.EventSubmit, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.EventSubmit, formContent), 4);
                     // The body is read and parsed on a pool thread through Task.Run, not on the
                     // caller's context.
                     var (apiStatus, respondUser) = await Task.Run<(int, object)>(async () =>
@@ -103,7 +103,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(1020027525 + -736886522) ^ 283201135), 61260), itemType),
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-279479040 ^ -279555854), 60073), extra),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.EventSubmitExtended, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.EventSubmitExtended, formContent), 4);
                     var (apiStatus, respondUser) = await Task.Run<(int, object)>(async () =>
                     {
                         var respond = await response.Content.ReadAsStringAsync();
@@ -135,7 +135,7 @@ namespace DeepSoundClient.Requests
             /// Same guards and form layout as the other event calls. The body, however, is read and
             /// parsed on the current context rather than inside Task.Run.
             /// </summary>
-            public static async Task<(int apiStatus, object respond)> JoinEventAsync(string itemId, string itemType)
+            public static async Task<(int apiStatus, object respond)> JoinEventItemAsync(string itemId, string itemType)
             {
                 try
                 {
@@ -150,7 +150,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-888513870 ^ -888444230), 60361), itemId),
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(436697574 ^ -8158726 ^ -444217336), 60186), itemType),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.JoinEvent, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.JoinEvent, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // Here a match of the field against the compared value is the success path,
                     // returning (200, MessageObject). Anything else falls through to (400,
@@ -199,7 +199,7 @@ namespace DeepSoundClient.Requests
                     // This post does not go through SendWithRetry, so a single network failure
                     // throws and is returned as 404. Because of ConfigureAwait(false), the rest of
                     // the method may run off the caller's context.
-                    var response = await DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.Purchase, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.Purchase, formContent).ConfigureAwait(false);
 
                     var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
                     {
@@ -254,7 +254,7 @@ namespace DeepSoundClient.Requests
                         Content = new StringContent(StringDecoder.BinaryD(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(1224246764 >> 2 ^ 14530548), 59733)) + Current.PaypalCurrency.ToUpper() + StringDecoder.BinaryD(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-409721682 - -867600063 ^ 447879044), 59506)) + price + StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(1929337843 - -803726381) ^ 1831789076), 63718), Encoding.UTF8, StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-1892500258 << 2 ^ -865053304 ^ -491537568), 62358)),
                     };
 
-                    var response = await DeepSoundApi.GetHttpClient().SendAsync(request).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().SendAsync(request).ConfigureAwait(false);
 
                     // Any status other than OK and Unauthorized returns the reason phrase without
                     // reading the body, and that includes other 2xx codes.
@@ -313,7 +313,7 @@ namespace DeepSoundClient.Requests
 
                     // As with the purchase call, a network failure on this single attempt surfaces
                     // as 404 rather than being retried.
-                    var response = await DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.TopWalletStripe, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.TopWalletStripe, formContent).ConfigureAwait(false);
                     var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
                     {
                         var respond = response.Content.ReadAsStringAsync().Result;
@@ -357,7 +357,7 @@ namespace DeepSoundClient.Requests
                     });
 
                     // Single attempt without SendWithRetry, so any transport failure returns 404.
-                    var response = await DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.TopWalletRazorpay, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.TopWalletRazorpay, formContent).ConfigureAwait(false);
                     var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
                     {
                         var respond = response.Content.ReadAsStringAsync().Result;
@@ -398,7 +398,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-323042760 + 1872667707 - 1525758202) ^ 301659355), 58196), type),
                     });
 
-                    var response = await DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.Paystack, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.Paystack, formContent).ConfigureAwait(false);
                     var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
                     {
                         var respond = response.Content.ReadAsStringAsync().Result;
@@ -441,7 +441,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-1535112887 + 1312920105 - 120709432) ^ -338915113), 59489), request),
                     });
 
-                    var response = await DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.paystack_request, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.paystack_request, formContent).ConfigureAwait(false);
                     var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
                     {
                         var respond = response.Content.ReadAsStringAsync().Result;
