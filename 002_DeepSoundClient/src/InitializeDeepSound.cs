@@ -194,6 +194,22 @@ public static class InitializeDeepSound
         internal static string TopWalletRazorpay => Url("/top-wallet-razorpay");
         internal static string Paystack => Url("/paystack");
         internal static string paystack_request => Url("/paystack_request");
+        internal static string Update => Url("/update");
+        internal static string TopWalletAuthorizeNetAsync => Url("/top-wallet-authorize-net-async");
+        internal static string TopWalletPayUmoneyAsync => Url("/top-wallet-pay-umoney-async");
+        internal static string PurchaseTrackAsync => Url("/purchase-track-async");
+        internal static string PurchaseAlbumAsync => Url("/purchase-album-async");
+        internal static string IyziPayAsync => Url("/iyzi-pay-async");
+        internal static string AamarpayAsync => Url("/aamarpay-async");
+        internal static string SuccessAamarPayAsync => Url("/success-aamar-pay-async");
+        internal static string CancelAamarpayAsync => Url("/cancel-aamarpay-async");
+        internal static string PostUrl => Url("/post-url");
+        internal static string SubmitUrl => Url("/submit-url");
+        internal static string SandboxBaseUrl => Url("/sandbox-base-url");
+        internal static string BaseUrl => Url("/base-url");
+        internal static string PaymentPaypal => Url("/payment-paypal");
+        internal static string InitializePaymentUrl => Url("/initialize-payment-url");
+        internal static string PaymentPaypalRequest => Url("/payment-paypal-request");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

@@ -50,7 +50,7 @@ namespace DeepSoundClient.Requests
                     var content = await response.Content.ReadAsStringAsync();
                     var respondObject = JsonConvert.DeserializeObject<MessageObject>(content);
                     // A null result, for example from an empty body, counts as a failure.
-                    if (respondObject?.Status == 200)
+                    if (respondObject?.Status == "200")
                     {
                         if (!RetryState.PurchaseState.IsPurchased)
                             throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(71088), 63015)));

@@ -54,7 +54,7 @@ namespace DeepSoundClient.Requests
                     // DeserializeObject returns null for an empty reply, so Status is null and the
                     // call falls through to 400. A reply that is not JSON throws and ends in the
                     // 404 branch.
-                    if (messageObject?.Status == 200)
+                    if (messageObject?.Status == "200")
                     {
                         if (!RetryState.PurchaseState.IsPurchased)
                             throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("SendPaymentStatus Exception: ShowSubscriptionPlanSystem >> False !"));
@@ -104,7 +104,7 @@ namespace DeepSoundClient.Requests
                     string respond = await response.Content.ReadAsStringAsync();
                     //Convert this string value to JSON code.
                     var messageObject = JsonConvert.DeserializeObject<MessageObject>(respond);
-                    if (messageObject?.Status == 200)
+                    if (messageObject?.Status == "200")
                     {
                         if (!RetryState.PurchaseState.IsPurchased)
                             throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("SendPaymentModalStatus Exception: ShowSubscriptionPlanSystem >> False !"));

@@ -1,8 +1,6 @@
-using Android.Widget;
 using App.Support;
 using DeepSound.Networking;
 using Newtonsoft.Json.Linq;
-using Polly;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
