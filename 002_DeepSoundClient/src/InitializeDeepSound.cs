@@ -205,11 +205,23 @@ public static class InitializeDeepSound
         internal static string CancelAamarpayAsync => Url("/cancel-aamarpay-async");
         internal static string PostUrl => Url("/post-url");
         internal static string SubmitUrl => Url("/submit-url");
-        internal static string SandboxBaseUrl => Url("/sandbox-base-url");
-        internal static string BaseUrl => Url("/base-url");
         internal static string PaymentPaypal => Url("/payment-paypal");
         internal static string InitializePaymentUrl => Url("/initialize-payment-url");
         internal static string PaymentPaypalRequest => Url("/payment-paypal-request");
+        internal static string SecurionPayUrl => Url("/securion-pay-url");
+        internal static string MessageUrl => Url("/message-url");
+        internal static string CoinbaseUrl => Url("/coinbase-url");
+        internal static string SendPointsUrl => Url("/send-points-url");
+        internal static string SendStripeUrl => Url("/send-stripe-url");
+        internal static string SendInappGoogleUrl => Url("/send-inapp-google-url");
+        internal static string InitializeUrl => Url("/initialize-url");
+        internal static string WithdrawalRequestUrl => Url("/withdrawal-request-url");
+        internal static string WithdrawalRequestAsyncUrl => Url("/withdrawal-request-async-url");
+        internal static string WithdrawalRequestFormUrl => Url("/withdrawal-request-form-url");
+
+        // The payment link calls put their path after these bases.
+        internal static string BaseUrl => Url("/base-url/");
+        internal static string SandboxBaseUrl => Url("/sandbox-base-url/");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

@@ -24,6 +24,11 @@ namespace DeepSoundClient
             public const int Lbl_CheckYourInternetConnection = 0x7f0c0009;
             public const int Lbl_SomeThingWentWrong = 0x7f0c000a;
             public const int Lbl_lang = 0x7f0c000b;
+            public const int Lbl_Error = 0x7f0c000c;
+            public const int Lbl_Error_CheckCurrencyUser = 0x7f0c000d;
+            public const int Lbl_You_are_not = 0x7f0c000e;
+            public const int Lbl_error_occurred = 0x7f0c000f;
+            public const int Lbl_keyAppMissing = 0x7f0c0010;
         }
     }
 

@@ -29,10 +29,10 @@ public static partial class RequestsAsync
                 // Both checks run before any network call. A failure skips the request and returns
                 // 404.
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(Application.Context.GetString(Resource.String.Lbl_CheckYourInternetConnection));
+                    throw new Exception(Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(Application.Context.GetString(Resource.String.Lbl_Error_CheckCurrencyUser));
+                    throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_CheckCurrencyUser));
 
                 //Insert data to api
                 var data = new List<KeyValuePair<string, string>>
@@ -51,7 +51,7 @@ public static partial class RequestsAsync
 
                 FormUrlEncodedContent formContent = new FormUrlEncodedContent(data);
                 // The POST is handed to SendWithRetry with a count of 4.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.IPv4Connection().PostAsync(InitializeDeepSound.ApiEndpoints.InitializePaymentUrl, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.InitializePaymentUrl, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync();
                 var respondObject = JsonConvert.DeserializeObject<InitializePaymentObject>(respond);
                 // A null result from an empty or "null" body fails this test and falls through to
@@ -61,7 +61,7 @@ public static partial class RequestsAsync
                     //Auth Api Successfully. 
 
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(Application.Context.GetString(Resource.String.Lbl_CheckYourInternetConnection));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                     return (200, respondObject);
                 }
@@ -74,7 +74,7 @@ public static partial class RequestsAsync
                 RetryState.LogException(e, nameof(Payments), nameof(InitializePayment), 243);
                 // The text is the Lbl_Error string directly followed by the exception message,
                 // with no separator.
-                return (404, Application.Context.GetString(Resource.String.Lbl_Error)+ e.Message);
+                return (404, Application.Context.GetText(Resource.String.Lbl_Error)+ e.Message);
             }
         }
 
@@ -83,10 +83,10 @@ public static partial class RequestsAsync
             try
             {
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(Application.Context.GetString(Resource.String.Lbl_CheckYourInternetConnection));
+                    throw new Exception(Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(Application.Context.GetString(Resource.String.Lbl_Error_CheckCurrencyUser));
+                    throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_CheckCurrencyUser));
 
                 //Insert data to api
                 var data = new List<KeyValuePair<string, string>>
@@ -97,7 +97,7 @@ public static partial class RequestsAsync
                     new("price", price),
                 };
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.IPv4Connection().PostAsync(InitializeDeepSound.ApiEndpoints.SecurionPayUrl, new FormUrlEncodedContent(data)), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SecurionPayUrl, new FormUrlEncodedContent(data)), 4);
                 var respond = await response.Content.ReadAsStringAsync();
                 var respondObject = JsonConvert.DeserializeObject<InitializeSecurionPayObject>(respond);
                 if (respondObject?.Status == 200)
@@ -105,7 +105,7 @@ public static partial class RequestsAsync
                     //Auth Api Successfully. 
 
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(Application.Context.GetString(Resource.String.Lbl_CheckYourInternetConnection));
+                        throw new Exception(Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                     return (200, respondObject);
                 }
@@ -116,7 +116,7 @@ public static partial class RequestsAsync
             catch (Exception e)
             {
                 RetryState.LogException(e, nameof(Payments), nameof(InitializeSecurionPay), 650);
-                return (404, Application.Context.GetString(Resource.String.Lbl_Error) + e.Message);
+                return (404, Application.Context.GetText(Resource.String.Lbl_Error) + e.Message);
             }
         }
 
@@ -129,10 +129,10 @@ public static partial class RequestsAsync
             try
             {
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(Application.Context.GetString(Resource.String.Lbl_CheckYourInternetConnection));
+                    throw new Exception(Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(Application.Context.GetString(Resource.String.Lbl_Error_CheckCurrencyUser));
+                    throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_CheckCurrencyUser));
 
                 //Insert data to api
                 var data = new FormUrlEncodedContent(new[]
@@ -144,7 +144,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("google_play_order_id", google_play_order_id),
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.IPv4Connection().PostAsync(InitializeDeepSound.ApiEndpoints.MessageUrl, data), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageUrl, data), 4);
                 var respond = await response.Content.ReadAsStringAsync();
                 var jsonSearch = JObject.Parse(respond);
                 // A missing "error" field counts as success. Newtonsoft renders a JSON false as
@@ -164,7 +164,7 @@ public static partial class RequestsAsync
             catch (Exception e)
             {
                 RetryState.LogException(e, nameof(Payments), nameof(ApiKeyPaymentGooglePlay), 935);
-                return (404, Application.Context.GetString(Resource.String.Lbl_Error) + e.Message);
+                return (404, Application.Context.GetText(Resource.String.Lbl_Error) + e.Message);
             }
         }
     }

@@ -7,7 +7,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
-using DeepSoundClient.Classes.Local;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.Payment;
 using InAppBilling.AppCore;

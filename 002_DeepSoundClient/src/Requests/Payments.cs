@@ -30,10 +30,10 @@ namespace DeepSoundClient.Requests
                     // Both checks throw into the catch below, so a failed precondition reaches the
                     // caller as 404 with the text appended to the generic error message.
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetResources().GetText(Resource.String.Lbl_You_are_not));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_You_are_not));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetResources().GetText(Resource.String.Lbl_You_are_not));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_You_are_not));
 
                     // Whatever GetAccessKey returns is sent as payment_method; the server picks
                     // the payment flow from it.
@@ -70,7 +70,7 @@ namespace DeepSoundClient.Requests
                 {
                     RetryState.LogException(e);
                     // e.Message is appended directly after the localized text, with no separator.
-                    respond = AppTools.GetResources().GetText(Resource.String.Lbl_error_occurred) + e.Message;
+                    respond = Android.App.Application.Context.GetText(Resource.String.Lbl_error_occurred) + e.Message;
 
                     return (404, respond);
                 }
@@ -87,10 +87,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetResources().GetText(Resource.String.Lbl_You_are_not));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_You_are_not));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetResources().GetText(Resource.String.Lbl_You_are_not));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_You_are_not));
 
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
                     {
@@ -120,7 +120,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    respond = AppTools.GetResources().GetText(Resource.String.Lbl_error_occurred) + e.Message;
+                    respond = Android.App.Application.Context.GetText(Resource.String.Lbl_error_occurred) + e.Message;
 
                     return (404, respond);
                 }
@@ -137,10 +137,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(AppTools.GetResources().GetText(Resource.String.Lbl_You_are_not));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_You_are_not));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(AppTools.GetResources().GetText(Resource.String.Lbl_You_are_not));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_You_are_not));
 
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(new List<KeyValuePair<string, string>>
                     {
@@ -158,7 +158,7 @@ namespace DeepSoundClient.Requests
                     if (data != null && data.Status == 200)
                     {
                         if (!RetryState.PurchaseState.IsPurchased)
-                            throw new Exception(AppTools.GetResources().GetText(Resource.String.Lbl_You_are_not));
+                            throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_You_are_not));
 
                         respond = data;
                         return (200, respond);
@@ -173,7 +173,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e);
-                    respond = AppTools.GetResources().GetText(Resource.String.Lbl_error_occurred) + e.Message;
+                    respond = Android.App.Application.Context.GetText(Resource.String.Lbl_error_occurred) + e.Message;
 
                     return (404, respond);
                 }

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
-using DeepSoundClient.Classes.User;
 using InAppBilling.AppCore;
 using Exception = System.Exception;
 
@@ -28,10 +27,10 @@ namespace DeepSoundClient.Requests
                     // Both gates run before any form is built. If either throws, no request is
                     // sent and the call returns 404 with that message.
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_keyAppMissing));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_keyAppMissing));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -40,7 +39,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("values", values),
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.RestClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestUrl, formContent), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestUrl, formContent), 4);
 
                     var respondString = await respond.Content.ReadAsStringAsync();
                     // Only the api_status field in the body decides the branch, and the HTTP
@@ -69,7 +68,7 @@ namespace DeepSoundClient.Requests
                 {
                     // Any failure is reported here before returning, including a network error, a
                     // parse error or a failed gate. The caller gets only the message text.
-                    Methods.DisplayReportResultTrack(e);
+                    RetryState.LogException(e);
                     return (404, e.Message);
                 }
             }
@@ -83,10 +82,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_keyAppMissing));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_keyAppMissing));
 
                     // FormUrlEncodedContent writes a null value as an empty field. A null argument
                     // or access token is sent, not rejected.
@@ -99,7 +98,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("method_name", full),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.RestClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestAsyncUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestAsyncUrl, formContent), 4);
 
                     var responseString = await response.Content.ReadAsStringAsync();
 
@@ -119,7 +118,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    Methods.DisplayReportResultTrack(e);
+                    RetryState.LogException(e);
                     return (404, e.Message);
                 }
             }
@@ -134,10 +133,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_keyAppMissing));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_keyAppMissing));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -147,7 +146,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("inputName", inputName),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.RestClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestFormUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestFormUrl, formContent), 4);
 
                     var responseString = await response.Content.ReadAsStringAsync();
 
@@ -167,7 +166,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    Methods.DisplayReportResultTrack(e);
+                    RetryState.LogException(e);
                     return (404, e.Message);
                 }
             }
@@ -186,14 +185,14 @@ namespace DeepSoundClient.Requests
                 {
                     // Only the function name is logged. The form values, including the access
                     // token, are never printed.
-                    if (InitializeDeepSound.AppSettings.ShowDebugMessage)
+                    if (AppSettings.ShowDebugMessage)
                         Console.WriteLine(@"-------------------- Function: CreatePlaylistAsync --------------------");
 
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_keyAppMissing));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_keyAppMissing));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -207,7 +206,7 @@ namespace DeepSoundClient.Requests
                     // ConfigureAwait(false) lets the rest of this method run off the calling
                     // context. Callers that touch views after awaiting must switch back to the UI
                     // thread themselves.
-                    var respond = await DeepSoundApi.RestClient().PostAsync(Client.Url + "/app_api.php?application=phone&type=create_playlist", formContent).ConfigureAwait(false);
+                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=create_playlist", formContent).ConfigureAwait(false);
 
                     var respondString = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // This is a plain substring test, not a parse. A body that contains the text
@@ -235,7 +234,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    Methods.DisplayReportResultTrack(e);
+                    RetryState.LogException(e);
                     return (404, e.Message);
                 }
             }
@@ -248,14 +247,14 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    if (InitializeDeepSound.AppSettings.ShowDebugMessage)
+                    if (AppSettings.ShowDebugMessage)
                         Console.WriteLine(@"-------------------- Function: DeletePlaylistAsync --------------------");
 
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_keyAppMissing));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_keyAppMissing));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -264,7 +263,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("playlist_id", id),
                     });
 
-                    var respond = await DeepSoundApi.RestClient().PostAsync(Client.Url + "/app_api.php?application=phone&type=delete_playlist", formContent).ConfigureAwait(false);
+                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=delete_playlist", formContent).ConfigureAwait(false);
 
                     var respondString = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
                     if (respondString.Contains("api_status"))
@@ -287,7 +286,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    Methods.DisplayReportResultTrack(e);
+                    RetryState.LogException(e);
                     return (404, e.Message);
                 }
             }
@@ -301,14 +300,14 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    if (InitializeDeepSound.AppSettings.ShowDebugMessage)
+                    if (AppSettings.ShowDebugMessage)
                         Console.WriteLine(@"-------------------- Function: AddToPlaylistAsync --------------------");
 
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_keyAppMissing));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_keyAppMissing));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -318,7 +317,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("playlists", playlists),
                     });
 
-                    var respond = await DeepSoundApi.RestClient().PostAsync(Client.Url + "/app_api.php?application=phone&type=add_to_playlist", formContent).ConfigureAwait(false);
+                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=add_to_playlist", formContent).ConfigureAwait(false);
 
                     var respondString = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
                     if (respondString.Contains("api_status"))
@@ -341,7 +340,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    Methods.DisplayReportResultTrack(e);
+                    RetryState.LogException(e);
                     return (404, e.Message);
                 }
             }
@@ -355,14 +354,14 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    if (InitializeDeepSound.AppSettings.ShowDebugMessage)
+                    if (AppSettings.ShowDebugMessage)
                         Console.WriteLine(@"-------------------- Function: GetPlaylistAsync --------------------");
 
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_CheckYourInternetConnection));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.GetText(Resource.String.Lbl_keyAppMissing));
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_keyAppMissing));
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
@@ -375,7 +374,7 @@ namespace DeepSoundClient.Requests
 
                     // Unlike the Payments calls, the playlist calls post directly, without
                     // SendWithRetry. One failed attempt ends the call with 404.
-                    var respond = await DeepSoundApi.RestClient().PostAsync(Client.Url + "/app_api.php?application=phone&type=get_playlist_songs", formContent).ConfigureAwait(false);
+                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=get_playlist_songs", formContent).ConfigureAwait(false);
 
                     var respondString = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
                     if (respondString.Contains("api_status"))
@@ -401,7 +400,7 @@ namespace DeepSoundClient.Requests
                 {
                     // The same reporting applies to all playlist calls. A 404 here never means the
                     // server answered 404; it always means this method threw.
-                    Methods.DisplayReportResultTrack(e);
+                    RetryState.LogException(e);
                     return (404, e.Message);
                 }
             }

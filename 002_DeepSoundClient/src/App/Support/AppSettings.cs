@@ -14,4 +14,9 @@ public static class AppSettings
     /// The id of this device, sent with the chat calls.
     /// </summary>
     public static string DeviceId { get; set; }
+
+    /// <summary>
+    /// Whether the calls write their names to the console as they run.
+    /// </summary>
+    public static bool ShowDebugMessage { get; set; }
 }
