@@ -222,6 +222,14 @@ public static class InitializeDeepSound
         // The payment link calls put their path after these bases.
         internal static string BaseUrl => Url("/base-url/");
         internal static string SandboxBaseUrl => Url("/sandbox-base-url/");
+        internal static string GetPublicPlaylist => Url("/get-public-playlist");
+        internal static string GetPlaylistSongs => Url("/get-playlist-songs");
+        internal static string UpdatePlaylist => Url("/update-playlist");
+        internal static string DeleteEditPlaylistEndpoint => Url("/delete-edit-playlist-endpoint");
+        internal static string PlaylistEndpoint => Url("/playlist-endpoint");
+        internal static string CreateUpdatePlaylistEndpoint => Url("/create-update-playlist-endpoint");
+        internal static string CreatePlaylist => Url("/create-playlist");
+        internal static string EditPlaylist => Url("/edit-playlist");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

@@ -29,6 +29,8 @@ namespace DeepSoundClient
             public const int Lbl_You_are_not = 0x7f0c000e;
             public const int Lbl_error_occurred = 0x7f0c000f;
             public const int Lbl_keyAppMissing = 0x7f0c0010;
+            public const int Lbl_No_Internet_Connection = 0x7f0c0011;
+            public const int Lbl_AppVersion_Not_Correct = 0x7f0c0012;
         }
     }
 

@@ -7,7 +7,8 @@ using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.Playlist;
-using DeepSoundClient.InAppBilling.AppCore;
+using InAppBilling.AppCore;
+using MimeTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -44,7 +45,7 @@ namespace DeepSoundClient.Requests
                     
                     // PostAsync has already started the request when its task is handed to
                     // SendWithRetry.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPublicPlaylist, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPublicPlaylist, formContent), 4);
                     var contentResult = await response.Content.ReadAsStringAsync();
 
                     // A missing "api_status" counts as "400" and goes to the error branch. A body
@@ -64,7 +65,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    e.ToString().ErrorLogs("0*s1gma3_0ny_j0d", "168");
+                    RetryState.LogException(e, "0*s1gma3_0ny_j0d", lineNumber: 168);
                     return (404, "Failed " + e.Message);
                 }
             }
@@ -90,7 +91,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
                     
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPlaylistSongs, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPlaylistSongs, formContent), 4);
                     var contentResult = await response.Content.ReadAsStringAsync();
 
                     var respondCode = JObject.Parse(contentResult)["api_status"]?.ToString() ?? "400";
@@ -107,7 +108,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    e.ToString().ErrorLogs("0*s1gma3_0ny_j0d", "57");
+                    RetryState.LogException(e, "0*s1gma3_0ny_j0d", lineNumber: 57);
                     return (404, "Failed " + e.Message);
                 }
             }
@@ -168,7 +169,7 @@ namespace DeepSoundClient.Requests
                     multipartFormDataContent.Add(fileStreamContent);
 
                     // This request builds its own client with the DeepSoundApi timeout instead of
-                    // using GetHttpClient, so the multipart body can be sent with an explicit
+                    // using GetClient, so the multipart body can be sent with an explicit
                     // request message.
                     var httpClient = new HttpClient()
                         { Timeout = TimeSpan.FromMinutes(DeepSoundApi.timeoutMinutes) };
@@ -198,7 +199,7 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    e.ToString().ErrorLogs("0*s1gma3_0ny_j0d", "222");
+                    RetryState.LogException(e, "0*s1gma3_0ny_j0d", lineNumber: 222);
                     return (404, "Failed " + e.Message);
                 }
             }

@@ -20,7 +20,7 @@ namespace DeepSoundClient.Requests
             /// Deletes a playlist by id. Data is a MessageObject on 200, an ErrorObject on 400, or
             /// an error string on 404.
             /// </summary>
-            public static async Task<(int Code, object Data)> DeletePlaylistAsync(string playlistId)
+            public static async Task<(int Code, object Data)> DeleteEditPlaylistAsync(string playlistId)
             {
                 try
                 {
@@ -39,7 +39,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteEditPlaylistEndpoint, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteEditPlaylistEndpoint, formContent), 4);
 
                     string respond = await response.Content.ReadAsStringAsync();
 
@@ -65,7 +65,7 @@ namespace DeepSoundClient.Requests
                     // errors. Callers can tell the cases apart by code: 200 is success, 400 is a
                     // server error object, and 404 is a local failure whose Data is a string
                     // starting with " error".
-                    RetryState.LogException(e, nameof(Playlist), nameof(DeletePlaylistAsync), 138);
+                    RetryState.LogException(e, nameof(Playlist), nameof(DeleteEditPlaylistAsync), 138);
                     return (404, " error" + e.Message);
                 }
             }
@@ -97,7 +97,7 @@ namespace DeepSoundClient.Requests
 
                     // Response must be assigned before ParseResponse runs on the next line,
                     // because parsing reads it from the holder.
-                    responseHolder.Response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.PlaylistEndpoint, formContent), 4);
+                    responseHolder.Response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PlaylistEndpoint, formContent), 4);
 
                     // Parsing runs on the thread pool through the holder, so its result codes come
                     // from ParseResponse rather than from the inline checks used by the other two
@@ -131,7 +131,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateUpdatePlaylistEndpoint, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateUpdatePlaylistEndpoint, formContent), 4);
 
                     string respond = await response.Content.ReadAsStringAsync();
 

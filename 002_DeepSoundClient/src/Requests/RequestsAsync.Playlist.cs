@@ -9,6 +9,7 @@ using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
 using InAppBilling.AppCore;
+using MimeTypes;
 using SecureResources;
 using StringDecoding;
 
@@ -34,12 +35,12 @@ public static partial class RequestsAsync
                 // The request is sent only when the purchase state reports purchased. Otherwise
                 // the method throws, and the catch turns that into a 404 result.
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_No_Internet_Connection));
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
                    
                 // An empty key from the decoder stops the call before anything goes on the
                 // network. The client_id sent below comes from the same encoded key.
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_AppVersion_Not_Correct));
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_AppVersion_Not_Correct));
                 
                 // The fields are form-url-encoded, so a title or description containing spaces,
                 // "&" or "=" is escaped rather than splitting the body.
@@ -53,7 +54,7 @@ public static partial class RequestsAsync
              
                 // The post goes through the shared retry helper with a count of 4. The retry rules
                 // are set by that helper, not here.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.CreatePlaylist, client), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreatePlaylist, client), 4);
                 // Reading and parsing the reply run on a thread-pool task. The awaited result is
                 // still the same (Code, Data) tuple.
                 return await Task.Run<(int Code, object Data)>(async () =>
@@ -119,10 +120,10 @@ public static partial class RequestsAsync
             try
             {
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_No_Internet_Connection));
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
                    
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_AppVersion_Not_Correct));
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_AppVersion_Not_Correct));
 
                 // Kept as a list so the same fields can feed either the multipart body or the
                 // url-encoded body.
@@ -197,7 +198,7 @@ public static partial class RequestsAsync
                     // client.
                     var content = new FormUrlEncodedContent(request);
            
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.Client().PostAsync(InitializeDeepSound.ApiEndpoints.EditPlaylist, content), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditPlaylist, content), 4);
                     var json = await response.Content.ReadAsStringAsync();
                     var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
                     switch (jsonObject)
