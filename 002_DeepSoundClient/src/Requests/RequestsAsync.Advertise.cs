@@ -113,90 +113,23 @@ namespace DeepSoundClient.Requests
             private partial struct CreateAdvertiseStateMachine
             {
                 /// <summary>
-                /// Steps by State as in the address machines: -1 checks the guards and starts the
-                /// post, 0 resumes after the post, 1 resumes after the body read, -2 marks the task
-                /// finished.
+                /// Posts a multipart form: the caller's fields, then the file, whose part is named by
+                /// the type as in the handle-ads form. A null or empty path sends the form without it.
                 /// </summary>
-                void IAsyncStateMachine.MoveNext()
-                {
-                    var num = State;
-                    (int apiStatus, object respond) tuple;
-
-                    try
-                    {
-                        try
+                void IAsyncStateMachine.MoveNext() =>
+                    Step<CreateAdvertiseStateMachine, CreateAdvertiseObject>(ref this, ref State, ref Builder, ref HttpAwaiter, ref ReadAwaiter,
+                        () => InitializeDeepSound.ApiEndpoints.CreateAdvertise, machine =>
                         {
-                            TaskAwaiter<HttpResponseMessage> awaiter;
-                            TaskAwaiter<string> awaiter2;
+                            var content = new MultipartFormDataContent();
+                            content.Add(new StringContent(Current.AccessToken), "access_token");
+                            content.Add(new StringContent(InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)), "server_key");
+                            foreach (var field in machine.FormData)
+                                content.Add(new StringContent(field.Value), field.Key);
 
-                            if (num == 1)
-                            {
-                                awaiter2 = ReadAwaiter;
-                                ReadAwaiter = default;
-                                State = -1;
-                            }
-                            else
-                            {
-                                if (num == 0)
-                                {
-                                    awaiter = HttpAwaiter;
-                                    HttpAwaiter = default;
-                                    State = -1;
-                                }
-                                else
-                                {
-                                    CheckGuards();
-                                    var content = new MultipartFormDataContent();
-                                    content.Add(new StringContent(Current.AccessToken), "access_token");
-                                    content.Add(new StringContent(InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)), "server_key");
-                                    foreach (var field in FormData)
-                                        content.Add(new StringContent(field.Value), field.Key);
-
-                                    // The file part is named by the type, as in the handle-ads form; a null or
-                                    // empty path sends the form without it.
-                                    if (!string.IsNullOrEmpty(FilePath))
-                                        content.Add(new StreamContent(File.OpenRead(FilePath)), FileName == "image" ? "ad_image" : "video_mp4", Path.GetFileName(FilePath));
-
-                                    awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateAdvertise, content), 4).GetAwaiter();
-
-                                    if (!awaiter.IsCompleted)
-                                    {
-                                        State = 0;
-                                        HttpAwaiter = awaiter;
-                                        Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
-                                        return;
-                                    }
-                                }
-
-                                awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
-
-                                if (!awaiter2.IsCompleted)
-                                {
-                                    State = 1;
-                                    ReadAwaiter = awaiter2;
-                                    Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
-                                    return;
-                                }
-                            }
-
-                            tuple = ReadReply<CreateAdvertiseObject>(awaiter2.GetResult());
-                        }
-                        catch (Exception ex)
-                        {
-                            RetryState.LogException(ex, "RequestsAsync.Advertise", nameof(CreateAdvertiseAsync));
-                            tuple = (404, "Error: " + ex.Message);
-                        }
-                    }
-                    catch (Exception exception)
-                    {
-                        State = -2;
-                        Builder.SetException(exception);
-                        return;
-                    }
-
-                    State = -2;
-                    Builder.SetResult(tuple);
-                }
+                            if (!string.IsNullOrEmpty(machine.FilePath))
+                                content.Add(new StreamContent(File.OpenRead(machine.FilePath)), machine.FileName == "image" ? "ad_image" : "video_mp4", Path.GetFileName(machine.FilePath));
+                            return content;
+                        }, nameof(CreateAdvertiseAsync));
 
                 [DebuggerHidden]
                 void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
@@ -218,82 +151,16 @@ namespace DeepSoundClient.Requests
                 /// <summary>
                 /// Posts the page's limit and offset, which the kickoff keeps in Title and Subtitle.
                 /// </summary>
-                void IAsyncStateMachine.MoveNext()
-                {
-                    var num = State;
-                    (int apiStatus, object respond) tuple;
-
-                    try
-                    {
-                        try
+                void IAsyncStateMachine.MoveNext() =>
+                    Step<GetAdvertiseListStateMachine, GetAdvertiseListObject>(ref this, ref State, ref Builder, ref HttpAwaiter, ref ReadAwaiter,
+                        () => InitializeDeepSound.ApiEndpoints.GetAdvertise, machine =>
+                        new FormUrlEncodedContent(new[]
                         {
-                            TaskAwaiter<HttpResponseMessage> awaiter;
-                            TaskAwaiter<string> awaiter2;
-
-                            if (num == 1)
-                            {
-                                awaiter2 = ReadAwaiter;
-                                ReadAwaiter = default;
-                                State = -1;
-                            }
-                            else
-                            {
-                                if (num == 0)
-                                {
-                                    awaiter = HttpAwaiter;
-                                    HttpAwaiter = default;
-                                    State = -1;
-                                }
-                                else
-                                {
-                                    CheckGuards();
-                                    var content = new FormUrlEncodedContent(new[]
-                                    {
-                                        new KeyValuePair<string, string>("access_token", Current.AccessToken),
-                                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
-                                        new KeyValuePair<string, string>("limit", Title),
-                                        new KeyValuePair<string, string>("offset", Subtitle),
-                                    });
-                                    awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAdvertise, content), 4).GetAwaiter();
-
-                                    if (!awaiter.IsCompleted)
-                                    {
-                                        State = 0;
-                                        HttpAwaiter = awaiter;
-                                        Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
-                                        return;
-                                    }
-                                }
-
-                                awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
-
-                                if (!awaiter2.IsCompleted)
-                                {
-                                    State = 1;
-                                    ReadAwaiter = awaiter2;
-                                    Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
-                                    return;
-                                }
-                            }
-
-                            tuple = ReadReply<GetAdvertiseListObject>(awaiter2.GetResult());
-                        }
-                        catch (Exception ex)
-                        {
-                            RetryState.LogException(ex, "RequestsAsync.Advertise", nameof(GetAdvertiseListAsync));
-                            tuple = (404, "Error: " + ex.Message);
-                        }
-                    }
-                    catch (Exception exception)
-                    {
-                        State = -2;
-                        Builder.SetException(exception);
-                        return;
-                    }
-
-                    State = -2;
-                    Builder.SetResult(tuple);
-                }
+                            new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                            new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+                            new KeyValuePair<string, string>("limit", machine.Title),
+                            new KeyValuePair<string, string>("offset", machine.Subtitle),
+                        }), nameof(GetAdvertiseListAsync));
 
                 [DebuggerHidden]
                 void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
@@ -318,89 +185,24 @@ namespace DeepSoundClient.Requests
                 private TaskAwaiter<string> ReadAwaiter;
 
                 /// <summary>
-                /// Posts each argument of the edit under its own name, from the field that the kickoff keeps it in.
+                /// Posts each argument of the edit under its own name, from the field that the kickoff
+                /// keeps it in.
                 /// </summary>
-                void IAsyncStateMachine.MoveNext()
-                {
-                    var num = State;
-                    (int apiStatus, object respond) tuple;
-
-                    try
-                    {
-                        try
+                void IAsyncStateMachine.MoveNext() =>
+                    Step<AdvertiseStateMachineStub, CreateAdvertiseObject>(ref this, ref State, ref Builder, ref HttpAwaiter, ref ReadAwaiter,
+                        () => InitializeDeepSound.ApiEndpoints.EditAdvertiseUrl, machine =>
+                        new FormUrlEncodedContent(new[]
                         {
-                            TaskAwaiter<HttpResponseMessage> awaiter;
-                            TaskAwaiter<string> awaiter2;
-
-                            if (num == 1)
-                            {
-                                awaiter2 = ReadAwaiter;
-                                ReadAwaiter = default;
-                                State = -1;
-                            }
-                            else
-                            {
-                                if (num == 0)
-                                {
-                                    awaiter = HttpAwaiter;
-                                    HttpAwaiter = default;
-                                    State = -1;
-                                }
-                                else
-                                {
-                                    CheckGuards();
-                                    var content = new FormUrlEncodedContent(new[]
-                                    {
-                                        new KeyValuePair<string, string>("access_token", Current.AccessToken),
-                                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
-                                        new KeyValuePair<string, string>("id", Name),
-                                        new KeyValuePair<string, string>("name", Link),
-                                        new KeyValuePair<string, string>("phone", Headline),
-                                        new KeyValuePair<string, string>("country", Placement),
-                                        new KeyValuePair<string, string>("city", Country),
-                                        new KeyValuePair<string, string>("zip", Budget),
-                                        new KeyValuePair<string, string>("address", Duration),
-                                    });
-                                    awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditAdvertiseUrl, content), 4).GetAwaiter();
-
-                                    if (!awaiter.IsCompleted)
-                                    {
-                                        State = 0;
-                                        HttpAwaiter = awaiter;
-                                        Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
-                                        return;
-                                    }
-                                }
-
-                                awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
-
-                                if (!awaiter2.IsCompleted)
-                                {
-                                    State = 1;
-                                    ReadAwaiter = awaiter2;
-                                    Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
-                                    return;
-                                }
-                            }
-
-                            tuple = ReadReply<CreateAdvertiseObject>(awaiter2.GetResult());
-                        }
-                        catch (Exception ex)
-                        {
-                            RetryState.LogException(ex, "RequestsAsync.Advertise", nameof(EditAdvertiseAsync));
-                            tuple = (404, "Error: " + ex.Message);
-                        }
-                    }
-                    catch (Exception exception)
-                    {
-                        State = -2;
-                        Builder.SetException(exception);
-                        return;
-                    }
-
-                    State = -2;
-                    Builder.SetResult(tuple);
-                }
+                            new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                            new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+                            new KeyValuePair<string, string>("id", machine.Name),
+                            new KeyValuePair<string, string>("name", machine.Link),
+                            new KeyValuePair<string, string>("phone", machine.Headline),
+                            new KeyValuePair<string, string>("country", machine.Placement),
+                            new KeyValuePair<string, string>("city", machine.Country),
+                            new KeyValuePair<string, string>("zip", machine.Budget),
+                            new KeyValuePair<string, string>("address", machine.Duration),
+                        }), nameof(EditAdvertiseAsync));
 
                 [DebuggerHidden]
                 void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
@@ -421,87 +223,100 @@ namespace DeepSoundClient.Requests
                 /// <summary>
                 /// Posts the id of the ad to delete, which the kickoff keeps in ExtraValue.
                 /// </summary>
-                void IAsyncStateMachine.MoveNext()
-                {
-                    var num = State;
-                    (int apiStatus, object respond) tuple;
-
-                    try
-                    {
-                        try
+                void IAsyncStateMachine.MoveNext() =>
+                    Step<DeleteAdvertiseStateMachine, MessageObject>(ref this, ref State, ref Builder, ref HttpAwaiter, ref ReadAwaiter,
+                        () => InitializeDeepSound.ApiEndpoints.DeleteAdvertiseUrl, machine =>
+                        new FormUrlEncodedContent(new[]
                         {
-                            TaskAwaiter<HttpResponseMessage> awaiter;
-                            TaskAwaiter<string> awaiter2;
-
-                            if (num == 1)
-                            {
-                                awaiter2 = ReadAwaiter;
-                                ReadAwaiter = default;
-                                State = -1;
-                            }
-                            else
-                            {
-                                if (num == 0)
-                                {
-                                    awaiter = HttpAwaiter;
-                                    HttpAwaiter = default;
-                                    State = -1;
-                                }
-                                else
-                                {
-                                    CheckGuards();
-                                    var content = new FormUrlEncodedContent(new[]
-                                    {
-                                        new KeyValuePair<string, string>("access_token", Current.AccessToken),
-                                        new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
-                                        new KeyValuePair<string, string>("id", ExtraValue),
-                                    });
-                                    awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAdvertiseUrl, content), 4).GetAwaiter();
-
-                                    if (!awaiter.IsCompleted)
-                                    {
-                                        State = 0;
-                                        HttpAwaiter = awaiter;
-                                        Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
-                                        return;
-                                    }
-                                }
-
-                                awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
-
-                                if (!awaiter2.IsCompleted)
-                                {
-                                    State = 1;
-                                    ReadAwaiter = awaiter2;
-                                    Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
-                                    return;
-                                }
-                            }
-
-                            tuple = ReadReply<MessageObject>(awaiter2.GetResult());
-                        }
-                        catch (Exception ex)
-                        {
-                            RetryState.LogException(ex, "RequestsAsync.Advertise", nameof(DeleteAdvertiseAsync));
-                            tuple = (404, "Error: " + ex.Message);
-                        }
-                    }
-                    catch (Exception exception)
-                    {
-                        State = -2;
-                        Builder.SetException(exception);
-                        return;
-                    }
-
-                    State = -2;
-                    Builder.SetResult(tuple);
-                }
+                            new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                            new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+                            new KeyValuePair<string, string>("id", machine.ExtraValue),
+                        }), nameof(DeleteAdvertiseAsync));
 
                 [DebuggerHidden]
                 void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
                 {
                     Builder.SetStateMachine(a);
                 }
+            }
+
+            /// <summary>
+            /// One step of an ad machine, by State as in the address machines: -1 checks the guards
+            /// and starts the post of the machine's content, 0 resumes after the post, 1 resumes after
+            /// the body read, -2 marks the task finished. State and awaiter are stored before each
+            /// suspension, since the builder copies the machine when it first suspends.
+            /// </summary>
+            private static void Step<TMachine, TReply>(ref TMachine machine, ref int state,
+                ref AsyncTaskMethodBuilder<(int apiStatus, object respond)> builder, ref TaskAwaiter<HttpResponseMessage> httpAwaiter,
+                ref TaskAwaiter<string> readAwaiter, Func<string> url, Func<TMachine, HttpContent> content, string caller)
+                where TMachine : IAsyncStateMachine
+            {
+                var num = state;
+                (int apiStatus, object respond) tuple;
+
+                try
+                {
+                    try
+                    {
+                        TaskAwaiter<HttpResponseMessage> awaiter;
+                        TaskAwaiter<string> awaiter2;
+
+                        if (num == 1)
+                        {
+                            awaiter2 = readAwaiter;
+                            readAwaiter = default;
+                            state = -1;
+                        }
+                        else
+                        {
+                            if (num == 0)
+                            {
+                                awaiter = httpAwaiter;
+                                httpAwaiter = default;
+                                state = -1;
+                            }
+                            else
+                            {
+                                CheckGuards();
+                                awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(url(), content(machine)), 4).GetAwaiter();
+
+                                if (!awaiter.IsCompleted)
+                                {
+                                    state = 0;
+                                    httpAwaiter = awaiter;
+                                    builder.AwaitUnsafeOnCompleted(ref awaiter, ref machine);
+                                    return;
+                                }
+                            }
+
+                            awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
+
+                            if (!awaiter2.IsCompleted)
+                            {
+                                state = 1;
+                                readAwaiter = awaiter2;
+                                builder.AwaitUnsafeOnCompleted(ref awaiter2, ref machine);
+                                return;
+                            }
+                        }
+
+                        tuple = ReadReply<TReply>(awaiter2.GetResult());
+                    }
+                    catch (Exception ex)
+                    {
+                        RetryState.LogException(ex, "RequestsAsync.Advertise", caller);
+                        tuple = (404, "Error: " + ex.Message);
+                    }
+                }
+                catch (Exception exception)
+                {
+                    state = -2;
+                    builder.SetException(exception);
+                    return;
+                }
+
+                state = -2;
+                builder.SetResult(tuple);
             }
 
             /// <summary>
