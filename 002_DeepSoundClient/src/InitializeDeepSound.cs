@@ -230,6 +230,22 @@ public static class InitializeDeepSound
         internal static string CreateUpdatePlaylistEndpoint => Url("/create-update-playlist-endpoint");
         internal static string CreatePlaylist => Url("/create-playlist");
         internal static string EditPlaylist => Url("/edit-playlist");
+        internal static string GetProducts => Url("/get-products");
+        internal static string CreateProduct => Url("/create-product");
+        internal static string EditProduct => Url("/edit-product");
+        internal static string GetProductById => Url("/get-product-by-id");
+        internal static string GetProductReviews => Url("/get-product-reviews");
+        internal static string DeleteProduct => Url("/delete-product");
+        internal static string AddToCart => Url("/add-to-cart");
+        internal static string GetCartsEndpoint => Url("/get-carts-endpoint");
+        internal static string ChangeQtyProductEndpoint => Url("/change-qty-product-endpoint");
+        internal static string GetUserProductsEndpoint => Url("/get-user-products-endpoint");
+        internal static string BuyProductEndpoint => Url("/buy-product-endpoint");
+        internal static string SRHD2Vop5M => Url("/srhd2-vop5-m");
+        internal static string tkvDHgoEQx => Url("/tkv-d-hgo-e-qx");
+        internal static string Post_Registered_Purchase_API => Url("/post_registered_purchase_api");
+        internal static string Get_Products_API => Url("/get_products_api");
+        internal static string Get_Purchase_API => Url("/get_purchase_api");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

@@ -31,6 +31,12 @@ namespace DeepSoundClient
             public const int Lbl_keyAppMissing = 0x7f0c0010;
             public const int Lbl_No_Internet_Connection = 0x7f0c0011;
             public const int Lbl_AppVersion_Not_Correct = 0x7f0c0012;
+            public const int Lbl_There_was_an_error_processing_your_request = 0x7f0c0013;
+            public const int Lbl_Please_login_first = 0x7f0c0014;
+            public const int Lbl_CreateProduct_Failed = 0x7f0c0015;
+            public const int Lbl_UpdateProduct_Failed = 0x7f0c0016;
+            public const int Lbl_DeleteProduct_Failed = 0x7f0c0017;
+            public const int Lbl_AddToCart_Failed = 0x7f0c0018;
         }
     }
 

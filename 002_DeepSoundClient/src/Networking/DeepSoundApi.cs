@@ -2,6 +2,10 @@ using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using DeepSoundClient;
+using DeepSoundClient.Classes.Global;
+using DeepSoundClient.Classes.Product;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace DeepSound.Networking
 {
@@ -41,6 +45,25 @@ namespace DeepSound.Networking
         internal static async Task<HttpResponseMessage> SendWithRetry(Task<HttpResponseMessage> request, int retries)
         {
             return await request;
+        }
+
+        /// <summary>
+        /// The reply of the carts call: 200 and the cart items when api_status is "200", else 400
+        /// and the ErrorObject. A body that is not JSON throws.
+        /// </summary>
+        internal static Task<(int Code, object Data)> ParseCartsResponse(HttpResponseMessage response) => ParseReply<GetCartsObject>(response);
+
+        /// <summary>
+        /// The reply of a products page, read like the carts reply.
+        /// </summary>
+        internal static Task<(int Code, object Data)> ParseProductResponse(HttpResponseMessage response) => ParseReply<GetProductsObject>(response);
+
+        private static async Task<(int Code, object Data)> ParseReply<T>(HttpResponseMessage response)
+        {
+            var json = await response.Content.ReadAsStringAsync();
+            if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200")
+                return (200, JsonConvert.DeserializeObject<T>(json));
+            return (400, JsonConvert.DeserializeObject<ErrorObject>(json));
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
-using DeepSoundClient.Classes.Profile;
 using InAppBilling.AppCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -28,11 +27,11 @@ namespace DeepSoundClient.Requests
                     // When IsPurchased is false, the call stops here with the network error
                     // message and sends nothing.
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.ErrorNetworkMessage);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
                     
                     // An empty key stops the call before the hash is built.
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.ErrorLoginInformationIsEmptyMessage);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Please_login_first));
 
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
                     {
@@ -79,10 +78,10 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.ErrorNetworkMessage);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
                     
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.ErrorLoginInformationIsEmptyMessage);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Please_login_first));
 
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
                     {
@@ -125,10 +124,10 @@ namespace DeepSoundClient.Requests
                     var holder = new ParseResponseHolder();
 
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(InitializeDeepSound.ErrorNetworkMessage);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Error_Network));
                     
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(InitializeDeepSound.ErrorLoginInformationIsEmptyMessage);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Please_login_first));
 
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
                     {

@@ -12,12 +12,9 @@ using App.Support;
 using DeepSound.Networking;
 using SecureResources;
 using StringDecoding;
-using Java.Net;
+using MimeTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using DeepSoundClient.Classes.Album;
-using DeepSoundClient.Classes.Profile;
-using DeepSoundClient.Classes.Users;
 
 
 namespace DeepSoundClient.Requests
@@ -51,7 +48,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1934221242 << 3 ^ 1706063788), 61089), Quantity)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.pinwWDB4p().PostAsync(InitializeDeepSound.ApiEndpoints.SRHD2Vop5M, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SRHD2Vop5M, formContent), 4);
                     var result = await response.Content.ReadAsStringAsync();
                     // A reply without api_status is treated as "400". A body that is not JSON
                     // makes JObject.Parse throw, which ends in the 404 branch.
@@ -128,7 +125,7 @@ namespace DeepSoundClient.Requests
                         Content = multiContent
                     };
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.pinwWDB4p().SendAsync(request), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().SendAsync(request), 4);
                     var result = await response.Content.ReadAsStringAsync();
                     // Same status mapping as ChangeQtyAsync. On success the parsed object is
                     // GetProductDataObject.

@@ -17,9 +17,9 @@ namespace DeepSoundClient.Requests
     /// Every call returns a status and a reply object: 200 with the parsed reply, 400 with an
     /// ErrorObject, or 404 with an exception message.
     /// </summary>
-    public static class RequestsAsync
+    public static partial class RequestsAsync
     {
-        public static class Product
+        public static partial class Product
         {
             #region Product
 
@@ -32,12 +32,12 @@ namespace DeepSoundClient.Requests
                 {
                     //Validate
                     if (RetryState.PurchaseState.IsPurchased == false)
-                        throw new Exception(ApiRequest.ErrorNoInternet);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
 
                     // An empty key stops the call here, before any request is sent, and it ends as
                     // (404, message).
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(ApiRequest.ErrorAccessToken);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Please_login_first));
 
                     //Sent Api
                     var list = new List<KeyValuePair<string, string>>
@@ -90,10 +90,10 @@ namespace DeepSoundClient.Requests
                 {
                     //Validate
                     if (RetryState.PurchaseState.IsPurchased == false)
-                        throw new Exception(ApiRequest.ErrorNoInternet);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(ApiRequest.ErrorAccessToken);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Please_login_first));
 
                     //Sent Api
                     var list = new List<KeyValuePair<string, string>>
@@ -144,10 +144,10 @@ namespace DeepSoundClient.Requests
                 {
                     //Validate
                     if (RetryState.PurchaseState.IsPurchased == false)
-                        throw new Exception(ApiRequest.ErrorNoInternet);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
 
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(ApiRequest.ErrorAccessToken);
+                        throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_Please_login_first));
 
                     //Sent Api
                     var list = new List<KeyValuePair<string, string>>
@@ -161,8 +161,8 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Purchase_API, formContent), 4);
 
                     // Unlike the other calls, parsing and the status mapping are left to
-                    // ApiRequest.Get_Purchase_Async, run through Task.Run.
-                    return await Task.Run(() => ApiRequest.Get_Purchase_Async(response));
+                    // DeepSoundApi.ParseProductResponse, run through Task.Run.
+                    return await Task.Run(() => DeepSoundApi.ParseProductResponse(response));
                 }
                 catch (Exception e)
                 {

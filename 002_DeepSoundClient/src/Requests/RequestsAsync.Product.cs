@@ -1,4 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using App.Support;
+using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
+using DeepSoundClient.Classes.PostData;
+using DeepSoundClient.Classes.Product;
+using InAppBilling.AppCore;
+using MimeTypes;
 
 namespace DeepSoundClient.Requests;
 
@@ -17,22 +30,21 @@ public static partial class RequestsAsync
             try
             {
                 // Stops before building the request when the device reports no connectivity.
-                if (!DeepSoundTools.CheckConnectivity())
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_No_Internet_Connection));
+                if (!Methods.CheckConnectivity())
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
                    
-                // The ?. makes a missing global context count as an empty id, so the GlobalContext
-                // accesses below only run once it is known to exist. The client_id is derived from
-                // this setting.
-                if (string.IsNullOrEmpty(InitializeDeepSound.GlobalContext?.SettingsData.AndroidGoogleClientId))
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_AppVersion_Not_Correct));
+                // An empty encoded key stops the call here. The client_id is derived from this
+                // key.
+                if (string.IsNullOrEmpty(PurchaseVerifier.EncodedKey))
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_AppVersion_Not_Correct));
                    
                 // Paging and filters are sent as text. The defaults ask for 15 items from offset
                 // 0, with "0" for both price bounds and the category.
                 var request = new Dictionary<string, string>
                 {
                     {"limit", limit }, {"offset", offset}, 
-                    {"access_token",InitializeDeepSound.GlobalContext.AccessToken},
-                    {"client_id", InitializeDeepSound.GetPKey(InitializeDeepSound.GlobalContext.SettingsData.AndroidGoogleClientId)},
+                    {"access_token",Current.AccessToken},
+                    {"client_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)},
                     {"price_start",priceFrom}, {"price_end",priceTo},
                     {"category", category}
                 };
@@ -40,7 +52,7 @@ public static partial class RequestsAsync
                 // The dictionary is form-encoded and appended as the query string, giving for
                 // example "...?limit=15&offset=0&access_token=...". This call has no retry
                 // wrapper.
-                var response = await Client().GetAsync(InitializeDeepSound.GlobalContext.EndPoints.GetProducts + '?' + await new FormUrlEncodedContent(request).ReadAsStringAsync()).ConfigureAwait(false);
+                var response = await DeepSoundApi.GetClient().GetAsync(InitializeDeepSound.ApiEndpoints.GetProducts + '?' + await new FormUrlEncodedContent(request).ReadAsStringAsync()).ConfigureAwait(false);
                 // As in the playlist calls, a non-success HTTP status and a body api_status other
                 // than "200" both map to 400.
                 switch (response.IsSuccessStatusCode)
@@ -75,7 +87,7 @@ public static partial class RequestsAsync
             catch (Exception e)
             {
                 // The user sees the toast even though the caller also gets the error back.
-                DeepSoundTools.ShowError(e.Message, Resource.Drawable.icon_toast_error, ToastLength.Long);
+                Methods.DisplayReportResult(Android.App.Application.Context, e.Message);
                 return (404, e.Message);
             }
         }
@@ -88,11 +100,11 @@ public static partial class RequestsAsync
         {
             try
             {
-                if (!DeepSoundTools.CheckConnectivity())
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_No_Internet_Connection));
+                if (!Methods.CheckConnectivity())
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
                    
-                if (string.IsNullOrEmpty(InitializeDeepSound.GlobalContext?.SettingsData.AndroidGoogleClientId))
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_AppVersion_Not_Correct));
+                if (string.IsNullOrEmpty(PurchaseVerifier.EncodedKey))
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_AppVersion_Not_Correct));
 
                 // Only attachments with an empty IsLink are treated as local files to upload.
                 // Linked entries are not sent.
@@ -100,7 +112,7 @@ public static partial class RequestsAsync
                 foreach (var data in list.Where(data => string.IsNullOrEmpty(data.IsLink)))
                 {
                     // Each entry maps the attachment's Xname to its local file path.
-                    attachmentsFile.Add(new KeyValuePair<string, string>(data.Xname, data.LocalImage));
+                    attachmentsFile.Add(new KeyValuePair<string, string>(data.Xname, data.FileUrl));
                 }
                 
                 var request = new List<KeyValuePair<string, string>>
@@ -108,8 +120,8 @@ public static partial class RequestsAsync
                     new ("title", title), new ("description", desc), new ("tags", tags),
                     new ("price", price), new ("units", units), new ("related_products", related),
                     new ("category", category),
-                    new ("access_token", InitializeDeepSound.GlobalContext.AccessToken),
-                    new ("client_id", InitializeDeepSound.GetPKey(InitializeDeepSound.GlobalContext.SettingsData.AndroidGoogleClientId))
+                    new ("access_token", Current.AccessToken),
+                    new ("client_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 };
                 
                 // Only the first local file is uploaded, in the form field "linked". Any further
@@ -143,7 +155,7 @@ public static partial class RequestsAsync
                     var requestMessage = new HttpClient { Timeout = TimeSpan.FromMinutes(30) };
                     var httpRequestMessage = new HttpRequestMessage
                     {
-                        RequestUri = new Uri(InitializeDeepSound.GlobalContext.EndPoints.CreateProduct),
+                        RequestUri = new Uri(InitializeDeepSound.ApiEndpoints.CreateProduct),
                         Method = HttpMethod.Post,
                         Content = content
                     };
@@ -173,7 +185,7 @@ public static partial class RequestsAsync
                     // Without local files, all fields, including empty ones, are posted
                     // url-encoded.
                     var content = new FormUrlEncodedContent(request);
-                    var response = await Client().PostAsync(InitializeDeepSound.GlobalContext.EndPoints.CreateProduct, content).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateProduct, content).ConfigureAwait(false);
                     var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
                     switch (jsonObject)
@@ -193,10 +205,10 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                DeepSoundTools.ShowError(e.Message, Resource.Drawable.icon_toast_error, ToastLength.Long);
+                Methods.DisplayReportResult(Android.App.Application.Context, e.Message);
                 // This method returns 399 rather than 404 on failure. Data has the localized
                 // failure text on the first line and the exception message on the second.
-                return (399, $"{DeepSoundTools.GetTrans(Resource.String.Lbl_CreateProduct_Failed)}\n{e.Message}");
+                return (399, $"{Android.App.Application.Context.GetText(Resource.String.Lbl_CreateProduct_Failed)}\n{e.Message}");
             }
         }
         
@@ -210,11 +222,11 @@ public static partial class RequestsAsync
             // by this request.
             try
             {
-                if (!DeepSoundTools.CheckConnectivity())
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_No_Internet_Connection));
+                if (!Methods.CheckConnectivity())
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
                    
-                if (string.IsNullOrEmpty(InitializeDeepSound.GlobalContext?.SettingsData.AndroidGoogleClientId))
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_AppVersion_Not_Correct));
+                if (string.IsNullOrEmpty(PurchaseVerifier.EncodedKey))
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_AppVersion_Not_Correct));
                     
                 // All fields are sent as given, including empty ones. The server receives blank
                 // values rather than missing keys.
@@ -228,12 +240,12 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("units", units),
                     new KeyValuePair<string, string>("related_products", related),
                     new KeyValuePair<string, string>("category", category),
-                    new KeyValuePair<string, string>("access_token", InitializeDeepSound.GlobalContext.AccessToken),
-                    new KeyValuePair<string, string>("client_id", InitializeDeepSound.GetPKey(InitializeDeepSound.GlobalContext.SettingsData.AndroidGoogleClientId))
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("client_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 });
              
                 // Posted once through the shared client with no retry.
-                var response = await Client().PostAsync(InitializeDeepSound.GlobalContext.EndPoints.EditProduct, request).ConfigureAwait(false);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditProduct, request).ConfigureAwait(false);
                 switch (response.IsSuccessStatusCode)
                 {
                     case false:
@@ -263,10 +275,10 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                DeepSoundTools.ShowError(e.Message, Resource.Drawable.icon_toast_error, ToastLength.Long);
+                Methods.DisplayReportResult(Android.App.Application.Context, e.Message);
                 // Data holds the localized update-failed text, a newline, and then the exception
                 // message.
-                return (404, $"{DeepSoundTools.GetTrans(Resource.String.Lbl_UpdateProduct_Failed)}\n{e.Message}");
+                return (404, $"{Android.App.Application.Context.GetText(Resource.String.Lbl_UpdateProduct_Failed)}\n{e.Message}");
             }
         }
         
@@ -278,22 +290,22 @@ public static partial class RequestsAsync
         {
             try
             {
-                if (!DeepSoundTools.CheckConnectivity())
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_No_Internet_Connection));
+                if (!Methods.CheckConnectivity())
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
                    
-                if (string.IsNullOrEmpty(InitializeDeepSound.GlobalContext?.SettingsData.AndroidGoogleClientId))
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_AppVersion_Not_Correct));
+                if (string.IsNullOrEmpty(PurchaseVerifier.EncodedKey))
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_AppVersion_Not_Correct));
                    
                 // Only the id and credentials are sent. An empty id still goes to the server, and
                 // its reply decides the result.
                 var request = new Dictionary<string, string>
                 {
-                    {"product_id", id}, { "access_token", InitializeDeepSound.GlobalContext.AccessToken },
-                    {"client_id", InitializeDeepSound.GetPKey(InitializeDeepSound.GlobalContext.SettingsData.AndroidGoogleClientId)}, 
+                    {"product_id", id}, { "access_token", Current.AccessToken },
+                    {"client_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)}, 
                 };
 
                 // The fields travel in the query string of a GET, with the access token included.
-                var response = await Client().GetAsync(InitializeDeepSound.GlobalContext.EndPoints.GetProductById + '?' + await new FormUrlEncodedContent(request).ReadAsStringAsync()).ConfigureAwait(false);
+                var response = await DeepSoundApi.GetClient().GetAsync(InitializeDeepSound.ApiEndpoints.GetProductById + '?' + await new FormUrlEncodedContent(request).ReadAsStringAsync()).ConfigureAwait(false);
                 switch (response.IsSuccessStatusCode)
                 {
                     case false:
@@ -323,7 +335,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                DeepSoundTools.ShowError(e.Message, Resource.Drawable.icon_toast_error, ToastLength.Long);
+                Methods.DisplayReportResult(Android.App.Application.Context, e.Message);
                 return (404, e.Message);
             }
         }
@@ -336,23 +348,23 @@ public static partial class RequestsAsync
         {
             try
             {
-                if (!DeepSoundTools.CheckConnectivity())
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_No_Internet_Connection));
+                if (!Methods.CheckConnectivity())
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
                    
-                if (string.IsNullOrEmpty(InitializeDeepSound.GlobalContext?.SettingsData.AndroidGoogleClientId))
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_AppVersion_Not_Correct));
+                if (string.IsNullOrEmpty(PurchaseVerifier.EncodedKey))
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_AppVersion_Not_Correct));
                    
                 // Reviews are paged, 20 per call from offset 0 by default. The caller advances
                 // offset to get the next page.
                 var request = new Dictionary<string, string>
                 {
                     {"product_id", id }, {"limit", limit},
-                    {"offset", offset},{ "access_token", InitializeDeepSound.GlobalContext.AccessToken },
-                    {"client_id", InitializeDeepSound.GetPKey(InitializeDeepSound.GlobalContext.SettingsData.AndroidGoogleClientId)}, 
+                    {"offset", offset},{ "access_token", Current.AccessToken },
+                    {"client_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)}, 
                 };
 
                 // Same query-string GET pattern as the other reads, with no retry wrapper.
-                var response = await Client().GetAsync(InitializeDeepSound.GlobalContext.EndPoints.GetProductReviews + '?' + await new FormUrlEncodedContent(request).ReadAsStringAsync()).ConfigureAwait(false);
+                var response = await DeepSoundApi.GetClient().GetAsync(InitializeDeepSound.ApiEndpoints.GetProductReviews + '?' + await new FormUrlEncodedContent(request).ReadAsStringAsync()).ConfigureAwait(false);
                 switch (response.IsSuccessStatusCode)
                 {
                     case false:
@@ -382,7 +394,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                DeepSoundTools.ShowError(e.Message, Resource.Drawable.icon_toast_error, ToastLength.Long);
+                Methods.DisplayReportResult(Android.App.Application.Context, e.Message);
                 return (404, e.Message);
             }
         }
@@ -395,24 +407,24 @@ public static partial class RequestsAsync
         {
             try
             {
-                if (!DeepSoundTools.CheckConnectivity())
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_No_Internet_Connection));
+                if (!Methods.CheckConnectivity())
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
                    
-                if (string.IsNullOrEmpty(InitializeDeepSound.GlobalContext?.SettingsData.AndroidGoogleClientId))
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_AppVersion_Not_Correct));
+                if (string.IsNullOrEmpty(PurchaseVerifier.EncodedKey))
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_AppVersion_Not_Correct));
                   
                 // Deletion is keyed by product id alone. The server's api_status is the only
                 // confirmation that it happened.
                 var request = new FormUrlEncodedContent(new[]
                 {
                     new KeyValuePair<string, string>("product_id", id),
-                    new KeyValuePair<string, string>("access_token", InitializeDeepSound.GlobalContext.AccessToken),
-                    new KeyValuePair<string, string>("client_id", InitializeDeepSound.GetPKey(InitializeDeepSound.GlobalContext.SettingsData.AndroidGoogleClientId))
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("client_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 });
              
                 // Sent as a url-encoded POST, not a query string, so the fields are carried in the
                 // body.
-                var response = await Client().PostAsync(InitializeDeepSound.GlobalContext.EndPoints.DeleteProduct, request).ConfigureAwait(false);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteProduct, request).ConfigureAwait(false);
                 switch (response.IsSuccessStatusCode)
                 {
                     case false:
@@ -442,10 +454,10 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                DeepSoundTools.ShowError(e.Message, Resource.Drawable.icon_toast_error, ToastLength.Long);
+                Methods.DisplayReportResult(Android.App.Application.Context, e.Message);
                 // Data holds the localized delete-failed text, a newline, and then the exception
                 // message.
-                return (404, $"{DeepSoundTools.GetTrans(Resource.String.Lbl_DeleteProduct_Failed)}\n{e.Message}");
+                return (404, $"{Android.App.Application.Context.GetText(Resource.String.Lbl_DeleteProduct_Failed)}\n{e.Message}");
             }
         }
         
@@ -457,24 +469,24 @@ public static partial class RequestsAsync
         {
             try
             {
-                if (!DeepSoundTools.CheckConnectivity())
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_No_Internet_Connection));
+                if (!Methods.CheckConnectivity())
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_No_Internet_Connection));
                    
-                if (string.IsNullOrEmpty(InitializeDeepSound.GlobalContext?.SettingsData.AndroidGoogleClientId))
-                    throw new Exception(GetActivity().GetText(Resource.String.Lbl_AppVersion_Not_Correct));
+                if (string.IsNullOrEmpty(PurchaseVerifier.EncodedKey))
+                    throw new Exception(Android.App.Application.Context.GetText(Resource.String.Lbl_AppVersion_Not_Correct));
                    
                 // type is passed to the server unchanged. This code puts no limit on which values
                 // it may take.
                 var request = new Dictionary<string, string>
                 {
                     {"product_id", id }, {"type", type}, 
-                    {"access_token",InitializeDeepSound.GlobalContext.AccessToken},
-                    {"client_id", InitializeDeepSound.GetPKey(InitializeDeepSound.GlobalContext.SettingsData.AndroidGoogleClientId)},
+                    {"access_token",Current.AccessToken},
+                    {"client_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)},
                 };
 
                 // The cart change is sent as a GET with all fields, including the token, in the
                 // query string.
-                var response = await Client().GetAsync(InitializeDeepSound.GlobalContext.EndPoints.AddToCart + '?' + await new FormUrlEncodedContent(request).ReadAsStringAsync()).ConfigureAwait(false);
+                var response = await DeepSoundApi.GetClient().GetAsync(InitializeDeepSound.ApiEndpoints.AddToCart + '?' + await new FormUrlEncodedContent(request).ReadAsStringAsync()).ConfigureAwait(false);
                 switch (response.IsSuccessStatusCode)
                 {
                     case false:
@@ -504,10 +516,10 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                DeepSoundTools.ShowError(e.Message, Resource.Drawable.icon_toast_error, ToastLength.Long);
+                Methods.DisplayReportResult(Android.App.Application.Context, e.Message);
                 // A failure returns 404 with the localized add-to-cart text before the exception
                 // message.
-                return (404, $"{DeepSoundTools.GetTrans(Resource.String.Lbl_AddToCart_Failed)}\n{e.Message}");
+                return (404, $"{Android.App.Application.Context.GetText(Resource.String.Lbl_AddToCart_Failed)}\n{e.Message}");
             }
         }
     }

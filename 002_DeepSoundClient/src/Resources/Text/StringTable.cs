@@ -639,5 +639,15 @@ namespace Resources.Text
         internal readonly string DecodedText165 =
             StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(
                                                        -1199082716 ^ -1199052816), 59523);
+
+        /// <summary>
+        /// The entries that the product calls read by name. Their hidden texts are not part of
+        /// this build, so each read fails and says so.
+        /// </summary>
+        internal string GetProductData => throw new System.InvalidOperationException("Hidden text GetProductData is not in this build.");
+
+        internal string GetProductReviews => throw new System.InvalidOperationException("Hidden text GetProductReviews is not in this build.");
+
+        internal string CreateProductReviews => throw new System.InvalidOperationException("Hidden text CreateProductReviews is not in this build.");
     }
 }
