@@ -72,6 +72,19 @@ public static class InitializeDeepSound
     internal static string DoGetSystemCacheString() => Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_account_text);
 
     /// <summary>
+    /// The texts that a refused call gives.
+    /// </summary>
+    internal static class Exceptions
+    {
+        internal static class ErrorsException
+        {
+            internal static string ErrorNoInternet => Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection);
+
+            internal const string ErrorTextEmpty = "A required text is empty.";
+        }
+    }
+
+    /// <summary>
     /// The store of the library's hidden texts, read by id. The store is not part of this build, so
     /// every read fails and says so.
     /// </summary>
@@ -246,6 +259,37 @@ public static class InitializeDeepSound
         internal static string Post_Registered_Purchase_API => Url("/post_registered_purchase_api");
         internal static string Get_Products_API => Url("/get_products_api");
         internal static string Get_Purchase_API => Url("/get_purchase_api");
+        internal static string GetStory => Url("/get-story");
+        internal static string GetGenres => Url("/get-genres");
+        internal static string GetSpotlight => Url("/get-spotlight");
+        internal static string GetTrackInfo => Url("/get-track-info");
+        internal static string GetPurchaseInf => Url("/get-purchase-inf");
+        internal static string AddToPlaylist => Url("/add-to-playlist");
+        internal static string EditTrack => Url("/edit-track");
+        internal static string SpotLight => Url("/spot-light");
+        internal static string ExportTracksEndpoint => Url("/export-tracks-endpoint");
+        internal static string GetTracksByGenresEndpoint => Url("/get-tracks-by-genres-endpoint");
+        internal static string AddModeTrackEndpoint => Url("/add-mode-track-endpoint");
+        internal static string SubmitTrack => Url("/submit-track");
+        internal static string UploadThumbnails => Url("/upload-thumbnails");
+        internal static string ConvertTrackUrl => Url("/convert-track-url");
+        internal static string AddTrackUrl => Url("/add-track-url");
+        internal static string SellTrackUrl => Url("/sell-track-url");
+        internal static string UploadTrackApi => Url("/upload-track-api");
+        internal static string GetTracksToCategories => Url("/get-tracks-to-categories");
+        internal static string GetFavouriteTracks => Url("/get-favourite-tracks");
+        internal static string GetUserTracks => Url("/get-user-tracks");
+        internal static string GetUploadTrackUrl => Url("/get-upload-track-url");
+        internal static string GetUploadThumbnailUrl => Url("/get-upload-thumbnail-url");
+        internal static string GetUploadSong => Url("/get-upload-song");
+        internal static string GetEditTrackInfoUrl => Url("/get-edit-track-info-url");
+        internal static string GetDeleteTrackUrl => Url("/get-delete-track-url");
+        internal static string AddOrRemoveFavoriteTrack => Url("/add-or-remove-favorite-track");
+        internal static string LikeUnLike => Url("/like-un-like");
+        internal static string DislikeUnDislike => Url("/dislike-un-dislike");
+        internal static string RePost => Url("/re-post");
+        internal static string ReportUnReport => Url("/report-un-report");
+        internal static string GetConvertTrackUrl(string id) => Url("/get-convert-track-url?id=" + id);
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

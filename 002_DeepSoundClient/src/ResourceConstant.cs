@@ -37,6 +37,7 @@ namespace DeepSoundClient
             public const int Lbl_UpdateProduct_Failed = 0x7f0c0016;
             public const int Lbl_DeleteProduct_Failed = 0x7f0c0017;
             public const int Lbl_AddToCart_Failed = 0x7f0c0018;
+            public const int Lbl_SessionNotfound = 0x7f0c0019;
         }
     }
 

@@ -1,9 +1,17 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using DeepSoundClient;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.Product;
+using DeepSoundClient.Classes.Tracks;
+using InAppBilling.AppCore;
+using MimeTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -64,6 +72,100 @@ namespace DeepSound.Networking
             if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200")
                 return (200, JsonConvert.DeserializeObject<T>(json));
             return (400, JsonConvert.DeserializeObject<ErrorObject>(json));
+        }
+        /// A reply whose HTTP status is not a success fails with that status.
+        /// </summary>
+        internal static void HandleStatusCode(HttpStatusCode statusCode) =>
+            throw new HttpRequestException("HTTP " + (int)statusCode + " " + statusCode, null, statusCode);
+
+        internal static Task<(int Code, object Response)> ParseUploadTrackResponse(HttpResponseMessage response) => ParseReply<UploadTrackObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseConvertTrackResponse(HttpResponseMessage response) => ParseReply<ConvertTrackObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseUploadThumbnailResponse(HttpResponseMessage response) => ParseReply<UploadThumbnailObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseSubmitTrackResponse(HttpResponseMessage response) => ParseReply<SubmitTrackObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseEditTrackResponse(HttpResponseMessage response) => ParseReply<EditTrackObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseDeleteTrackResponse(HttpResponseMessage response) => ParseReply<MessageObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseFavoriteTrackResponse(HttpResponseMessage response) => ParseReply<UserResponseObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseLikeTrackResponse(HttpResponseMessage response) => ParseReply<UserResponseObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseDislikeTrackResponse(HttpResponseMessage response) => ParseReply<UserResponseObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseRePostTrackResponse(HttpResponseMessage response) => ParseReply<UserResponseObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseReportTrackResponse(HttpResponseMessage response) => ParseReply<UserResponseObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseGenresTracksResponse(HttpResponseMessage response) => ParseReply<GetTracksByGenresObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseSpotlightResponse(HttpResponseMessage response) => ParseReply<SpotLightObject>(response);
+
+        internal static Task<(int Code, object Response)> ParseTrackResponse(HttpResponseMessage response) => ParseReply<MessageDataObject>(response);
+
+        /// <summary>
+        /// Posts the file as "file", with the access token and the server key.
+        /// </summary>
+        internal static Task<HttpResponseMessage> UploadFileAsync(this HttpClient client, string url, string path)
+        {
+            var content = new MultipartFormDataContent();
+            foreach (var field in Fields())
+                content.Add(new StringContent(field.Value), field.Key);
+
+            var file = new StreamContent(File.OpenRead(path));
+            file.Headers.ContentType = new MediaTypeHeaderValue(MimeTypeMap.GetMimeType(path));
+            content.Add(file, "file", Path.GetFileName(path));
+            return client.PostAsync(url, content);
+        }
+
+        internal static Task<HttpResponseMessage> UploadTrackAsync(this HttpClient client, string url, string title, string description, string lyrics, string tags,
+            string songThumbnail, string songLocation, string categoryId, string privacy, string ageRestriction, string allowDownloads, string songPrice, string albumId) =>
+            Post(client, url, Fields(("title", title), ("description", description), ("lyrics", lyrics), ("tags", tags), ("song_thumbnail", songThumbnail),
+                ("song_location", songLocation), ("category_id", categoryId), ("privacy", privacy), ("age_restriction", ageRestriction),
+                ("allow_downloads", allowDownloads), ("song_price", songPrice), ("album_id", albumId)));
+
+        /// <summary>
+        /// The settings follow the track's id and its spotlight flag ("1" or "0").
+        /// </summary>
+        internal static Task<HttpResponseMessage> EditTrack(this HttpClient client, string url, string songId, bool spotLight, Dictionary<string, string> settings) =>
+            Post(client, url, Fields(("id", songId), ("spotlight", spotLight ? "1" : "0")).Concat(settings));
+
+        internal static Task<HttpResponseMessage> DeleteTrack(this HttpClient client, string url, string id) => Post(client, url, Fields(("id", id)));
+
+        internal static Task<HttpResponseMessage> AddOrRemoveFavoriteTrackAsync(this HttpClient client, string id) =>
+            Post(client, InitializeDeepSound.ApiEndpoints.AddOrRemoveFavoriteTrack, Fields(("id", id)));
+
+        internal static Task<HttpResponseMessage> LikeUnLikeAsync(this HttpClient client, string id) => Post(client, InitializeDeepSound.ApiEndpoints.LikeUnLike, Fields(("id", id)));
+
+        internal static Task<HttpResponseMessage> DislikeUnDislikeAsync(this HttpClient client, string id) =>
+            Post(client, InitializeDeepSound.ApiEndpoints.DislikeUnDislike, Fields(("id", id)));
+
+        internal static Task<HttpResponseMessage> RePostAsync(this HttpClient client, string id) => Post(client, InitializeDeepSound.ApiEndpoints.RePost, Fields(("id", id)));
+
+        /// <summary>
+        /// requestAction false reports the track with the text; true takes the report back.
+        /// </summary>
+        internal static Task<HttpResponseMessage> ReportUnReportAsync(this HttpClient client, string id, string trackDescription, bool requestAction) =>
+            Post(client, InitializeDeepSound.ApiEndpoints.ReportUnReport, Fields(("id", id), ("text", trackDescription), ("type", requestAction ? "unreport" : "report")));
+
+        private static Task<HttpResponseMessage> Post(HttpClient client, string url, IEnumerable<KeyValuePair<string, string>> fields) =>
+            client.PostAsync(url, new FormUrlEncodedContent(fields));
+
+        /// <summary>
+        /// The access token and the server key, then the call's own fields.
+        /// </summary>
+        private static List<KeyValuePair<string, string>> Fields(params (string Key, string Value)[] fields)
+        {
+            var list = new List<KeyValuePair<string, string>>
+            {
+                new("access_token", Current.AccessToken),
+                new("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+            };
+            list.AddRange(fields.Select(field => new KeyValuePair<string, string>(field.Key, field.Value)));
+            return list;
         }
     }
 }

@@ -5,11 +5,9 @@ using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Products;
-using DeepSoundClient.Insta;
 using InAppBilling.AppCore;
 using static DeepSoundClient.InitializeDeepSound.Exceptions;
 using Newtonsoft.Json;
-using Org.Json;
 
 namespace DeepSoundClient.Requests
 {
@@ -44,7 +42,7 @@ namespace DeepSoundClient.Requests
                             "offset", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)
                         ),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.ApiHttps().PostAsync(InitializeDeepSound.ApiEndpoints.GetStory, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetStory, formContent), 4);
 
                     // Parsing runs inside Task.Run, so it does not run on the caller's context.
                     return await Task.Run(() => DeepSoundApi.ParseProductResponse(response));
@@ -63,18 +61,18 @@ namespace DeepSoundClient.Requests
         public static partial class Tracks
         {
             /// <summary>
-            /// The upload, edit, delete and toggle calls below use ApiServer() and have no purchase
-            /// check. Only the calls that build a form and post through ApiHttps() check
+            /// The upload, edit, delete and toggle calls below use the client's own requests and have
+            /// no purchase check. Only the calls that build a form and post it themselves check
             /// RetryState.PurchaseState.
             /// </summary>
-            public static async Task<(int Code, object Response)> UploadTrackAsync(string path)
+            public static async Task<(int Code, object Response)> UploadTrackUncheckedAsync(string path)
             {
                 try
                 {
                     // Because of ConfigureAwait(false), parsing may continue off the calling
                     // thread. Callers that touch views must marshal back themselves.
-                    var response = await DeepSoundApi.ApiServer()
-                        .UploadFileAsync(InstaApi.GetUploadTrackUrl(), path).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient()
+                        .UploadFileAsync(InitializeDeepSound.ApiEndpoints.GetUploadTrackUrl, path).ConfigureAwait(false);
 
                     return await DeepSoundApi.ParseUploadTrackResponse(response);
                 }
@@ -85,12 +83,12 @@ namespace DeepSoundClient.Requests
                 }
             }
 
-            public static async Task<(int Code, object Response)> ConvertTrackAsync(string id, string file)
+            public static async Task<(int Code, object Response)> ConvertTrackFileAsync(string id, string file)
             {
                 try
                 {
-                    var response = await DeepSoundApi.ApiServer()
-                        .UploadFileAsync(InstaApi.GetConvertTrackUrl(id), file).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient()
+                        .UploadFileAsync(InitializeDeepSound.ApiEndpoints.GetConvertTrackUrl(id), file).ConfigureAwait(false);
 
                     return await DeepSoundApi.ParseConvertTrackResponse(response);
                 }
@@ -101,11 +99,11 @@ namespace DeepSoundClient.Requests
                 }
             }
 
-            public static async Task<(int Code, object Response)> UploadThumbnailAsync(string path)
+            public static async Task<(int Code, object Response)> UploadThumbnailUncheckedAsync(string path)
             {
                 try
                 {
-                    var response = await DeepSoundApi.ApiServer().UploadFileAsync(InstaApi.GetUploadThumbnailUrl(), path).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().UploadFileAsync(InitializeDeepSound.ApiEndpoints.GetUploadThumbnailUrl, path).ConfigureAwait(false);
 
                     return await DeepSoundApi.ParseUploadThumbnailResponse(response);
                 }
@@ -120,15 +118,15 @@ namespace DeepSoundClient.Requests
             /// songPrice and albumId are optional and default to empty strings. All arguments are
             /// passed through unchanged in the order UploadTrackAsync takes them.
             /// </summary>
-            public static async Task<(int Code, object Response)> SubmitTrackAsync(string title, string description, string lyrics, string tags, string songThumbnail, string songLocation, string categoryId, string privacy,
+            public static async Task<(int Code, object Response)> SubmitSongAsync(string title, string description, string lyrics, string tags, string songThumbnail, string songLocation, string categoryId, string privacy,
                 string ageRestriction, string allowDownloads, string songPrice = "", string albumId = "")
             {
                 try
                 {
                     // There is no ConfigureAwait(false) here, so the continuation resumes on the
                     // caller's context, unlike the three file uploads above.
-                    var response = await DeepSoundApi.ApiServer().UploadTrackAsync(
-                        InstaApi.GetUploadSong(), title, description, lyrics, tags,
+                    var response = await DeepSoundApi.GetClient().UploadTrackAsync(
+                        InitializeDeepSound.ApiEndpoints.GetUploadSong, title, description, lyrics, tags,
                         songThumbnail, songLocation, categoryId, privacy, ageRestriction, allowDownloads, songPrice, albumId);
 
                     return await DeepSoundApi.ParseSubmitTrackResponse(response);
@@ -147,7 +145,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var response = await DeepSoundApi.ApiServer().EditTrack(InstaApi.GetEditTrackInfoUrl(),
+                    var response = await DeepSoundApi.GetClient().EditTrack(InitializeDeepSound.ApiEndpoints.GetEditTrackInfoUrl,
                         songId, spotLight, settings);
 
                     return await DeepSoundApi.ParseEditTrackResponse(response);
@@ -163,7 +161,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var response = await DeepSoundApi.ApiServer().DeleteTrack(InstaApi.GetDeleteTrackUrl(), id);
+                    var response = await DeepSoundApi.GetClient().DeleteTrack(InitializeDeepSound.ApiEndpoints.GetDeleteTrackUrl, id);
 
                     return await DeepSoundApi.ParseDeleteTrackResponse(response);
                 }
@@ -181,7 +179,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var response = await DeepSoundApi.ApiServer().AddOrRemoveFavoriteTrackAsync(id);
+                    var response = await DeepSoundApi.GetClient().AddOrRemoveFavoriteTrackAsync(id);
 
                     return await DeepSoundApi.ParseFavoriteTrackResponse(response);
                 }
@@ -196,7 +194,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var response = await DeepSoundApi.ApiServer().LikeUnLikeAsync(id);
+                    var response = await DeepSoundApi.GetClient().LikeUnLikeAsync(id);
 
                     return await DeepSoundApi.ParseLikeTrackResponse(response);
                 }
@@ -211,7 +209,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var response = await DeepSoundApi.ApiServer().DislikeUnDislikeAsync(id);
+                    var response = await DeepSoundApi.GetClient().DislikeUnDislikeAsync(id);
 
                     return await DeepSoundApi.ParseDislikeTrackResponse(response);
                 }
@@ -226,7 +224,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var response = await DeepSoundApi.ApiServer().RePostAsync(id);
+                    var response = await DeepSoundApi.GetClient().RePostAsync(id);
 
                     return await DeepSoundApi.ParseRePostTrackResponse(response);
                 }
@@ -245,7 +243,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var response = await DeepSoundApi.ApiServer().ReportUnReportAsync(id, trackDescription, requestAction);
+                    var response = await DeepSoundApi.GetClient().ReportUnReportAsync(id, trackDescription, requestAction);
 
                     return await DeepSoundApi.ParseReportTrackResponse(response);
                 }
@@ -294,7 +292,7 @@ namespace DeepSoundClient.Requests
                         ),
                     });
 
-                    var response = await DeepSoundApi.ApiHttps().PostAsync(InitializeDeepSound.ApiEndpoints.GetGenres, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetGenres, formContent).ConfigureAwait(false);
 
                     return await DeepSoundApi.ParseGenresTracksResponse(response);
                 }
@@ -324,7 +322,7 @@ namespace DeepSoundClient.Requests
                         ),
                     });
 
-                    var response = await DeepSoundApi.ApiHttps().PostAsync(InitializeDeepSound.ApiEndpoints.GetSpotlight, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetSpotlight, formContent).ConfigureAwait(false);
 
                     return await DeepSoundApi.ParseSpotlightResponse(response);
                 }
@@ -364,7 +362,7 @@ namespace DeepSoundClient.Requests
                     
                     });
 
-                    var response = await DeepSoundApi.ApiHttps().PostAsync(InitializeDeepSound.ApiEndpoints.GetTrackInfo, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetTrackInfo, formContent).ConfigureAwait(false);
 
                     return await Task.Run(() => DeepSoundApi.ParseTrackResponse(response));
                 }
@@ -416,7 +414,7 @@ namespace DeepSoundClient.Requests
                         ),
                     });
                      
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.ApiHttps().PostAsync(InitializeDeepSound.ApiEndpoints.GetPurchaseInf, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPurchaseInf, formContent), 4);
                      
                     return await Task.Run<(int Code, object Response)>(async () =>
                     {

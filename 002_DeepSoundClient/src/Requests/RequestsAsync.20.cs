@@ -29,10 +29,10 @@ public static partial class RequestsAsync
                 // Both guards run before any request is built, so a failed check never reaches the
                 // network and comes back as the 404 message.
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(GetText(Resource.String.Lbl_CheckYourInternetConnection)));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection)));
                  
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(GetText(Resource.String.Lbl_SessionNotfound)));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(Resource.String.Lbl_SessionNotfound)));
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
@@ -41,7 +41,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddToPlaylist, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddToPlaylist, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync(); //=> Async
 
                 // The HTTP status code is not checked; only the body's api_status decides. A
@@ -77,10 +77,10 @@ public static partial class RequestsAsync
             try
             {
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(GetText(Resource.String.Lbl_CheckYourInternetConnection)));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection)));
                  
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(GetText(Resource.String.Lbl_SessionNotfound)));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(Resource.String.Lbl_SessionNotfound)));
 
                 // The flag maps to the who_can_comment code: true sends "1", false sends "2".
                 var sIsPublic = isPublic ? "1" : "2";
@@ -99,7 +99,7 @@ public static partial class RequestsAsync
                 }
                 var formContent = new FormUrlEncodedContent(keyValues);
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditTrack, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditTrack, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync(); //=> Async
 
                 var respondStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
@@ -129,10 +129,10 @@ public static partial class RequestsAsync
             try
             {
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(GetText(Resource.String.Lbl_CheckYourInternetConnection)));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection)));
                  
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(GetText(Resource.String.Lbl_SessionNotfound)));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(Resource.String.Lbl_SessionNotfound)));
 
                 // Only the credentials are sent, with no paging or filter parameters.
                 var formContent = new FormUrlEncodedContent(new[]
@@ -141,7 +141,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.SpotLight, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SpotLight, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync(); //=> Async
 
                 var respondStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";

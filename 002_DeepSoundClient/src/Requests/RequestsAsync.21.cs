@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Android.Content;
 using System.Threading.Tasks;
 using System.Net.Http;
-using Android.OS;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
@@ -12,7 +10,6 @@ using InAppBilling.AppCore;
 using Exception = System.Exception;
 using Task = System.Threading.Tasks.Task;
 using Newtonsoft.Json;
-using Uri = Android.Net.Uri;
 using Object = System.Object;
 
 namespace DeepSoundClient.Requests

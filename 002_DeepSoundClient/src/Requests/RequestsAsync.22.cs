@@ -10,6 +10,7 @@ using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.Tracks;
 using InAppBilling.AppCore;
+using MimeTypes;
 
 namespace DeepSoundClient.Requests;
 
@@ -31,10 +32,10 @@ public static partial class RequestsAsync
                 // Both checks throw before any request is built, so nothing is sent when either
                 // fails and the call ends in the 404 branch.
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Current.NoInternetException));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection)));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(OnInitializedError()));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
 
                 var dictionary = new List<KeyValuePair<string, string>>
                 {
@@ -62,7 +63,7 @@ public static partial class RequestsAsync
 
                 var submitTrackRequest = new FormUrlEncodedContent(dictionary);
                 var submitTrackResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.
-                        NetworkClient().PostAsync(InitializeDeepSound.ApiEndpoints.SubmitTrack, submitTrackRequest), 4);
+                        GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SubmitTrack, submitTrackRequest), 4);
 
                 string responseString = await submitTrackResponse.Content.ReadAsStringAsync();
                 // A body that is not a JSON object, such as an HTML error page, makes Parse throw
@@ -100,10 +101,10 @@ public static partial class RequestsAsync
             try
             {
                 if (!RetryState.PurchaseState.IsPurchased)
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Current.NoInternetException));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(Resource.String.Lbl_CheckYourInternetConnection)));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(OnInitializedError()));
+                    throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
 
                 var dictionary = new List<KeyValuePair<string, string>>
                 {
@@ -139,7 +140,7 @@ public static partial class RequestsAsync
                 totalRequest.Add(streamContent);
 
                 var uploadThumbnailResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.
-                        NetworkClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadThumbnails, totalRequest), 4);
+                        GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadThumbnails, totalRequest), 4);
 
                 string responseString = await uploadThumbnailResponse.Content.ReadAsStringAsync();
                 var responseObject = Newtonsoft.Json.Linq.JObject.Parse(responseString);

@@ -27,7 +27,7 @@ public static partial class RequestsAsync
             {
                 // These checks throw into the catch below, so a missing authorization or key comes
                 // back as a 404 message and is never propagated to the caller.
-                if (!RetryState.PurchaseState.IsAuthorized)
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("Please Set In appSettings.json \n AppPlatformStatus = True "));
 
                 // Only the true case throws. A non-empty key falls through to building the
@@ -86,7 +86,7 @@ public static partial class RequestsAsync
         {
             try
             {
-                if (!RetryState.PurchaseState.IsAuthorized)
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("Please Set In appSettings.json \n AppPlatformStatus = True "));
 
                 switch (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
@@ -134,7 +134,7 @@ public static partial class RequestsAsync
         {
             try
             {
-                if (!RetryState.PurchaseState.IsAuthorized)
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("Please Set In appSettings.json \n AppPlatformStatus = True "));
 
                 switch (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
