@@ -290,6 +290,20 @@ public static class InitializeDeepSound
         internal static string RePost => Url("/re-post");
         internal static string ReportUnReport => Url("/report-un-report");
         internal static string GetConvertTrackUrl(string id) => Url("/get-convert-track-url?id=" + id);
+        internal static string DeleteAccountApi => Url("/delete-account-api");
+        internal static string ChangePasswordApi => Url("/change-password-api");
+        internal static string UpdateUserDataApi => Url("/update-user-data-api");
+        internal static string UpdateCoverUserApi => Url("/update-cover-user-api");
+        internal static string UpdateAvatarUserApi => Url("/update-avatar-user-api");
+        internal static string BlockUnBlockApi => Url("/block-un-block-api");
+        internal static string FollowApi => Url("/follow-api");
+        internal static string GetUserDataApi => Url("/get-user-data-api");
+        internal static string GenresApi => Url("/genres-api");
+        internal static string GetFollowersApi => Url("/get-followers-api");
+        internal static string UpgradeMembershipApi => Url("/upgrade-membership-api");
+        internal static string GetProUserApi => Url("/get-pro-user-api");
+        internal static string GetUserApi => Url("/get-user-api");
+        internal static string NewsFeedApi => Url("/news-feed-api");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

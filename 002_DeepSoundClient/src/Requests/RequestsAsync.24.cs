@@ -20,7 +20,7 @@ namespace DeepSoundClient.Requests
             //======================================   USER    =======================================  
             //======================================================================================== 
 
-            public static async Task<(int Code, object Respond)> FollowUnFollowUserAsync(string firstValue, bool useAlternateEndpoint)
+            public static async Task<(int Code, object Respond)> FollowUnFollowUserByTypeAsync(string firstValue, bool useAlternateEndpoint)
             {
                 // Callers get one of three results: 200 with a MessageObject, 400 with the
                 // server's ErrorObject, or 404 with a string. They must check Code before casting
@@ -124,7 +124,7 @@ namespace DeepSoundClient.Requests
             /// <summary>
             /// userName is sent as the "user_id" field and password as the "type" field.
             /// </summary>
-            public static async Task<(int Code, object Respond)> GetArtistsAsync(string userName, string password)
+            public static async Task<(int Code, object Respond)> GetArtistsByTypeAsync(string userName, string password)
             {
                 try
                 {

@@ -4,16 +4,14 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
-using DeepSoundClient.Classes.Brows;
-using DeepSoundClient.Classes.Genres;
+using DeepSoundClient.Classes;
 using DeepSoundClient.Classes.Global;
-using DeepSoundClient.Classes.Playlist;
 using DeepSoundClient.Classes.User;
 using InAppBilling.AppCore;
+using MimeTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using File = System.IO.File;
@@ -486,7 +484,7 @@ namespace DeepSoundClient.Requests
                      {
                          new KeyValuePair<string, string>("access_token", Current.AccessToken!),
                          new KeyValuePair<string, string>("id", id),
-                         new KeyValuePair<string, string>("action", requestAction ? "block" : "unblock"),
+                         new KeyValuePair<string, string>("action", requestAction ? "follow" : "unfollow"),
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                      };
 
@@ -1010,7 +1008,7 @@ namespace DeepSoundClient.Requests
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<FeedObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<GetFeedObject>(stringData);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 
@@ -1055,7 +1053,7 @@ namespace DeepSoundClient.Requests
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<NewsFeedObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<GetFeedObject>(stringData);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 

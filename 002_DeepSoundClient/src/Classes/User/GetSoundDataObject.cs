@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 namespace DeepSoundClient.Classes.User
 {
     /// <summary>
-    /// A flat track array under "data", unlike GetSoundObject, which nests a count and list.
+    /// A flat track array under "data", unlike LikedObject, which nests a count and list.
     /// </summary>
     public class GetSoundDataObject
     {

@@ -7,7 +7,7 @@ namespace DeepSoundClient.Classes.User
     /// <summary>
     /// Here "data" is an object holding a count and a second "data" array of users.
     /// </summary>
-    public class GetUserObject
+    public class FollowersObject
     {
         [JsonProperty("status", NullValueHandling = NullValueHandling.Ignore)]
         public int Status { get; set; }

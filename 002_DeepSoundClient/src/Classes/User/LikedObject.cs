@@ -7,7 +7,7 @@ namespace DeepSoundClient.Classes.User
     /// <summary>
     /// Here "data" is an object holding a count and a second "data" array.
     /// </summary>
-    public class GetSoundObject
+    public class LikedObject
     {
         [JsonProperty("status", NullValueHandling = NullValueHandling.Ignore)]
         public int Status { get; set; }
