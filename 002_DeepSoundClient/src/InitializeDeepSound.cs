@@ -304,6 +304,13 @@ public static class InitializeDeepSound
         internal static string GetProUserApi => Url("/get-pro-user-api");
         internal static string GetUserApi => Url("/get-user-api");
         internal static string NewsFeedApi => Url("/news-feed-api");
+        internal static string Station => Url("/station");
+        internal static string UserAlbums => Url("/user-albums");
+        internal static string UserLatestSong => Url("/user-latest-song");
+        internal static string UserStations => Url("/user-stations");
+        internal static string UserStoreUrl => Url("/user-store-url");
+        internal static string UserTopSongUrl => Url("/user-top-song-url");
+        internal static string UpdatePasswordUrl => Url("/update-password-url");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

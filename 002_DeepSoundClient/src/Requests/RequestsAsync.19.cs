@@ -433,7 +433,7 @@ namespace DeepSoundClient.Requests
                         if (string.IsNullOrEmpty(content))
                             return new(400, "Bad Request");
 
-                        if (!JsonHelpers.IsJson(content))
+                        if (!Json.IsJson(content))
                             return new(400, "Error -> Bad Json PurchaseInfo");
 
                         var result = JsonConvert.DeserializeObject<PurchaseInfoObject>(content);

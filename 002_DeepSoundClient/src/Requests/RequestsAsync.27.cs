@@ -25,7 +25,7 @@ namespace DeepSoundClient.Requests
             /// AlbumsObject, 400 an ErrorObject from the reply body, and 404 a string for any
             /// exception. Callers must check the code before casting res.
             /// </summary>
-            public static async Task<(int apiStatus, object? res)> GetUserAlbumsAsync(string id, string type, string value)
+            public static async Task<(int apiStatus, object? res)> GetUserAlbumsByTypeAsync(string id, string type, string value)
             {
                 try
                 {
@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1213471800 ^ 1213585222), 63106), value)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.Request().PostAsync(InitializeDeepSound.ApiEndpoints.UserAlbums, formUrl), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserAlbums, formUrl), 4);
 
                     string responseContent = await response.Content.ReadAsStringAsync();
                     // The HTTP status is never read. Only this field of the body decides success.
@@ -78,10 +78,10 @@ namespace DeepSoundClient.Requests
             }
 
             /// <summary>
-            /// Same checks and form fields as GetUserAlbumsAsync. Here the holder chooses the
+            /// Same checks and form fields as GetUserAlbumsByTypeAsync. Here the holder chooses the
             /// result code and object, and exceptions still map to 404.
             /// </summary>
-            public static async Task<(int apiStatus, object? res)> GetUserLatestSongAsync(string id, string type, string value)
+            public static async Task<(int apiStatus, object? res)> GetUserLatestSongByTypeAsync(string id, string type, string value)
             {
                 try
                 {
@@ -102,7 +102,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~502910346 ^ -502792273), 61505), value)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.Request().PostAsync(InitializeDeepSound.ApiEndpoints.UserLatestSong, formUrl), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserLatestSong, formUrl), 4);
                     // ParseResponse takes no arguments, so the response has to reach the holder
                     // through this property before it runs.
                     holder.Response = response;
@@ -119,14 +119,14 @@ namespace DeepSoundClient.Requests
             }
 
             /// <summary>
-            /// Same flow as GetUserLatestSongAsync, posted to the stations endpoint, with the
-            /// parsing done by a ContentHolder.
+            /// Same flow as GetUserLatestSongByTypeAsync, posted to the stations endpoint, with the
+            /// parsing done by a ResponseHolder.
             /// </summary>
-            public static async Task<(int apiStatus, object? res)> GetUserStationsAsync(string id, string type, string value)
+            public static async Task<(int apiStatus, object? res)> GetUserStationsByTypeAsync(string id, string type, string value)
             {
                 try
                 {
-                    var holder = new ContentHolder();
+                    var holder = new ResponseHolder();
 
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~2058206323 ^ -2058121906), 63256)));
@@ -143,7 +143,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1479800755 ^ 279011811 ^ 1217611334), 60436), value)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.Request().PostAsync(InitializeDeepSound.ApiEndpoints.UserStations, formUrl), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserStations, formUrl), 4);
                     holder.Response = response;
 
                     // The holder's tuple is returned as is. The meaning of the result code depends

@@ -1,25 +1,12 @@
-using Android.Widget;
 using App.Support;
 using DeepSound.Networking;
-using DeepSoundClient.Classes.Common;
-using DeepSoundClient.Classes.Exceptions;
-using DeepSoundClient.Classes.Global;
-using DeepSoundClient.Classes.Livestream;
-using DeepSoundClient.Classes.Messages;
-using DeepSoundClient.Classes.Posts;
-using DeepSoundClient.Classes.Request;
 using InAppBilling.AppCore;
-using Java.Net;
-using Java.Util;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using SecureResources;
 using StringDecoding;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static DeepSoundClient.Classes.Messages.MessageOb;
 
 namespace DeepSoundClient.Requests
 {
@@ -35,7 +22,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var request = new ProfileRequest2();
+                    var request = new ResponseHolder();
 
                     // Runs before any form is built or request sent, so an unpurchased state never
                     // reaches the network. The thrown exception is caught below and comes back as
@@ -80,14 +67,13 @@ namespace DeepSoundClient.Requests
 
             /// <summary>
             /// Same flow as GetUserStore: the guards, then the form, the send and the parse. It
-            /// differs only in its field names, endpoint and parser type, and it uses
-            /// ResponseParserJ.
+            /// differs only in its field names and endpoint.
             /// </summary>
             public static async Task<(int apiStatus, object respond)> GetUserTopSong(string firstValue, string secondValue, string thirdValue)
             {
                 try
                 {
-                    var request = new ResponseParserJ();
+                    var request = new ResponseHolder();
 
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1652211658 ^ -1652255970), 59135)));
@@ -127,7 +113,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var request = new PasswordRequest();
+                    var request = new ResponseHolder();
 
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(570066548 ^ 570138550), 59333)));

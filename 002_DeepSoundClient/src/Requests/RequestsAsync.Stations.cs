@@ -31,25 +31,24 @@ public static partial class RequestsAsync
             {
                 // Both licence checks throw inside the try, so a failure is reported and returned
                 // as (404, message) before any request is sent.
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 // Because this rejects a null or empty LicenseResponse, the methods that pass it
-                // to HexSha1Decode never hand it an empty value.
+                // to BinaryD never hand it an empty value.
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
                     throw new Exception(InitializeDeepSound.Api.Error("Some error was encountered", "7935"));
 
-                // Decrypt runs inside the try, so anything it throws also ends as 404. Only the
-                // token and the user id are sent in this request.
+                // Only the token and the user id are sent in this request.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
                     new KeyValuePair<string, string>("user_id", id), // ? ==> user_id
                 });
 
                 // Every method in this class posts to the same Station endpoint. Only the form
                 // fields differ between them.
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 // The body is read whatever the HTTP status is, so a non-2xx reply with a JSON
                 // body is still sorted by its api_status.
                 var respond = await response.Content.ReadAsStringAsync();
@@ -81,7 +80,7 @@ public static partial class RequestsAsync
             {
                 // Licence failures, network failures and parse errors all end here. Each is
                 // reported and returned as 404 with its message.
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -98,7 +97,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -108,15 +107,15 @@ public static partial class RequestsAsync
                 // device id and a code derived from LicenseResponse.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
-                    new KeyValuePair<string, string>("package", AppSettings.PackageName), // ? ==> packageName
-                    new KeyValuePair<string, string>("code", Purchase.HexSha1Decode(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
+                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName), // ? ==> packageName
+                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
                     new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
                     new KeyValuePair<string, string>("two_factor", twoFactor), // ? ==> two_factor
                 });
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -136,7 +135,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -153,7 +152,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -161,15 +160,15 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
-                    new KeyValuePair<string, string>("package", AppSettings.PackageName), // ? ==> packageName
-                    new KeyValuePair<string, string>("code", Purchase.HexSha1Decode(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
+                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName), // ? ==> packageName
+                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
                     new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
                     new KeyValuePair<string, string>("code_verify", codeVerify), // ? ==> code_verify
                 });
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -189,7 +188,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -206,7 +205,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -216,14 +215,14 @@ public static partial class RequestsAsync
                 // them or checks their range. This request carries no package or code field.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
                     new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
                     new KeyValuePair<string, string>("limit", limit), // ? ==> limit
                     new KeyValuePair<string, string>("offset", offset), // ? ==> offset
                 });
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -243,7 +242,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -260,7 +259,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -268,14 +267,14 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
                     new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
                     new KeyValuePair<string, string>("limit", limit), // ? ==> limit
                     new KeyValuePair<string, string>("offset", offset), // ? ==> offset
                 });
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -295,7 +294,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -312,7 +311,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -320,14 +319,14 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
                     new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
                     new KeyValuePair<string, string>("limit", limit), // ? ==> limit
                     new KeyValuePair<string, string>("offset", offset), // ? ==> offset
                 });
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -347,7 +346,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -364,7 +363,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -372,14 +371,14 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
                     new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
                     new KeyValuePair<string, string>("limit", limit), // ? ==> limit
                     new KeyValuePair<string, string>("offset", offset), // ? ==> offset
                 });
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -399,7 +398,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -416,7 +415,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -424,14 +423,14 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
                     new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
                     new KeyValuePair<string, string>("limit", limit), // ? ==> limit
                     new KeyValuePair<string, string>("offset", offset), // ? ==> offset
                 });
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -451,7 +450,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -468,7 +467,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -476,14 +475,14 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
                     new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
                     new KeyValuePair<string, string>("limit", limit), // ? ==> limit
                     new KeyValuePair<string, string>("offset", offset), // ? ==> offset
                 });
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -503,7 +502,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -520,7 +519,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -533,14 +532,14 @@ public static partial class RequestsAsync
                 // returns 404.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("package", AppSettings.PackageName), // ? ==> packageName
+                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName), // ? ==> packageName
                     new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("code", Purchase.HexSha1Decode(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
+                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
                 }.Concat(settings.Select(keyValuePair => new KeyValuePair<string, string>(keyValuePair.Key, keyValuePair.Value))));
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -560,7 +559,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -578,7 +577,7 @@ public static partial class RequestsAsync
 
             try
             {
-                if (!InitializeDeepSound.Instance.Validate())
+                if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.Api.Error("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\"", "6667"));
 
                 if (string.IsNullOrEmpty(InitializeDeepSound.Api.LicenseResponse))
@@ -588,16 +587,16 @@ public static partial class RequestsAsync
                 // terms.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", AppSettings.TripleDesAppServiceProvider.Decrypt(UserDetails.AccessToken)), // ? ==> accessToken
-                    new KeyValuePair<string, string>("package", AppSettings.PackageName), // ? ==> packageName
-                    new KeyValuePair<string, string>("code", Purchase.HexSha1Decode(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
+                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName), // ? ==> packageName
+                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
                     new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
                     new KeyValuePair<string, string>("keyword", keyword), // ? ==> keyword
                     new KeyValuePair<string, string>("country", country), // ? ==> country
                     new KeyValuePair<string, string>("genre", genre), // ? ==> genre
                 });
 
-                var response = await DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 if (Json.IsJson(respond))
@@ -617,7 +616,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                Methods.DisplayReportResultTrack(e);
+                RetryState.LogException(e);
                 return (404, e.Message);
             }
 
@@ -632,8 +631,8 @@ public static partial class RequestsAsync
             try
             {
                 // The licence is checked here through the purchase state and the key decoder, not
-                // through Validate and LicenseResponse. A failure is still thrown inside the try
-                // and returned as (404, message) before anything is sent.
+                // through LicenseResponse. A failure is still thrown inside the try and returned
+                // as (404, message) before anything is sent.
                 if (!RetryState.PurchaseState.IsPurchased)
                     throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("Please go to this website \"DeepSound Website Link\" and enter the purchased code \"DeepSound License key\""));
 
@@ -654,7 +653,7 @@ public static partial class RequestsAsync
 
                 // The post is handed to SendWithRetry with a count of 4, and the response it
                 // returns is read below in the usual way.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.Station().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 // Unlike the other methods, this body is parsed without a JSON check first. An
@@ -675,9 +674,8 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                // Errors from this method go to the retry-state log, not to
-                // DisplayReportResultTrack, so they are not reported the way the other methods
-                // report them.
+                // Errors from this method go to the retry-state log with the location values given
+                // here.
                 RetryState.LogException(e, nameof(User), nameof(AddStationsAsync), 1663);
                 return (404, e.Message);
             }

@@ -649,5 +649,17 @@ namespace Resources.Text
         internal string GetProductReviews => throw new System.InvalidOperationException("Hidden text GetProductReviews is not in this build.");
 
         internal string CreateProductReviews => throw new System.InvalidOperationException("Hidden text CreateProductReviews is not in this build.");
+
+        /// <summary>
+        /// The entry hidden under this id, which the plain text describes. The hidden texts are not
+        /// part of this build, so every read fails and says so.
+        /// </summary>
+        internal string Error(string text, string id) => throw new System.InvalidOperationException("Hidden text " + id + " is not in this build.");
+
+        /// <summary>
+        /// The licence reply that this table holds. The hidden texts are not part of this build, so
+        /// the read fails and says so.
+        /// </summary>
+        internal string LicenseResponse => throw new System.InvalidOperationException("Hidden text " + nameof(LicenseResponse) + " is not in this build.");
     }
 }

@@ -3,11 +3,11 @@ using Newtonsoft.Json.Linq;
 
 namespace DeepSound.Networking
 {
-    internal static class JsonHelpers
+    /// <summary>
+    /// Tells a reply's body that is JSON from one that is not (an HTML page, an empty body).
+    /// </summary>
+    internal static class Json
     {
-        /// <summary>
-        /// Whether the text is one JSON value.
-        /// </summary>
         internal static bool IsJson(string text)
         {
             try
