@@ -73,6 +73,8 @@ namespace DeepSound.Networking
                 return (200, JsonConvert.DeserializeObject<T>(json));
             return (400, JsonConvert.DeserializeObject<ErrorObject>(json));
         }
+
+        /// <summary>
         /// A reply whose HTTP status is not a success fails with that status.
         /// </summary>
         internal static void HandleStatusCode(HttpStatusCode statusCode) =>
