@@ -311,6 +311,21 @@ public static class InitializeDeepSound
         internal static string UserStoreUrl => Url("/user-store-url");
         internal static string UserTopSongUrl => Url("/user-top-song-url");
         internal static string UpdatePasswordUrl => Url("/update-password-url");
+        internal static string BlockUser => Url("/block-user");
+        internal static string UnBlockUser => Url("/un-block-user");
+        internal static string ChangePassword => Url("/change-password");
+        internal static string DeleteAccount => Url("/delete-account");
+        internal static string FollowUser => Url("/follow-user");
+        internal static string UnFollowUser => Url("/un-follow-user");
+        internal static string Genres => Url("/genres");
+        internal static string Artists => Url("/artists");
+        internal static string Fb_AuthUrl => Url("/fb_auth-url");
+        internal static string RegisterUrl => Url("/register-url");
+        internal static string GetMyPurchases => Url("/get-my-purchases");
+        internal static string FetchTrackNewFeed => Url("/fetch-track-new-feed");
+        internal static string ProRegisterData => Url("/pro-register-data");
+        internal static string SearchStation => Url("/search-station");
+        internal static string UpdateImageUserProfile => Url("/update-image-user-profile");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using App.Support;
 using DeepSound.Networking;
 using InAppBilling.AppCore;
@@ -23,7 +21,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var handler = new Payload();
+                    var handler = new ParseResponseHolder();
 
                     // Both checks run before any form is built, so without activation and a key no
                     // request is sent and the throw lands in the catch below.
@@ -70,7 +68,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var handler = new FeedRequestHandler();
+                    var handler = new ParseResponseHolder();
 
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(""));
@@ -107,7 +105,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var handler = new ChannelRequestHandler();
+                    var handler = new ParseResponseHolder();
 
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(""));

@@ -8,7 +8,7 @@ using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.User;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using static InAppBilling.AppCore;
+using InAppBilling.AppCore;
 
 namespace DeepSoundClient.Requests
 {
@@ -19,7 +19,7 @@ namespace DeepSoundClient.Requests
         {
 
             /// <summary>
-            /// Returns (200, MyPurchasesObject), (400, ErrorObject) or (404, exception message as
+            /// Returns (200, LikedObject), (400, ErrorObject) or (404, exception message as
             /// string). Callers must check Code before casting Data.
             /// </summary>
             public static async Task<(int Code, Object Data)> GetMyPurchases(string userId, string limit, string offset)
@@ -46,7 +46,7 @@ namespace DeepSoundClient.Requests
                     });
                      
                     // PostAsync starts the request here, before SendWithRetry receives the task.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetMyPurchases, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetMyPurchases, formContent), 4);
                     string respond = await response.Content.ReadAsStringAsync();
 
                     // The status comes from the JSON body, not the HTTP status line. A missing
@@ -55,7 +55,7 @@ namespace DeepSoundClient.Requests
                     var respondCode = JObject.Parse(respond)["status"]?.ToString() ?? "";
                     if (respondCode == "200")
                     {
-                        var ddata = JsonConvert.DeserializeObject<MyPurchasesObject>(respond);
+                        var ddata = JsonConvert.DeserializeObject<LikedObject>(respond);
                         return (200, ddata);
                     }
                     else
@@ -96,7 +96,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("offset", offset),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.FetchTrackNewFeed, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.FetchTrackNewFeed, formContent), 4);
                     string respond = await response.Content.ReadAsStringAsync();
 
                     // Same status handling as GetMyPurchases. A number 200 or the string "200"
@@ -121,7 +121,7 @@ namespace DeepSoundClient.Requests
             }
 
             /// <summary>
-            /// Sends only the session token and server key. A success carries ProUserObject.
+            /// Sends only the session token and server key. A success carries TopArtistsObject.
             /// </summary>
             public static async Task<(int Code, Object Data)> GetProUserData()
             {
@@ -139,14 +139,14 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.ProRegisterData, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ProRegisterData, formContent), 4);
                     string respond = await response.Content.ReadAsStringAsync();
 
                     // Same status handling as GetMyPurchases.
                     var respondCode = JObject.Parse(respond)["status"]?.ToString() ?? "";
                     if (respondCode == "200")
                     {
-                        var ddata = JsonConvert.DeserializeObject<ProUserObject>(respond);
+                        var ddata = JsonConvert.DeserializeObject<TopArtistsObject>(respond);
                         return (200, ddata);
                     }
                     else

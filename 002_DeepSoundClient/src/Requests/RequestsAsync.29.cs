@@ -10,6 +10,7 @@ using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.Stations;
 using DeepSoundClient.Classes.User;
+using MimeTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -46,7 +47,7 @@ namespace DeepSoundClient.Requests
 
                     // PostAsync has already started the request by the time SendWithRetry receives
                     // its task.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(InitializeDeepSound.ApiEndpoints.SearchStation, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SearchStation, formContent), 4);
                     var json = await response.Content.ReadAsStringAsync();
                     // A missing api_status field falls back to "400" and takes the error branch. A
                     // numeric 200 in the JSON still matches, because ToString renders it as "200".
@@ -73,7 +74,7 @@ namespace DeepSoundClient.Requests
             }
 
             /// <summary>
-            /// Same status contract as SearchStations, with UpdateImageUserObject on success. A
+            /// Same status contract as SearchStations, with GeneralObject on success. A
             /// missing or unreadable file throws and returns 404.
             /// </summary>
             public static async Task<(int apiStatus, object respond)> UpdateImageUser(string filePath)
@@ -118,13 +119,13 @@ namespace DeepSoundClient.Requests
                         Method = HttpMethod.Post,
                         Content = multiForm
                     };
-                    request.Headers.Add("User-Agent", new[] { "https://www.client.example" });
+                    request.Headers.TryAddWithoutValidation("User-Agent", new[] { "https://www.client.example" });
                     var response = await DeepSoundApi.SendWithRetry(client.SendAsync(request), 4);
                     var json = await response.Content.ReadAsStringAsync();
                     var respond = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
                     if (respond == "200")
                     {
-                        var result = JsonConvert.DeserializeObject<UpdateImageUserObject>(json);
+                        var result = JsonConvert.DeserializeObject<GeneralObject>(json);
                         return (Api_status: 200, Respond: result);
                     }
                     else
