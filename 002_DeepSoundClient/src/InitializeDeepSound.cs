@@ -326,6 +326,18 @@ public static class InitializeDeepSound
         internal static string ProRegisterData => Url("/pro-register-data");
         internal static string SearchStation => Url("/search-station");
         internal static string UpdateImageUserProfile => Url("/update-image-user-profile");
+        internal static string UpdateImageUserUrl => Url("/update-image-user-url");
+        internal static string UpdateUserDataUrl => Url("/update-user-data-url");
+        internal static string GetSoundDataUrl => Url("/get-sound-data-url");
+        internal static string SignIn => Url("/sign-in");
+        internal static string UpdateUserData => Url("/update-user-data");
+        internal static string UpgradeMembership => Url("/upgrade-membership");
+        internal static string GetBlocksUrl => Url("/get-blocks-url");
+        internal static string GetFavoriteUrl => Url("/get-favorite-url");
+        internal static string GetFeedUrl => Url("/get-feed-url");
+        internal static string GetFeed => Url("/get-feed");
+        internal static string GetRecentPosts => Url("/get-recent-posts");
+        internal static string GetPostData => Url("/get-post-data");
 
         // The BriteRio calls put these paths after the website that SetClientBriteRio names.
         internal static string AuthBriteRio => "/auth-brite-rio";

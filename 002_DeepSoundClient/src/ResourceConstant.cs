@@ -38,6 +38,14 @@ namespace DeepSoundClient
             public const int Lbl_DeleteProduct_Failed = 0x7f0c0017;
             public const int Lbl_AddToCart_Failed = 0x7f0c0018;
             public const int Lbl_SessionNotfound = 0x7f0c0019;
+            public const int Lbl_AccessTokenNull_Error = 0x7f0c001a;
+            public const int Lbl_Access_Token = 0x7f0c001b;
+            public const int Lbl_Action = 0x7f0c001c;
+            public const int Lbl_Operationkey = 0x7f0c001d;
+            public const int Lbl_Access_file = 0x7f0c001e;
+            public const int Lbl_Authorization = 0x7f0c001f;
+            public const int Lbl_Status = 0x7f0c0020;
+            public const int Lbl_200 = 0x7f0c0021;
         }
     }
 

@@ -8,12 +8,13 @@ using System.Threading.Tasks;
 using Android.App;
 using App.Support;
 using DeepSound.Networking;
-using DeepSoundClient.Classes;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.User;
 using InAppBilling.AppCore;
+using MimeTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using SecureStrings;
 using static DeepSoundClient.InitializeDeepSound;
 
 namespace DeepSoundClient.Requests
@@ -22,12 +23,15 @@ namespace DeepSoundClient.Requests
     {
         public static partial class User
         {
+            // The class that the logs name for a failed call of this file: its path and its name.
+            private const string MethodPath = "DeepSoundClient.Requests.RequestsAsync", MethodName = nameof(User);
+
             /// <summary>
             /// Update User Image 
             /// </summary>
             /// <param name="uploadFile">File user</param>
-            /// <returns>Classes.UpdateImageUserObject</returns>
-            public static async Task<(int apiStatus, object respond)> UpdateImageUser(string uploadFile)
+            /// <returns>Classes.GeneralObject</returns>
+            public static async Task<(int apiStatus, object respond)> UpdateImageUserWithApiKey(string uploadFile)
             {
                 try
                 {
@@ -35,20 +39,17 @@ namespace DeepSoundClient.Requests
                     // message is a resource decoded through Base64 and StringDecoder.BinaryD, and
                     // it reaches the caller through the 404 reply built in the catch block.
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(StringDecoder.BinaryD(Base64.Decode(Application.Context.Resources.GetString(Resource.String.Lbl_CheckYourInternetConnection))));
+                        throw new Exception(StringDecoder.BinaryD(CipherHelper.DecodeRepeatedly(Application.Context.Resources.GetString(Resource.String.Lbl_CheckYourInternetConnection), 1)));
 
                     // The key taken from PurchaseVerifier.EncodedKey must be non-empty, because
                     // the same encoded key also supplies the access value sent below.
                     if (string.IsNullOrEmpty(StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(StringDecoder.BinaryD(Base64.Decode(Application.Context.Resources.GetString(Resource.String.Lbl_AccessTokenNull_Error))));
+                        throw new Exception(StringDecoder.BinaryD(CipherHelper.DecodeRepeatedly(Application.Context.Resources.GetString(Resource.String.Lbl_AccessTokenNull_Error), 1)));
 
                     List<KeyValuePair<string, string>> keyValueEdit = new List<KeyValuePair<string, string>>();
 
-                    keyValueEdit.Add(new KeyValuePair<string, string>(Client.GetResource.String(Resource.String.Lbl_Access_Token), Current.AccessToken));
-                    // Here the value derived from the key goes under the action field name. The
-                    // two other calls send it under the operation key name and put the type in the
-                    // action field.
-                    keyValueEdit.Add(new KeyValuePair<string, string>(Client.GetResource.String(Resource.String.Lbl_Action), StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)));
+                    keyValueEdit.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Access_Token), Current.AccessToken));
+                    keyValueEdit.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Operationkey), StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)));
 
                     // The name is the text after the last backslash, and a path with only forward
                     // slashes is sent whole. Example: "a\b\pic.jpg" gives "pic.jpg".
@@ -63,7 +64,7 @@ namespace DeepSoundClient.Requests
                         Headers =
                         {
                             ContentType = new MediaTypeHeaderValue(mimeType),
-                            ContentDisposition = new ContentDispositionHeaderValue(Client.GetResource.String(Resource.String.Lbl_Access_file)) { Name = Client.GetResource.String(Resource.String.Lbl_Access_file) , FileName = fileName }
+                            ContentDisposition = new ContentDispositionHeaderValue(Application.Context.GetText(Resource.String.Lbl_Access_file)) { Name = Application.Context.GetText(Resource.String.Lbl_Access_file) , FileName = fileName }
                         }
                     };
 
@@ -78,7 +79,7 @@ namespace DeepSoundClient.Requests
                     multiContent.Add(partFile);
 
                     // A new client is built for each upload instead of the shared one from
-                    // GetHttpClient, so its timeout comes from DeepSoundApi.timeoutMinutes.
+                    // GetClient, so its timeout comes from DeepSoundApi.timeoutMinutes.
                     var httpClient = new HttpClient() { Timeout = TimeSpan.FromMinutes(DeepSoundApi.timeoutMinutes) };
                     var request = new HttpRequestMessage
                     {
@@ -86,7 +87,7 @@ namespace DeepSoundClient.Requests
                         Method = HttpMethod.Post,
                         Content = multiContent
                     };
-                    request.Headers.Add(Client.GetResource.String(Resource.String.Lbl_Authorization), new[] { API_request.ApiKeys });
+                    request.Headers.Add(Application.Context.GetText(Resource.String.Lbl_Authorization), new[] { StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey) });
 
                     // The send is already started when SendWithRetry receives it, together with
                     // the count 4.
@@ -96,9 +97,9 @@ namespace DeepSoundClient.Requests
                     // Success is decided by the JSON status field, compared as text with a
                     // resource string, and not by the HTTP status code. A missing field goes to
                     // the error branch. A body that is not JSON throws and ends as 404.
-                    if (JObject.Parse(result)[Client.GetResource.String(Resource.String.Lbl_Status)]?.ToString() == Application.Context.Resources.GetString(Resource.String.Lbl_200))
+                    if (JObject.Parse(result)[Application.Context.GetText(Resource.String.Lbl_Status)]?.ToString() == Application.Context.Resources.GetString(Resource.String.Lbl_200))
                     {
-                        var Data = JsonConvert.DeserializeObject<UpdateImageUserObject>(result);
+                        var Data = JsonConvert.DeserializeObject<GeneralObject>(result);
 
                         return (200, Data);
                     }
@@ -116,7 +117,7 @@ namespace DeepSoundClient.Requests
                     RetryState.LogException(e, MethodPath, MethodName, 280);
                     // A 404 stands for any exception, including the two access checks. The message
                     // is the error prefix followed by the exception text.
-                    return (404, Client.GetResource.String(Resource.String.Lbl_Error) + e.Message);
+                    return (404, Application.Context.GetText(Resource.String.Lbl_Error) + e.Message);
                 }
             }
 
@@ -131,27 +132,27 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(StringDecoder.BinaryD(Base64.Decode(Application.Context.Resources.GetString(Resource.String.Lbl_CheckYourInternetConnection))));
+                        throw new Exception(StringDecoder.BinaryD(CipherHelper.DecodeRepeatedly(Application.Context.Resources.GetString(Resource.String.Lbl_CheckYourInternetConnection), 1)));
 
                     if (string.IsNullOrEmpty(StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(StringDecoder.BinaryD(Base64.Decode(Application.Context.Resources.GetString(Resource.String.Lbl_AccessTokenNull_Error))));
+                        throw new Exception(StringDecoder.BinaryD(CipherHelper.DecodeRepeatedly(Application.Context.Resources.GetString(Resource.String.Lbl_AccessTokenNull_Error), 1)));
 
                     List<KeyValuePair<string, string>> data = new List<KeyValuePair<string, string>>();
-                    data.Add(new KeyValuePair<string, string>(Client.GetResource.String(Resource.String.Lbl_Action), type));
-                    data.Add(new KeyValuePair<string, string>(Client.GetResource.String(Resource.String.Lbl_Access_Token), Current.AccessToken));
-                    data.Add(new KeyValuePair<string, string>(Client.GetResource.String(Resource.String.Lbl_Operationkey), StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)));
+                    data.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Action), type));
+                    data.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Access_Token), Current.AccessToken));
+                    data.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Operationkey), StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)));
                     // Caller fields follow the fixed fields. A duplicate key is sent twice rather
                     // than replaced, and a null dictionary throws, which ends as 404.
                     data.AddRange(fields.Select(item => new KeyValuePair<string, string>(item.Key, item.Value)));
 
                     var content = new FormUrlEncodedContent(data);
 
-                    // This call posts through the shared client from GetHttpClient.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.UpdateUserDataUrl, content), 4);
+                    // This call posts through the shared client from GetClient.
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.UpdateUserDataUrl, content), 4);
 
                     var result = await response.Content.ReadAsStringAsync();
 
-                    if (JObject.Parse(result)[Client.GetResource.String(Resource.String.Lbl_Status)]?.ToString() == Application.Context.Resources.GetString(Resource.String.Lbl_200))
+                    if (JObject.Parse(result)[Application.Context.GetText(Resource.String.Lbl_Status)]?.ToString() == Application.Context.Resources.GetString(Resource.String.Lbl_200))
                     {
                         var Data = JsonConvert.DeserializeObject<MessageObject>(result);
 
@@ -167,7 +168,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e, MethodPath, MethodName, 202);
-                    return (404, Client.GetResource.String(Resource.String.Lbl_Error) + e.Message);
+                    return (404, Application.Context.GetText(Resource.String.Lbl_Error) + e.Message);
                 }
             }
 
@@ -183,24 +184,24 @@ namespace DeepSoundClient.Requests
                 try
                 {
                     if (!RetryState.PurchaseState.IsPurchased)
-                        throw new Exception(StringDecoder.BinaryD(Base64.Decode(Application.Context.Resources.GetString(Resource.String.Lbl_CheckYourInternetConnection))));
+                        throw new Exception(StringDecoder.BinaryD(CipherHelper.DecodeRepeatedly(Application.Context.Resources.GetString(Resource.String.Lbl_CheckYourInternetConnection), 1)));
 
                     if (string.IsNullOrEmpty(StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
-                        throw new Exception(StringDecoder.BinaryD(Base64.Decode(Application.Context.Resources.GetString(Resource.String.Lbl_AccessTokenNull_Error))));
+                        throw new Exception(StringDecoder.BinaryD(CipherHelper.DecodeRepeatedly(Application.Context.Resources.GetString(Resource.String.Lbl_AccessTokenNull_Error), 1)));
 
                     List<KeyValuePair<string, string>> data = new List<KeyValuePair<string, string>>();
-                    data.Add(new KeyValuePair<string, string>(Client.GetResource.String(Resource.String.Lbl_Action), type));
-                    data.Add(new KeyValuePair<string, string>(Client.GetResource.String(Resource.String.Lbl_Access_Token), Current.AccessToken));
-                    data.Add(new KeyValuePair<string, string>(Client.GetResource.String(Resource.String.Lbl_Operationkey), StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)));
+                    data.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Action), type));
+                    data.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Access_Token), Current.AccessToken));
+                    data.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Operationkey), StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)));
                     data.AddRange(fields.Select(item => new KeyValuePair<string, string>(item.Key, item.Value)));
 
                     var content = new FormUrlEncodedContent(data);
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetHttpClient().PostAsync(ApiEndpoints.GetSoundDataUrl, content), 4);
+                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.GetSoundDataUrl, content), 4);
 
                     var result = await response.Content.ReadAsStringAsync();
 
-                    if (JObject.Parse(result)[Client.GetResource.String(Resource.String.Lbl_Status)]?.ToString() == Application.Context.Resources.GetString(Resource.String.Lbl_200))
+                    if (JObject.Parse(result)[Application.Context.GetText(Resource.String.Lbl_Status)]?.ToString() == Application.Context.Resources.GetString(Resource.String.Lbl_200))
                     {
                         var Data = JsonConvert.DeserializeObject<GetSoundDataObject>(result);
 
@@ -216,7 +217,7 @@ namespace DeepSoundClient.Requests
                 catch (Exception e)
                 {
                     RetryState.LogException(e, MethodPath, MethodName, 1561);
-                    return (404, Client.GetResource.String(Resource.String.Lbl_Error) + e.Message);
+                    return (404, Application.Context.GetText(Resource.String.Lbl_Error) + e.Message);
                 }
             }
         }

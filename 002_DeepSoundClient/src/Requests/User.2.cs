@@ -6,7 +6,7 @@ using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.User;
-using DeepSoundClient.InitializeDeepSound;
+using static DeepSoundClient.InitializeDeepSound;
 using InAppBilling.AppCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -23,7 +23,7 @@ namespace DeepSoundClient.Requests
 
             //////////////////////////////////////////// User \\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\
 
-            public static async Task<(int Code, Object Data)> GetFeedAsync(string postId, string filterType, string limitGet)
+            public static async Task<(int Code, Object Data)> GetFeedByFilterAsync(string postId, string filterType, string limitGet)
             {
                 // Returns (200, GetFeedObject) on success, (400, server error) on a failed status
                 // or empty list, and (404, message) on any exception. The guards below throw into
@@ -52,7 +52,7 @@ namespace DeepSoundClient.Requests
                     });
 
                     // get response 
-                    var myHttpClient = DeepSoundApi.GetHttpClient();
+                    var myHttpClient = DeepSoundApi.GetClient();
                     var response = await DeepSoundApi.SendWithRetry(myHttpClient.PostAsync(ApiEndpoints.GetFeed, formContent), 4);
 
                     // Reads and parses the body on the thread pool. Exceptions there are caught by
@@ -67,7 +67,7 @@ namespace DeepSoundClient.Requests
                                 var json = await response.Content.ReadAsStringAsync();
                                 // A missing field falls back to a default string, so the
                                 // comparison below never works on null.
-                                var feeds = JObject.Parse(json)[DEC.Col9B42(-1133560037)]?.ToString() ?? DEC.Col9B42(-1133578691);
+                                var feeds = JObject.Parse(json)[PlStorageHelper.Util.Get(-1133560037)]?.ToString() ?? PlStorageHelper.Util.Get(-1133578691);
 
                                 // An empty JSON array counts as a failure even with a success
                                 // status, and the body is then read as an ErrorObject.
@@ -86,7 +86,7 @@ namespace DeepSoundClient.Requests
                             Methods.DisplayReportResultTrack(e);
                             // The inner catch appends its suffix after the message, while the
                             // outer catch puts its prefix before it.
-                            return (404, e.Message + DEC.Col9B42(-312525988));
+                            return (404, e.Message + PlStorageHelper.Util.Get(-312525988));
                         }
                     });
                     return data;
@@ -106,7 +106,7 @@ namespace DeepSoundClient.Requests
             /// </summary>
             public static async Task<(int Code, Object Data)> GetRecentFeedAsync(string afterPostId, string limit, string type)
             {
-                // The same contract as GetFeedAsync: 200, 400 or 404, and the guard failures
+                // The same contract as GetFeedByFilterAsync: 200, 400 or 404, and the guard failures
                 // surface as 404.
                 try
                 {
@@ -126,7 +126,7 @@ namespace DeepSoundClient.Requests
                     });
 
                     // get response 
-                    var myHttpClient = DeepSoundApi.GetHttpClient();
+                    var myHttpClient = DeepSoundApi.GetClient();
                     var response = await DeepSoundApi.SendWithRetry(myHttpClient.PostAsync(ApiEndpoints.GetRecentPosts, formContent), 4);
 
                     // Unlike the other two calls, the body is read whatever the HTTP status, so a
@@ -170,10 +170,10 @@ namespace DeepSoundClient.Requests
                     });
 
                     // get response 
-                    var myHttpClient = DeepSoundApi.GetHttpClient();
+                    var myHttpClient = DeepSoundApi.GetClient();
                     var response = await DeepSoundApi.SendWithRetry(myHttpClient.PostAsync(ApiEndpoints.GetPostData, formContent), 4);
 
-                    // As in GetFeedAsync, parse errors are reported and returned as 404 from
+                    // As in GetFeedByFilterAsync, parse errors are reported and returned as 404 from
                     // inside the task, so the outer catch only sees failures from the guards and
                     // the send.
                     var data = await Task.Run<(int Code, Object Data)>(async () =>
@@ -185,7 +185,7 @@ namespace DeepSoundClient.Requests
                             {
                                 var json = await response.Content.ReadAsStringAsync();
                                 // The null-coalescing fallback stands in for a missing field.
-                                var jsonFeed = JObject.Parse(json)[DEC.Col9B42(-1218056004)]?.ToString() ?? DEC.Col9B42(1800914254 - -89349366);
+                                var jsonFeed = JObject.Parse(json)[PlStorageHelper.Util.Get(-1218056004)]?.ToString() ?? PlStorageHelper.Util.Get(1800914254 - -89349366);
                                 return jsonFeed != null ? (200, JsonConvert.DeserializeObject<GetFeedObject>(json)) : (400, JsonConvert.DeserializeObject<ErrorObject>(json));
                             }
                             else
@@ -197,7 +197,7 @@ namespace DeepSoundClient.Requests
                         catch (Exception e)
                         {
                             Methods.DisplayReportResultTrack(e);
-                            return (404, e.Message + DEC.Col9B42(468256202 - 1390039023));
+                            return (404, e.Message + PlStorageHelper.Util.Get(468256202 - 1390039023));
                         }
                     });
                     return data;

@@ -24,7 +24,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    FirstRequest request = new FirstRequest();
+                    ResponseHolder request = new ResponseHolder();
                     // Both guards throw rather than return, so a missing licence or key reaches
                     // the catch block and the caller gets 404 with the message appended, not an
                     // exception.
@@ -65,13 +65,13 @@ namespace DeepSoundClient.Requests
             }
 
             /// <summary>
-            /// Same flow as GetBlocks against the favourites endpoint, parsed by ResponseParserD.
+            /// Same flow as GetBlocks against the favourites endpoint, parsed by ResponseHolder.
             /// </summary>
             public static async Task<(int Code, object Response)> GetFavorite(string Title, string Body, string Category)
             {
                 try
                 {
-                    ResponseParserD request = new ResponseParserD();
+                    ResponseHolder request = new ResponseHolder();
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new System.Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-244677343 ^ -244632825), 57754)));
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))

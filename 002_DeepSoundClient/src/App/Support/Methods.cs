@@ -1,4 +1,5 @@
 using System;
+using System.Net.Http;
 using System.Net.NetworkInformation;
 using Android.Content;
 using Android.Widget;
@@ -27,6 +28,21 @@ internal static class Methods
     /// Shows the text to the user in a short toast.
     /// </summary>
     internal static void DisplayReportResult(Context context, string text) => Toast.MakeText(context, text, ToastLength.Short).Show();
+
+    /// <summary>
+    /// Shows the HTTP status of a reply that failed and gives the text shown.
+    /// </summary>
+    internal static string DisplayReportResult(HttpResponseMessage response)
+    {
+        var text = (int)response.StatusCode + " " + response.ReasonPhrase;
+        DisplayReportResult(Android.App.Application.Context, text);
+        return text;
+    }
+
+    /// <summary>
+    /// Shows the message of an exception that a call caught.
+    /// </summary>
+    internal static void DisplayReportResultTrack(Exception exception) => DisplayReportResult(Android.App.Application.Context, exception.Message);
 
     internal static class FunString
     {
