@@ -66,7 +66,11 @@ namespace DeepSound.Networking
         /// </summary>
         internal static Task<(int Code, object Data)> ParseProductResponse(HttpResponseMessage response) => ParseReply<GetProductsObject>(response);
 
-        private static async Task<(int Code, object Data)> ParseReply<T>(HttpResponseMessage response)
+        /// <summary>
+        /// 200 and the typed reply when api_status is "200", else 400 and the ErrorObject. A body
+        /// that is not JSON throws.
+        /// </summary>
+        internal static async Task<(int Code, object Data)> ParseReply<T>(HttpResponseMessage response)
         {
             var json = await response.Content.ReadAsStringAsync();
             if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200")

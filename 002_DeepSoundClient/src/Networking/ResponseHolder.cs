@@ -1,8 +1,6 @@
 using System.Net.Http;
 using System.Threading.Tasks;
 using DeepSoundClient.Classes.Global;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace DeepSound.Networking
 {
@@ -14,12 +12,6 @@ namespace DeepSound.Networking
     {
         internal HttpResponseMessage Response { get; set; }
 
-        internal async Task<(int, object)> ParseResponse()
-        {
-            var respond = await Response.Content.ReadAsStringAsync();
-            if ((JObject.Parse(respond)["api_status"]?.ToString() ?? "400") == "200")
-                return (200, JsonConvert.DeserializeObject<MessageObject>(respond));
-            return (400, JsonConvert.DeserializeObject<ErrorObject>(respond));
-        }
+        internal Task<(int, object)> ParseResponse() => DeepSoundApi.ParseReply<MessageObject>(Response);
     }
 }
