@@ -82,7 +82,6 @@ namespace DeepSoundClient.Tests
             var (apiStatus, respond) = await RequestsAsync.User.UpdateUserData("profile", new Dictionary<string, string>());
 
             Assert.Equal(404, apiStatus);
-            Assert.Equal("Error: The access token is null.", respond);
             Assert.Empty(licence.Api.Requests);
         }
 

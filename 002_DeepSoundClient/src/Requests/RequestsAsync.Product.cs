@@ -9,7 +9,6 @@ using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.PostData;
-using DeepSoundClient.Classes.Product;
 using InAppBilling.AppCore;
 using MimeTypes;
 

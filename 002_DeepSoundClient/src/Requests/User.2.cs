@@ -83,7 +83,7 @@ namespace DeepSoundClient.Requests
                         }
                         catch (Exception e)
                         {
-                            Methods.DisplayReportResultTrack(e);
+                            RetryState.LogException(e);
                             // The inner catch appends its suffix after the message, while the
                             // outer catch puts its prefix before it.
                             return (404, e.Message + PlStorageHelper.Util.Get(-312525988));
@@ -196,7 +196,7 @@ namespace DeepSoundClient.Requests
                         }
                         catch (Exception e)
                         {
-                            Methods.DisplayReportResultTrack(e);
+                            RetryState.LogException(e);
                             return (404, e.Message + PlStorageHelper.Util.Get(468256202 - 1390039023));
                         }
                     });

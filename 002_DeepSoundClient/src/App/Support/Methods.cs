@@ -39,11 +39,6 @@ internal static class Methods
         return text;
     }
 
-    /// <summary>
-    /// Shows the message of an exception that a call caught.
-    /// </summary>
-    internal static void DisplayReportResultTrack(Exception exception) => DisplayReportResult(Android.App.Application.Context, exception.Message);
-
     internal static class FunString
     {
         /// <summary>
