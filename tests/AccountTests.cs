@@ -51,12 +51,14 @@ namespace DeepSoundClient.Tests
         public async Task GetSoundDataPostsTheTypeAndGivesTheTracks()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/get-sound-data-url", request => "{\"status\":\"200\",\"data\":" + (request.Form["action"] == "liked" && request.Form["limit"] == "2" ? "[{},{}]" : "[]") + "}");
+            licence.Api.On("/get-sound-data-url", request => "{\"status\":\"200\",\"data\":" + (request.Form["action"] == "liked" && request.Form["limit"] == "2" ? "[{\"action\":\"liked\"},{}]" : "[]") + "}");
 
             var (apiStatus, respond) = await RequestsAsync.User.GetSoundData("liked", new Dictionary<string, string> { ["limit"] = "2" });
 
             Assert.Equal(200, apiStatus);
-            Assert.Equal(2, Assert.IsType<GetSoundDataObject>(respond).Data.Count);
+            var tracks = Assert.IsType<GetSoundDataObject>(respond).Data;
+            Assert.Equal(2, tracks.Count);
+            Assert.Equal("liked", (string)tracks[0].Fields["action"]);
             SentTokenAndKey(Assert.Single(licence.Api.Requests));
         }
 

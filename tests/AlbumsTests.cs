@@ -34,7 +34,7 @@ namespace DeepSoundClient.Tests
             var (apiStatus, respond) = await RequestsAsync.Albums.UpdateAlbumAsync(new Dictionary<string, string> { ["album_id"] = "7", ["title"] = "Live" });
 
             Assert.Equal(200, apiStatus);
-            Assert.NotNull(Assert.IsType<UpdateAlbumObject>(respond).AlbumData);
+            Assert.Equal("7", (string)Assert.IsType<UpdateAlbumObject>(respond).AlbumData.Fields["id"]);
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey, "7", "Live" },
                 new[] { sent["access_token"], sent["hash"], sent["album_id"], sent["title"] });
@@ -44,12 +44,13 @@ namespace DeepSoundClient.Tests
         public async Task GetAlbumSongsPostsTheAlbumAndGivesItsSongs()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/get-album-songs-url", request => "{\"api_status\":\"200\",\"data\":[{\"id\":\"1\"},{\"id\":\"2\"}]}");
+            licence.Api.On("/get-album-songs-url", request => "{\"api_status\":\"200\",\"data\":[{\"album_id\":\"" + request.Form["album_id"] + "\"},{\"id\":\"2\"}]}");
 
             var (apiStatus, respond) = await RequestsAsync.Albums.GetAlbumSongsAsync("7");
 
             Assert.Equal(200, apiStatus);
-            Assert.Equal(2, Assert.IsType<GetAlbumSongsObject>(respond).Data.Count);
+            var songs = Assert.IsType<GetAlbumSongsObject>(respond).Data;
+            Assert.Equal(new[] { "7", "2" }, new[] { (string)songs[0].Fields["album_id"], (string)songs[1].Fields["id"] });
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { "7", GrantedLicence.AccessToken, GrantedLicence.ServerKey },
                 new[] { sent["album_id"], sent["access_token"], sent["fetch"] });

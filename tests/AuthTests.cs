@@ -45,12 +45,13 @@ namespace DeepSoundClient.Tests
         public async Task LoginForAccessTokenPostsTheUsersEmail()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/login", request => Reply(request.Form["user_email"]));
+            licence.Api.On("/login", request => Reply(request.Form["user_email"], "token-" + request.Form["username"]));
 
             var (code, result) = await RequestsAsync.Auth.LoginForAccessTokenAsync("ann", "secret", "phone-1");
 
             Assert.Equal(200, code);
-            Assert.Equal(GrantedLicence.Email, Assert.IsType<AccessTokenObject>(result).Data["name"]?.ToString());
+            var reply = Assert.IsType<AccessTokenObject>(result);
+            Assert.Equal(new[] { GrantedLicence.Email, "token-ann" }, new[] { reply.Data["name"]?.ToString(), reply.AccessToken });
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { "ann", "secret", "phone-1", GrantedLicence.ServerKey }, new[] { sent["username"], sent["password"], sent["device_id"], sent["s"] });
         }
@@ -73,12 +74,13 @@ namespace DeepSoundClient.Tests
         public async Task SocialLoginPostsTheProvidersToken()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/social-login", request => Reply(request.Form["provider"] + ":" + request.Form["access_token"]));
+            licence.Api.On("/social-login", request => Reply(request.Form["provider"] + ":" + request.Form["access_token"], "session-" + request.Form["access_token"]));
 
             var (code, result) = await RequestsAsync.Auth.SocialLoginAsync("fb-token", "facebook", "phone-1");
 
             Assert.Equal(200, code);
-            Assert.Equal("facebook:fb-token", Assert.IsType<AccessTokenObject>(result).Data["name"]?.ToString());
+            var reply = Assert.IsType<AccessTokenObject>(result);
+            Assert.Equal(new[] { "facebook:fb-token", "session-fb-token" }, new[] { reply.Data["name"]?.ToString(), reply.AccessToken });
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { GrantedLicence.ServerKey, "phone-1" }, new[] { sent["s"], sent["device_id"] });
         }

@@ -27,7 +27,8 @@ namespace DeepSoundClient.Tests
             "{\"code\":\"200\",\"api_status\":200,\"access_token\":\"" + token + "\",\"user_id\":\"7\",\"timezone\":\"" + request.Form.GetValueOrDefault("timezone") + "\"}";
 
         private static string UserData(StandInRequest request) =>
-            "{\"api_status\":200,\"user_data\":{},\"family\":[{\"user_id\":\"" + request.Form["user_id"] + "\",\"member_id\":\"8\"},{\"member_id\":\"9\"}]}";
+            "{\"api_status\":200,\"user_data\":{\"user_id\":\"" + request.Form["user_id"] + "\"},\"followers\":[{\"username\":\"ann\"}],\"liked_pages\":[{\"page_name\":\"songs\"}]," +
+            "\"family\":[{\"user_id\":\"" + request.Form["user_id"] + "\",\"member_id\":\"8\"},{\"member_id\":\"9\"}]}";
 
         private const string Refused = "{\"code\":\"400\",\"api_status\":400,\"errors\":{\"error_id\":\"3\",\"error_text\":\"Wrong password\"}}";
 
@@ -80,6 +81,8 @@ namespace DeepSoundClient.Tests
             Assert.Equal(new[] { 200, 200 }, new[] { dataStatus, userStatus });
             var data = Assert.IsType<BriteRioUserDataObject>(dataRespond);
             Assert.Equal(new[] { "8", "9" }, new[] { data.Family[0].MemberId, data.Family[1].MemberId });
+            Assert.Equal(new[] { "7", "ann", "songs" },
+                new[] { (string)data.UserData.Fields["user_id"], (string)data.Followers[0].Fields["username"], (string)data.LikedPages[0].Fields["page_name"] });
             Assert.Equal("8", Assert.IsType<BriteRioUserDataObject>(userRespond).Family[0].UserId);
             var sent = service.Requests;
             Assert.Equal(new[] { AppKey, "user-token", "7", "user_data" },
@@ -89,6 +92,7 @@ namespace DeepSoundClient.Tests
             var token = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(RequestsAsync.BriteRio.GetAccessToken(data))));
             Assert.Equal(200, (int)token["api_status"]);
             Assert.Empty(token["family"]);
+            Assert.Equal("7", (string)token["user_data"]["user_id"]);
         }
 
         [Fact]

@@ -90,7 +90,8 @@ namespace DeepSoundClient.Tests
             (int apiStatus, object resultApi) = await RequestsAsync.Chat.UpdateMessageAsync("4", "Edited", "8", "7");
 
             Assert.Equal(200, apiStatus);
-            Assert.Equal(2, Assert.IsType<GetChatConversationsObject>(resultApi).Data.Count);
+            var messages = Assert.IsType<GetChatConversationsObject>(resultApi).Data;
+            Assert.Equal(new[] { "8", "Edited", "9" }, new[] { (string)messages[0].Fields["id"], (string)messages[0].Fields["text"], (string)messages[1].Fields["id"] });
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { "4", "Edited", "8", "7" }, new[] { sent["id"], sent["text"], sent["message_id"], sent["recipient_id"] });
             Assert.Equal(GrantedLicence.ServerKey, sent["hash"]);

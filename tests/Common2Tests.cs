@@ -36,13 +36,13 @@ namespace DeepSoundClient.Tests
         public async Task GetNewMusicLatestPostsThePageAndKeepsTheTracks()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/get-newest-music", request => Reply(Empties(request.Form["limit"])));
+            licence.Api.On("/get-newest-music", request => Reply(Items(request.Form["limit"], request.Form["offset"])));
 
             (int apiStatus, object respond) = await RequestsAsync.Common.GetNewMusicLatestAsync("2", "4");
 
             Assert.Equal(200, apiStatus);
             var latest = Assert.IsType<LatestMusicObject>(respond);
-            Assert.Equal(2, latest.Data.Count);
+            Assert.Equal(new[] { "2", "4" }, latest.Data.Select(track => (string)track.Fields["id"]));
             Assert.Same(latest.Data, ListUtils.LatestMusicList);
             Assert.Equal("4", Assert.Single(licence.Api.Requests).Form["offset"]);
         }
@@ -51,12 +51,12 @@ namespace DeepSoundClient.Tests
         public async Task GetMyArtistsPostsTheFiltersAndGivesTheArtists()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/artists-url", request => Reply("{\"artist\":" + Empties(request.Form["limit"]) + "}"));
+            licence.Api.On("/artists-url", request => Reply("{\"artist\":" + Items(request.Form["user_id"], request.Form["limit"]) + "}"));
 
             (int apiStatus, object respond) = await RequestsAsync.Common.GetMyArtistsAsync("artists", "7", "2", "0", "d", "f", "k", "l", "NL", "2024", "rock");
 
             Assert.Equal(200, apiStatus);
-            Assert.Equal(2, Assert.IsType<SearchObject>(respond).Data.Artist.Count);
+            Assert.Equal(new[] { "7", "2" }, Assert.IsType<SearchObject>(respond).Data.Artist.Select(artist => (string)artist.Fields["id"]));
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey, "artists", "7", "rock" },
                 new[] { sent["access_token"], sent["s"], sent["fetch"], sent["user_id"], sent["tag"] });
@@ -66,13 +66,13 @@ namespace DeepSoundClient.Tests
         public async Task GetTopSellerGivesTheAlbumsAndSongs()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/top-seller-url", request => "{\"api_status\":\"200\",\"albums\":[{},{}],\"songs\":[{}]}");
+            licence.Api.On("/top-seller-url", request => "{\"api_status\":\"200\",\"albums\":" + Items(request.Form["s"], "2") + ",\"songs\":[{\"id\":\"3\"}]}");
 
             (int apiStatus, object respond) = await RequestsAsync.Common.GetTopSellerAsync();
 
             Assert.Equal(200, apiStatus);
             var top = Assert.IsType<TopSellerObject>(respond);
-            Assert.Equal(new[] { 2, 1 }, new[] { top.Albums.Count, top.Songs.Count });
+            Assert.Equal(new[] { GrantedLicence.ServerKey, "2", "3" }, new[] { (string)top.Albums[0].Fields["id"], (string)top.Albums[1].Fields["id"], (string)top.Songs[0].Fields["id"] });
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey }, new[] { sent["access_token"], sent["s"] });
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using DeepSoundClient.Classes.Event;
 using DeepSoundClient.Classes.Global;
@@ -25,8 +26,8 @@ namespace DeepSoundClient.Tests
             var (userStatus, user) = await RequestsAsync.Event.GetUserEventsAsync("7", "5", "2");
 
             Assert.Equal((200, 200), (allStatus, userStatus));
-            Assert.Equal(2, Assert.IsType<TheEventsObject>(all).Data.Count);
-            Assert.Equal(2, Assert.IsType<TheEventsObject>(user).Data.Count);
+            Assert.Equal(new[] { "2", "5" }, Assert.IsType<TheEventsObject>(all).Data.Select(item => (string)item.Fields["id"]));
+            Assert.Equal(new[] { "7", "5" }, Assert.IsType<TheEventsObject>(user).Data.Select(item => (string)item.Fields["id"]));
             var allSent = licence.Api.Requests[0].Form;
             Assert.Equal(new[] { GrantedLicence.AccessToken, "5", "2" }, new[] { allSent["access_token"], allSent["limit"], allSent["offset"] });
             Assert.False(allSent.ContainsKey("server_key"));
@@ -48,7 +49,7 @@ namespace DeepSoundClient.Tests
             var (apiStatus, respond) = await RequestsAsync.Event.CreateEventAsync(new Dictionary<string, string> { ["name"] = "Live" }, image, video);
 
             Assert.Equal(200, apiStatus);
-            Assert.NotNull(Assert.IsType<CreateEventObject>(respond).Data);
+            Assert.Equal("Live", (string)Assert.IsType<CreateEventObject>(respond).Data.Fields["name"]);
             var sent = Assert.Single(licence.Api.Requests);
             Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey, "Live" },
                 new[] { sent.Form["access_token"], sent.Form["server_key"], sent.Form["name"] });
@@ -65,8 +66,8 @@ namespace DeepSoundClient.Tests
             var (status, respond) = await RequestsAsync.Event.GetEventById("9");
 
             Assert.Equal((200, 200), (byIdStatus, status));
-            Assert.NotNull(Assert.IsType<GetEventObject>(byId).Data);
-            Assert.NotNull(Assert.IsType<GetEventObject>(respond).Data);
+            Assert.Equal("9", (string)Assert.IsType<GetEventObject>(byId).Data.Fields["id"]);
+            Assert.Equal("9", (string)Assert.IsType<GetEventObject>(respond).Data.Fields["id"]);
             Assert.All(licence.Api.Requests, request => Assert.Equal(new[] { "9", GrantedLicence.ServerKey },
                 new[] { request.Form["event_id"], request.Form["server_key"] }));
         }

@@ -42,7 +42,9 @@ namespace DeepSoundClient.Tests
             var (apiStatus, respond) = await RequestsAsync.Playlist.GetPlaylistSongsAsync("3");
 
             Assert.Equal(200, apiStatus);
-            Assert.Equal(2, Assert.IsType<GetPlaylistSongObject>(respond).Data.Count);
+            var songs = Assert.IsType<GetPlaylistSongObject>(respond).Data;
+            Assert.Equal(2, songs.Count);
+            Assert.Equal("3", (string)songs[0].Fields["id"]);
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { "3", GrantedLicence.AccessToken, GrantedLicence.ServerKey }, new[] { sent["id"], sent["access_token"], sent["hash"] });
         }
@@ -57,7 +59,7 @@ namespace DeepSoundClient.Tests
             var (apiStatus, respond) = await RequestsAsync.Playlist.UpdatePlaylistAsync("3", "Road", "1", cover);
 
             Assert.Equal(200, apiStatus);
-            Assert.NotNull(Assert.IsType<CreatePlaylistObject>(respond).Data);
+            Assert.Equal("Road", (string)Assert.IsType<CreatePlaylistObject>(respond).Data.Fields["name"]);
             var sent = Assert.Single(licence.Api.Requests);
             Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey, "3", "Road", "1" },
                 new[] { sent.Form["access_token"], sent.Form["hash"], sent.Form["id"], sent.Form["name"], sent.Form["privacy"] });
@@ -76,7 +78,7 @@ namespace DeepSoundClient.Tests
             var (status, respond) = await RequestsAsync.Playlist.CreatePlaylistAsync("Trip", "Songs for the car");
 
             Assert.Equal((200, 200), (byNameStatus, status));
-            Assert.NotNull(Assert.IsType<PlaylistSongsObject>(byName).Data);
+            Assert.Equal("Road", (string)Assert.IsType<PlaylistSongsObject>(byName).Data.Fields["name"]);
             Assert.Equal("Trip created", Assert.IsType<MessageObject>(respond).Message);
             var byNameSent = licence.Api.Requests[0].Form;
             Assert.Equal(new[] { "Road", GrantedLicence.AccessToken, GrantedLicence.ServerKey },

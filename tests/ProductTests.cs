@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.PostData;
@@ -36,8 +37,8 @@ namespace DeepSoundClient.Tests
 
             Assert.Equal((200, 200, 200, 200), (listStatus, pageStatus, byIdStatus, itemStatus));
             Assert.Equal(new[] { "page 30 of 4", "product 7" }, new[] { Message((listStatus, list)), Message((byIdStatus, byId)) });
-            Assert.Equal(2, Assert.IsType<GetProductsObject>(page).Data.Count);
-            Assert.NotNull(Assert.IsType<GetProductDataObject>(item).Data);
+            Assert.Equal(new[] { "10", "20" }, Assert.IsType<GetProductsObject>(page).Data.Select(product => (string)product.Fields["id"]));
+            Assert.Equal("Shirt", (string)Assert.IsType<GetProductDataObject>(item).Data.Fields["name"]);
             var query = licence.Api.Requests[0].Query;
             Assert.Equal(new[] { "15", GrantedLicence.AccessToken, GrantedLicence.ServerKey, "1", "9" },
                 new[] { query["limit"], query["access_token"], query["client_id"], query["price_start"], query["price_end"] });
@@ -124,7 +125,7 @@ namespace DeepSoundClient.Tests
             var registered = await RequestsAsync.Product.RegisteredPurchase("7");
 
             Assert.Equal((200, 200), (userStatus, registered.apiStatus));
-            Assert.Equal(2, Assert.IsType<GetProductsObject>(user).Data.Count);
+            Assert.Equal(new[] { "42", "15" }, Assert.IsType<GetProductsObject>(user).Data.Select(product => (string)product.Fields["id"]));
             Assert.Equal("registered 7", Message(registered));
             Assert.Equal(new[] { "42", "15", "0" }, new[] { licence.Api.Requests[0].Form["user_id"], licence.Api.Requests[0].Form["limit"], licence.Api.Requests[0].Form["offset"] });
             Assert.Equal(GrantedLicence.ServerKey, licence.Api.Requests[1].Form["hash"]);

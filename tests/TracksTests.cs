@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.Products;
@@ -404,7 +405,7 @@ namespace DeepSoundClient.Tests
             var (code, respond) = await RequestsAsync.Story.GetStoryAsync();
 
             Assert.Equal(200, code);
-            Assert.Equal(2, Assert.IsType<Classes.Product.GetProductsObject>(respond).Data.Count);
+            Assert.Equal(new[] { GrantedLicence.ServerKey, "2" }, Assert.IsType<Classes.Product.GetProductsObject>(respond).Data.Select(story => (string)story.Fields["id"]));
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey }, new[] { sent["access_token"], sent["offset"] });
         }

@@ -110,13 +110,13 @@ namespace DeepSoundClient.Tests
         public async Task GetMyPurchasesPostsThePageAndGivesTheTracks()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/get-my-purchases", request => Reply("status", "{\"count\":" + request.Form["offset"] + ",\"data\":[{},{}]}"));
+            licence.Api.On("/get-my-purchases", request => Reply("status", "{\"count\":" + request.Form["offset"] + ",\"data\":[{\"id\":\"" + request.Form["user_id"] + "\"},{}]}"));
 
             var (code, data) = await RequestsAsync.User.GetMyPurchases("7", "5", "10");
 
             Assert.Equal(200, code);
             var tracks = Assert.IsType<LikedObject>(data).Data;
-            Assert.Equal((10, 2), (tracks.Count, tracks.SoundList.Count));
+            Assert.Equal((10, 2, "7"), (tracks.Count, tracks.SoundList.Count, (string)tracks.SoundList[0].Fields["id"]));
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey, "7", "5" }, new[] { sent["access_token"], sent["server_key"], sent["user_id"], sent["limit"] });
         }
@@ -139,12 +139,14 @@ namespace DeepSoundClient.Tests
         public async Task GetProUserDataGivesTheUsers()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/pro-register-data", request => request.Form["server_key"] == GrantedLicence.ServerKey ? Reply("status", "[{},{}]") : "{}");
+            licence.Api.On("/pro-register-data", request => request.Form["server_key"] == GrantedLicence.ServerKey ? Reply("status", "[{\"token\":\"" + request.Form["access_token"] + "\"},{}]") : "{}");
 
             var (code, data) = await RequestsAsync.User.GetProUserData();
 
             Assert.Equal(200, code);
-            Assert.Equal(2, Assert.IsType<TopArtistsObject>(data).Data.Count);
+            var users = Assert.IsType<TopArtistsObject>(data).Data;
+            Assert.Equal(2, users.Count);
+            Assert.Equal(GrantedLicence.AccessToken, (string)users[0].Fields["token"]);
             Assert.Equal(GrantedLicence.AccessToken, Assert.Single(licence.Api.Requests).Form["access_token"]);
         }
 

@@ -139,7 +139,7 @@ namespace DeepSoundClient.Tests
             var (apiStatus, respond) = await RequestsAsync.User.ProfileAsync("9");
 
             Assert.Equal(200, apiStatus);
-            Assert.IsType<UserDataObject>(respond);
+            Assert.Equal("9", (string)Assert.IsType<UserDataObject>(respond).Fields["data"]["id"]);
             var sent = Assert.Single(licence.Api.Requests).Form;
             Assert.Equal(new[] { GrantedLicence.ServerKey, "9", "all" }, new[] { sent["api"], sent["user_id"], sent["fetch"] });
             Assert.False(sent.ContainsKey("access_token"));
@@ -168,7 +168,7 @@ namespace DeepSoundClient.Tests
         public async Task UserListsPostTheirTypeAndGiveTheUsers(string type)
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/get-followers-api", request => Ok + "\"data\":{\"count\":" + request.Form["offset"] + ",\"data\":[{},{}]}}");
+            licence.Api.On("/get-followers-api", request => Ok + "\"data\":{\"count\":" + request.Form["offset"] + ",\"data\":[{\"id\":\"" + request.Form["user_id"] + "\"},{}]}}");
 
             var (apiStatus, respond) = type switch
             {
@@ -180,7 +180,7 @@ namespace DeepSoundClient.Tests
 
             Assert.Equal(200, apiStatus);
             var users = Assert.IsType<FollowersObject>(respond).Data;
-            Assert.Equal((10, 2), (users.Count, users.UserList.Count));
+            Assert.Equal((10, 2, "7"), (users.Count, users.UserList.Count, (string)users.UserList[0].Fields["id"]));
             var sent = Assert.Single(licence.Api.Requests);
             SentTokenAndKey(sent);
             Assert.Equal(new[] { "7", type, "5", "10" }, new[] { sent.Form["user_id"], sent.Form["type"], sent.Form["limit"], sent.Form["offset"] });
@@ -192,7 +192,7 @@ namespace DeepSoundClient.Tests
         public async Task TrackListsPostTheirTypeAndGiveTheTracks(string type)
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/get-followers-api", request => Ok + "\"data\":{\"count\":" + request.Form["offset"] + ",\"data\":[{},{}]}}");
+            licence.Api.On("/get-followers-api", request => Ok + "\"data\":{\"count\":" + request.Form["offset"] + ",\"data\":[{\"id\":\"" + request.Form["user_id"] + "\"},{}]}}");
 
             var (apiStatus, respond) = type == "liked"
                 ? await RequestsAsync.User.GetLikedAsync("7", "5", "10")
@@ -200,7 +200,7 @@ namespace DeepSoundClient.Tests
 
             Assert.Equal(200, apiStatus);
             var tracks = Assert.IsType<LikedObject>(respond).Data;
-            Assert.Equal((10, 2), (tracks.Count, tracks.SoundList.Count));
+            Assert.Equal((10, 2, "7"), (tracks.Count, tracks.SoundList.Count, (string)tracks.SoundList[0].Fields["id"]));
             var sent = Assert.Single(licence.Api.Requests);
             SentTokenAndKey(sent);
             Assert.Equal(new[] { "7", type, "5" }, new[] { sent.Form["user_id"], sent.Form["type"], sent.Form["limit"] });
@@ -210,12 +210,14 @@ namespace DeepSoundClient.Tests
         public async Task RecentlyPlayedPostsActivitiesAndGivesTheTracks()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/get-followers-api", request => request.Form["type"] == "activities" ? Ok + "\"data\":[{},{}]}" : "{}");
+            licence.Api.On("/get-followers-api", request => request.Form["type"] == "activities" ? Ok + "\"data\":[{\"user_id\":\"" + request.Form["user_id"] + "\"},{}]}" : "{}");
 
             var (apiStatus, respond) = await RequestsAsync.User.GetRecentlyPlayedAsync("7");
 
             Assert.Equal(200, apiStatus);
-            Assert.Equal(2, Assert.IsType<RecentlyPlayedObject>(respond).Data.Count);
+            var tracks = Assert.IsType<RecentlyPlayedObject>(respond).Data;
+            Assert.Equal(2, tracks.Count);
+            Assert.Equal("7", (string)tracks[0].Fields["user_id"]);
             var sent = Assert.Single(licence.Api.Requests);
             SentTokenAndKey(sent);
             Assert.Equal(new[] { "7", "15", "0" }, new[] { sent.Form["user_id"], sent.Form["limit"], sent.Form["offset"] });
@@ -225,15 +227,16 @@ namespace DeepSoundClient.Tests
         public async Task ArtistsAndProUsersGiveTheUsers()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/get-user-api", request => request.Form["sort"] == "top" ? Ok + "\"data\":[{},{}]}" : "{}");
-            licence.Api.On("/get-pro-user-api", request => Ok + "\"data\":[{},{}]}");
+            licence.Api.On("/get-user-api", request => request.Form["sort"] == "top" ? Ok + "\"data\":[{\"limit\":\"" + request.Form["limit"] + "\"},{}]}" : "{}");
+            licence.Api.On("/get-pro-user-api", request => Ok + "\"data\":[{\"token\":\"" + request.Form["access_token"] + "\"},{}]}");
 
             var (artistsStatus, artists) = await RequestsAsync.User.GetArtistsAsync("5", "10");
             var (proStatus, pro) = await RequestsAsync.User.GetProUserAsync();
 
             Assert.Equal((200, 200), (artistsStatus, proStatus));
             Assert.Equal(2, Assert.IsType<TopArtistsObject>(artists).Data.Count);
-            Assert.Equal(2, Assert.IsType<TopArtistsObject>(pro).Data.Count);
+            Assert.Equal(new[] { "5", GrantedLicence.AccessToken },
+                new[] { (string)Assert.IsType<TopArtistsObject>(artists).Data[0].Fields["limit"], (string)Assert.IsType<TopArtistsObject>(pro).Data[0].Fields["token"] });
             var sent = licence.Api.Requests[0];
             SentTokenAndKey(sent);
             Assert.Equal(new[] { "5", "10", "123" }, new[] { sent.Form["limit"], sent.Form["offset"], sent.Form["type"] });

@@ -10,6 +10,8 @@ namespace DeepSoundClient.Classes.Auth
     {
         [JsonProperty("api_status")] public string Status { get; set; }
 
+        [JsonProperty("access_token")] public string AccessToken { get; set; }
+
         [JsonProperty("data")] public JObject Data { get; set; }
     }
 }

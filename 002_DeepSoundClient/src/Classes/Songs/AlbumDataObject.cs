@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
 namespace DeepSoundClient.Classes.Songs
 {
     /// <summary>
@@ -5,5 +9,9 @@ namespace DeepSoundClient.Classes.Songs
     /// </summary>
     public class AlbumDataObject
     {
+        /// <summary>
+        /// Every field that the server sent, kept as it came.
+        /// </summary>
+        [JsonExtensionData] public IDictionary<string, JToken> Fields { get; set; }
     }
 }
