@@ -21,8 +21,6 @@ namespace DeepSoundClient.Tests
 
         private static string Items(string first, string second) => "[{\"id\":\"" + first + "\"},{\"id\":\"" + second + "\"}]";
 
-        private static string Empties(string count) => "[" + string.Join(",", Enumerable.Repeat("{}", int.Parse(count))) + "]";
-
         private static string[] Ids(List<JObject> items) => items.Select(item => (string)item["id"]).ToArray();
 
         private static string TempFile()

@@ -37,8 +37,9 @@ namespace DeepSound.Networking
         internal static string ConfigureClient(string encodedKey, bool openSsl)
         {
             HttpMessageHandler handler = openSsl ? new SocketsHttpHandler() : new HttpClientHandler();
-            client = new HttpClient(handler) { BaseAddress = new Uri(InitializeDeepSound.StringDecoder.GetKey(encodedKey).TrimEnd('/') + "/") };
-            return InitializeDeepSound.StringDecoder.GetKey(encodedKey);
+            var website = InitializeDeepSound.StringDecoder.GetKey(encodedKey);
+            client = new HttpClient(handler) { BaseAddress = new Uri(website.TrimEnd('/') + "/") };
+            return website;
         }
 
         /// <summary>
