@@ -28,7 +28,7 @@ namespace DeepSoundClient.Tests
             var (apiStatus, respond) = await RequestsAsync.User.UpdateImageUserWithApiKey(image);
 
             Assert.Equal(200, apiStatus);
-            Assert.Equal(image, (string)Assert.IsType<GeneralObject>(respond).Data["avatar"]);
+            Assert.Equal("account-me.jpg", (string)Assert.IsType<GeneralObject>(respond).Data["avatar"]);
             var sent = Assert.Single(licence.Api.Requests);
             SentTokenAndKey(sent);
             Assert.Equal(GrantedLicence.ServerKey, sent.Headers["Authorization"]);

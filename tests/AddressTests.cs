@@ -36,7 +36,7 @@ namespace DeepSoundClient.Tests
         public async Task CreateAddressPostsTheFieldsAndGivesTheNewAddress()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/create-address", request => "{\"status\":\"200\",\"data\":" + Address("11", request.Form["name"]) + "}");
+            licence.Api.On("/create-address", GrantedLicence.DropFirst(request => "{\"status\":\"200\",\"data\":" + Address("11", request.Form["name"]) + "}"));
 
             var (apiStatus, respond) = await RequestsAsync.Address.CreateAddressAsync("Home", "555", "NL", "Delft", "2611", "1 Road");
 
@@ -44,7 +44,8 @@ namespace DeepSoundClient.Tests
             var created = Assert.IsType<CreateAddressObject>(respond);
             Assert.Equal("11", created.Data.Id);
             Assert.Equal("Home", created.Data.Name);
-            var sent = Assert.Single(licence.Api.Requests).Form;
+            Assert.Equal(2, licence.Api.Requests.Count);
+            var sent = licence.Api.Requests[1].Form;
             Assert.Equal(GrantedLicence.AccessToken, sent["access_token"]);
             Assert.Equal(GrantedLicence.ServerKey, sent["server_key"]);
             Assert.Equal(new[] { "Home", "555", "NL", "Delft", "2611", "1 Road" },

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading.Tasks;
 using DeepSoundClient.Classes.Albums;
 using DeepSoundClient.Classes.Global;
@@ -14,15 +15,19 @@ namespace DeepSoundClient.Tests
         public async Task SubmitAlbumPostsTheFieldsAndGivesTheNewAlbum()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/create_album", request => "{\"api_status\":\"200\",\"album_id\":\"" + request.Form["title"] + "-7\"}");
+            licence.Api.On("/create_album", GrantedLicence.DropFirst(request => "{\"api_status\":\"200\",\"album_id\":\"" + request.Form["title"] + "-7\"}"));
+            var cover = Path.Combine(Path.GetTempPath(), "album-cover.jpg");
+            File.WriteAllText(cover, "image");
 
-            var (apiStatus, respond) = await RequestsAsync.Albums.SubmitAlbumAsync("1,2", "cover.jpg", "Live", "Songs on stage", "3");
+            var (apiStatus, respond) = await RequestsAsync.Albums.SubmitAlbumAsync("1,2", cover, "Live", "Songs on stage", "3");
 
             Assert.Equal(200, apiStatus);
             Assert.Equal("Live-7", Assert.IsType<SubmitAlbumObject>(respond).AlbumId);
-            var sent = Assert.Single(licence.Api.Requests).Form;
-            Assert.Equal(new[] { "1,2", "cover.jpg", "Live", "Songs on stage", "3", GrantedLicence.AccessToken, GrantedLicence.ServerKey },
-                new[] { sent["song_ids"], sent["cover"], sent["title"], sent["description"], sent["price"], sent["access_token"], sent["hash"] });
+            Assert.Equal(2, licence.Api.Requests.Count);
+            var sent = licence.Api.Requests[1];
+            Assert.Equal("album-cover.jpg", Assert.Single(sent.FileNames));
+            Assert.Equal(new[] { "1,2", "Live", "Songs on stage", "3", GrantedLicence.AccessToken, GrantedLicence.ServerKey },
+                new[] { sent.Form["song_ids"], sent.Form["title"], sent.Form["description"], sent.Form["price"], sent.Form["access_token"], sent.Form["hash"] });
         }
 
         [Fact]
@@ -86,7 +91,7 @@ namespace DeepSoundClient.Tests
             await using var licence = await GrantedLicence.BeginAsync();
             licence.Api.On("/create_album", request => "{\"api_status\":\"400\",\"error\":\"Title is missing\"}");
 
-            var (apiStatus, respond) = await RequestsAsync.Albums.SubmitAlbumAsync("1", "cover.jpg", "", "", "0");
+            var (apiStatus, respond) = await RequestsAsync.Albums.SubmitAlbumAsync("1", "", "", "", "0");
 
             Assert.Equal(400, apiStatus);
             Assert.Equal("Title is missing", Assert.IsType<ErrorObject>(respond).Error);

@@ -171,7 +171,7 @@ namespace DeepSoundClient.Tests
         }
 
         [Fact]
-        public async Task MessageReplyToTheCodeGivesTheErrorWith404()
+        public async Task MessageReplyToTheCodeGivesTheErrorWith400()
         {
             await using var licence = await GrantedLicence.BeginAsync();
             await using var service = await SignInServiceAsync();
@@ -179,7 +179,7 @@ namespace DeepSoundClient.Tests
 
             var (apiStatus, respond) = await RequestsAsync.BriteRio.BriteRioTwoFactorAsync("7", "0000");
 
-            Assert.Equal(404, apiStatus);
+            Assert.Equal(400, apiStatus);
             Assert.Equal(400, Assert.IsType<BriteRioErrorObject>(respond).Status);
         }
 

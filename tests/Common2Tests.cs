@@ -98,7 +98,7 @@ namespace DeepSoundClient.Tests
             (int apiStatus, object respond) = await RequestsAsync.Common.GetWithdrawalsAsync("10", "20");
 
             Assert.Equal(200, apiStatus);
-            Assert.Equal(new[] { "10", "20" }, Ids(Assert.IsType<SessionsObject>(respond).Data));
+            Assert.Equal(new[] { "10", "20" }, Ids(Assert.IsType<GetWithdrawalsList>(respond).Data));
             Assert.Equal(GrantedLicence.AccessToken, Assert.Single(licence.Api.Requests).Form["access_token"]);
         }
 

@@ -159,32 +159,34 @@ namespace DeepSoundClient.Tests
         public async Task GetCookiePostsTheHashAndGivesTheSession()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/login-url", request =>
-                new JObject { ["api_status"] = "200", ["access_token"] = "cookie-" + request.Form["hash"], ["data"] = new JObject { ["user_id"] = "42" } }.ToString());
+            licence.Api.On("/login-url", GrantedLicence.DropFirst(request =>
+                new JObject { ["api_status"] = "200", ["access_token"] = "cookie-" + request.Form["hash"], ["data"] = new JObject { ["user_id"] = "42" } }.ToString()));
 
             var (apiStatus, respond) = await RequestsAsync.Common.GetCookieAsync("h1");
 
             Assert.Equal(200, apiStatus);
             var session = Assert.IsType<MessageDataObject>(respond);
             Assert.Equal(new[] { "cookie-h1", "42" }, new[] { session.AccessToken, (string)session.Data["user_id"] });
-            Assert.Equal(GrantedLicence.AccessToken, Sent(licence.Api, "access_token"));
-            Assert.Equal(GrantedLicence.ServerKey, Sent(licence.Api, "server_key"));
+            Assert.Equal(2, licence.Api.Requests.Count);
+            Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey },
+                new[] { licence.Api.Requests[1].Form["access_token"], licence.Api.Requests[1].Form["server_key"] });
         }
 
         [Fact]
         public async Task GetNotificationsCountPostsTheTypeAndGivesTheCount()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/get-notifications-count-url", request =>
-                new JObject { ["api_status"] = "200", ["data"] = new JObject { ["type"] = request.Form["type"], ["count"] = 3 } }.ToString());
+            licence.Api.On("/get-notifications-count-url", GrantedLicence.DropFirst(request =>
+                new JObject { ["api_status"] = "200", ["data"] = new JObject { ["type"] = request.Form["type"], ["count"] = 3 } }.ToString()));
 
             var (apiStatus, respond) = await RequestsAsync.Common.GetNotificationsCountAsync("messages");
 
             Assert.Equal(200, apiStatus);
             var count = Assert.IsType<NotificationsCountObject>(respond).Data;
             Assert.Equal(("messages", 3), ((string)count["type"], (int)count["count"]));
-            Assert.Equal(GrantedLicence.AccessToken, Sent(licence.Api, "access_token"));
-            Assert.Equal(GrantedLicence.ServerKey, Sent(licence.Api, "server_key"));
+            Assert.Equal(2, licence.Api.Requests.Count);
+            Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey },
+                new[] { licence.Api.Requests[1].Form["access_token"], licence.Api.Requests[1].Form["server_key"] });
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
@@ -44,6 +45,16 @@ namespace DeepSoundClient.Tests
             UserDetails.UserId = UserId;
             UserDetails.Email = Email;
             return new GrantedLicence(api);
+        }
+
+        /// <summary>
+        /// Drops the connection of the first request, as a network failure would, and answers each
+        /// later one with reply.
+        /// </summary>
+        internal static Func<StandInRequest, string> DropFirst(Func<StandInRequest, string> reply)
+        {
+            var calls = 0;
+            return request => Interlocked.Increment(ref calls) == 1 ? null : reply(request);
         }
 
         public async ValueTask DisposeAsync()

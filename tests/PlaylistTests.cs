@@ -65,6 +65,12 @@ namespace DeepSoundClient.Tests
                 new[] { sent.Form["access_token"], sent.Form["hash"], sent.Form["id"], sent.Form["name"], sent.Form["privacy"] });
             Assert.Equal(cover, Assert.Single(sent.FileNames));
             Assert.Equal("DeepSound_App", sent.Headers["User-Agent"]);
+
+            var (withoutCoverStatus, _) = await RequestsAsync.Playlist.UpdatePlaylistAsync("3", "Road", "0");
+
+            Assert.Equal(200, withoutCoverStatus);
+            Assert.Equal("0", licence.Api.Requests[1].Form["privacy"]);
+            Assert.Empty(licence.Api.Requests[1].FileNames);
         }
 
         [Fact]

@@ -131,7 +131,7 @@ namespace DeepSoundClient.Tests
         public async Task SubmitTrackPostsTheFieldsAndGivesTheTrack()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/submit-track", request => Reply(Track(request.Form["track_privacy"])));
+            licence.Api.On("/submit-track", request => Reply(Track(request.Form["track_title"])));
 
             var (code, respond) = await RequestsAsync.Tracks.SubmitTrackAsync("Title", "Text", "Rock", "1", "cc", "Ann", "Best", "en", "Bob", "Label", "2", "song.mp3");
 
@@ -139,7 +139,7 @@ namespace DeepSoundClient.Tests
             Assert.Equal("Title", Assert.IsType<SubmitTrackObject>(respond).Data["id"].ToString());
             var sent = Sent(licence, "AdsId").Form;
             Assert.Equal(new[] { "Text", "Rock", "1", "en", "2", "song.mp3" },
-                new[] { sent["track_title"], sent["age_restriction"], sent["category_id"], sent["Language"], sent["Privacy2"], sent["track_media"] });
+                new[] { sent["track_description"], sent["category_id"], sent["track_privacy"], sent["Language"], sent["Privacy2"], sent["track_media"] });
         }
 
         [Fact]
@@ -348,7 +348,7 @@ namespace DeepSoundClient.Tests
         public async Task AddToPlaylistPostsTheIdAndGivesTheTrack()
         {
             await using var licence = await GrantedLicence.BeginAsync();
-            licence.Api.On("/add-to-playlist", request => Reply(Track(request.Form["playlist_id"])));
+            licence.Api.On("/add-to-playlist", request => Reply(Track(request.Form["track_id"])));
 
             var (code, respond) = await RequestsAsync.Tracks.AddToPlaylistAsync("7");
 

@@ -47,7 +47,7 @@ public static class Current
 
             // The 4 is handed to SendWithRetry as its retry setting. Only the body is read
             // afterwards; the HTTP status is not checked.
-            var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.DecodedText013, request), 4);
+            var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.DecodedText013, request), 4);
             var json = await response.Content.ReadAsStringAsync();
             // A body without the field falls back to a fixed string, so the comparison below never
             // sees null. A body that is not JSON throws and ends as 404.

@@ -42,7 +42,7 @@ namespace Servers
             }
         }
 
-        // answer maps a recorded request to a status code and a JSON body.
+        // answer maps a recorded request to a status code and a JSON body; a null body drops the connection.
         public static async Task<StandInHost> StartAsync(Func<StandInRequest, (int Status, string Json)> answer)
         {
             WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
@@ -59,6 +59,11 @@ namespace Servers
                     host.requests.Add(request);
                 }
                 (int status, string json) = answer(request);
+                if (json == null)
+                {
+                    context.Abort();
+                    return;
+                }
                 context.Response.StatusCode = status;
                 context.Response.ContentType = "application/json";
                 await context.Response.WriteAsync(json, Encoding.UTF8);

@@ -1,4 +1,4 @@
-// Stand-in for the music service's web API: answers each registered path with the JSON its reply function builds, 404 otherwise, and records every request.
+// Stand-in for the music service's web API: answers each registered path with the JSON its reply function builds (a null drops the connection), 404 otherwise, and records every request.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -48,8 +48,26 @@ namespace DeepSound.Networking
         internal static HttpClient GetClient() => client;
 
         /// <summary>
-        /// The request is already running when it gets here and cannot be sent again, so the one
-        /// answer is awaited whatever the retry setting.
+        /// Sends the request, and sends it again, up to retries more times, while it fails on the
+        /// network or times out. The last failure is thrown.
+        /// </summary>
+        internal static async Task<HttpResponseMessage> SendWithRetry(Func<Task<HttpResponseMessage>> send, int retries)
+        {
+            for (var attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    return await send();
+                }
+                catch (Exception e) when (attempt < retries && e is HttpRequestException or TaskCanceledException)
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// A request message can be sent once: it is already running when it gets here, so its
+        /// one answer is awaited whatever the retry setting.
         /// </summary>
         internal static async Task<HttpResponseMessage> SendWithRetry(Task<HttpResponseMessage> request, int retries)
         {

@@ -51,7 +51,7 @@ public static partial class RequestsAsync
 
                 FormUrlEncodedContent formContent = new FormUrlEncodedContent(data);
                 // The POST is handed to SendWithRetry with a count of 4.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.InitializePaymentUrl, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.InitializePaymentUrl, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync();
                 var respondObject = JsonConvert.DeserializeObject<InitializePaymentObject>(respond);
                 // A null result from an empty or "null" body fails this test and falls through to
@@ -97,7 +97,7 @@ public static partial class RequestsAsync
                     new("price", price),
                 };
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SecurionPayUrl, new FormUrlEncodedContent(data)), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SecurionPayUrl, new FormUrlEncodedContent(data)), 4);
                 var respond = await response.Content.ReadAsStringAsync();
                 var respondObject = JsonConvert.DeserializeObject<InitializeSecurionPayObject>(respond);
                 if (respondObject?.Status == 200)
@@ -144,7 +144,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("google_play_order_id", google_play_order_id),
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageUrl, data), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageUrl, data), 4);
                 var respond = await response.Content.ReadAsStringAsync();
                 var jsonSearch = JObject.Parse(respond);
                 // A missing "error" field counts as success. Newtonsoft renders a JSON false as

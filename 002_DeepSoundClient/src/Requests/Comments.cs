@@ -50,7 +50,7 @@ namespace DeepSoundClient.Requests
                      
                     // The post goes through SendWithRetry with 4 passed as its count, and the same
                     // count is used by all three calls.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateComment, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateComment, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // A missing api_status counts as "400", and any value other than "200", not
                     // only "400", ends up in the error branch and is reported as 400.
@@ -97,7 +97,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type2", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CommentAction, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CommentAction, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     var jsonString = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
 
@@ -140,7 +140,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetCommentData, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetCommentData, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     var jsonString = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
 

@@ -338,7 +338,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("id", id),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BuyTicketEvent, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BuyTicketEvent, formContent), 4);
                     string respond = await response.Content.ReadAsStringAsync();
 
                     // The status is matched as a string here too. A body without "status" is

@@ -46,7 +46,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type", type),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendPointsUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendPointsUrl, formContent), 4);
 
                     // The HTTP status code is never checked. A non-2xx reply whose body is JSON
                     // still goes on to the api_status test below.
@@ -107,7 +107,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("description", description),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendStripeUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendStripeUrl, formContent), 4);
 
                     var respond = await response.Content.ReadAsStringAsync();
 
@@ -158,7 +158,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type", paymentType)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendInappGoogleUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendInappGoogleUrl, formContent), 4);
 
                     var respond = await response.Content.ReadAsStringAsync();
 

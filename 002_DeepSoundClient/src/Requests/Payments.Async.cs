@@ -59,7 +59,7 @@ public static partial class RequestsAsync
                     data.Add(new KeyValuePair<string, string>(keyValuePair.Key, keyValuePair.Value));
 
                 var formData = new FormUrlEncodedContent(data);
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PostUrl, formData), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PostUrl, formData), 4);
                 var text = await response.Content.ReadAsStringAsync();
                         
                 var objectResults = JsonConvert.DeserializeObject<CashFreeObject>(text);
@@ -110,7 +110,7 @@ public static partial class RequestsAsync
                         _ => InitializeDeepSound.ApiEndpoints.BaseUrl + "order/generate-link"
                     };
 
-                    var update = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(apiUrl, postData), 4);
+                    var update = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(apiUrl, postData), 4);
                     var updateText = await update.Content.ReadAsStringAsync();
                     var updateData = JsonConvert.DeserializeObject<CashFreePaymentLinkObject>(updateText);
                     if (updateData.Status == "200")
@@ -166,7 +166,7 @@ public static partial class RequestsAsync
                 data.AddRange(extras.Select(keyValuePair => new KeyValuePair<string, string>(keyValuePair.Key, keyValuePair.Value)));
             
                 var formData = new FormUrlEncodedContent(data);
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.InitializeUrl, formData), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.InitializeUrl, formData), 4);
                 var text = await response.Content.ReadAsStringAsync();
 
                 var objectResults = JsonConvert.DeserializeObject<InitializePaymentObject>(text);

@@ -45,7 +45,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("receipt_data", receiptData)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.InitializePaymentUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.InitializePaymentUrl, formContent), 4);
                     var json = await response.Content.ReadAsStringAsync();
                     // A reply without api_status falls back to "400" and takes the error path. A
                     // body that is not JSON makes Parse throw, which ends as 404.
@@ -101,7 +101,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("user_name", username)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CoinbaseUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CoinbaseUrl, formContent), 4);
                     var json = await response.Content.ReadAsStringAsync();
                     var contentResult = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
                     if (contentResult is "200")
@@ -150,7 +150,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("email", email)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SecurionPayUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SecurionPayUrl, formContent), 4);
                     var json = await response.Content.ReadAsStringAsync();
                     // This reply is read through the typed Status field, not api_status. An empty
                     // body deserializes to null and goes to the error path.

@@ -43,9 +43,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
                     
-                    // PostAsync has already started the request when its task is handed to
-                    // SendWithRetry.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPublicPlaylist, formContent), 4);
+                    // SendWithRetry starts the post, and starts it again while it fails on the
+                    // network.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPublicPlaylist, formContent), 4);
                     var contentResult = await response.Content.ReadAsStringAsync();
 
                     // A missing "api_status" counts as "400" and goes to the error branch. A body
@@ -91,7 +91,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
                     
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPlaylistSongs, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPlaylistSongs, formContent), 4);
                     var contentResult = await response.Content.ReadAsStringAsync();
 
                     var respondCode = JObject.Parse(contentResult)["api_status"]?.ToString() ?? "400";
@@ -141,9 +141,9 @@ namespace DeepSoundClient.Requests
                     // passes the whole path as the extension.
                     var fileName = pathAvatar.Split('\\').Last();
                     var mimeType = MimeTypeMap.GetMimeType(pathAvatar.Split('.').Last());
-                    // The file is opened here. A missing or unreadable path throws, and the call
-                    // returns 404 before anything is sent.
-                    var fileStreamContent = new StreamContent(System.IO.File.OpenRead(pathAvatar))
+                    // The file is opened here. An empty path sends no cover; a missing or
+                    // unreadable path throws, and the call returns 404 before anything is sent.
+                    var fileStreamContent = string.IsNullOrEmpty(pathAvatar) ? null : new StreamContent(System.IO.File.OpenRead(pathAvatar))
                     {
                         Headers =
                         {
@@ -160,13 +160,14 @@ namespace DeepSoundClient.Requests
                     // part separator.
                     var boundary = Guid.NewGuid();
                     var multipartFormDataContent = new MultipartFormDataContent(boundary.ToString());
-                    // Text fields are added in dictionary enumeration order. The cover part is
-                    // added after all of them.
+                    // Text fields are added in dictionary enumeration order. The cover part, if
+                    // any, is added after all of them.
                     foreach (var keyValuePair in args)
                     {
                         multipartFormDataContent.Add(new StringContent(keyValuePair.Value), keyValuePair.Key);
                     }
-                    multipartFormDataContent.Add(fileStreamContent);
+                    if (fileStreamContent != null)
+                        multipartFormDataContent.Add(fileStreamContent);
 
                     // This request builds its own client with the DeepSoundApi timeout instead of
                     // using GetClient, so the multipart body can be sent with an explicit

@@ -40,7 +40,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("product_id", productId),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.GetProductData, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.GetProductData, formContent), 4);
                     var result = await response.Content.ReadAsStringAsync();
                     
                     // A body that is not JSON makes JObject.Parse throw, which lands in the catch
@@ -92,7 +92,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("offset", offset),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.GetProductReviews, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.GetProductReviews, formContent), 4);
                     var result = await response.Content.ReadAsStringAsync();
                     
                     var apiStatus = JObject.Parse(result)["api_status"]?.ToString() ?? "400";
@@ -140,7 +140,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("review", reviewText),
                     });
                     
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.CreateProductReviews, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.CreateProductReviews, formContent), 4);
                     holder.Response = response;
 
                     // Code and payload here come from holder.ParseResponse, which runs on the

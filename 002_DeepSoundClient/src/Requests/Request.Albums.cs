@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
 
                     // The HTTP status code of the response is never inspected; the body is always
                     // read and its result is decided only by its "api_status" field.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAlbumUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAlbumUrl, formContent), 4);
                     var responseString = await response.Content.ReadAsStringAsync();
                     // "api_status" is compared as a string, so a JSON number 200 and a string
                     // "200" both count as success. Any other value yields 400 with the body parsed
@@ -89,7 +89,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1813046771 ^ 1813007079), 61836), type),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAlbumUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAlbumUrl, formContent), 4);
                     var responseString = await response.Content.ReadAsStringAsync();
                     // Success deserializes to GetAlbumObject. The rest of the status handling
                     // matches Delete_Album_Async.
@@ -123,7 +123,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("fetch", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAlbumSongsUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAlbumSongsUrl, formContent), 4);
                     var responseString = await response.Content.ReadAsStringAsync();
                     // Success deserializes to GetAlbumSongsObject. Any other "api_status" gives
                     // 400 with an ErrorObject.

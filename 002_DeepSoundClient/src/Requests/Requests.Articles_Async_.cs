@@ -45,7 +45,7 @@ namespace DeepSoundClient.Requests
                     // Without ConfigureAwait(false) the method resumes on the caller's captured
                     // context. The HTTP status of the reply is never read; only the body's
                     // api_status decides the outcome.
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticle, formContent), 4);
+                    var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticle, formContent), 4);
                     var respond = await result.Content.ReadAsStringAsync();
 
                     // ToString makes a numeric 200 and a string "200" compare the same. A reply
@@ -93,7 +93,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("node_type", node_type),
                     });
 
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticleComments, formContent), 4);
+                    var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticleComments, formContent), 4);
                     var respond = await result.Content.ReadAsStringAsync();
 
                     var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
@@ -134,7 +134,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type", like ? "like" : "unlike"),
                     });
 
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LikeArticle, formContent), 4);
+                    var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LikeArticle, formContent), 4);
                     var respond = await result.Content.ReadAsStringAsync();
 
                     var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";

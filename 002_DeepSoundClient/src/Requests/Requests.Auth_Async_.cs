@@ -49,7 +49,7 @@ namespace DeepSoundClient.Requests
                     // ConfigureAwait(false) lets the rest of this method, and the caller's
                     // continuation, run off the UI thread. Code touching Android views must
                     // marshal back itself.
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4).ConfigureAwait(false);
+                    var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4).ConfigureAwait(false);
                     var respond = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     // Only a value whose text is "200" counts as success. A missing api_status
@@ -96,7 +96,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device_id", deviceId)
                     });
 
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SocialLogin, formContent), 4).ConfigureAwait(false);
+                    var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SocialLogin, formContent), 4).ConfigureAwait(false);
                     var respond = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
@@ -139,7 +139,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("s", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
                      
-                    var result = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ForgotPassword, formContent), 4).ConfigureAwait(false);
+                    var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ForgotPassword, formContent), 4).ConfigureAwait(false);
                     var respond = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";

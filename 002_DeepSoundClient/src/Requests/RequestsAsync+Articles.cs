@@ -52,7 +52,7 @@ public static partial class RequestsAsync
 
                 // The HTTP status code is not checked. Only the api_status field in the body
                 // decides the outcome.
-                HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreatePost, formContent), 4);
+                HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreatePost, formContent), 4);
                 string json = await response.Content.ReadAsStringAsync();
 
                 // ToString lets a numeric 200 and the string "200" both match. A missing
@@ -109,7 +109,7 @@ public static partial class RequestsAsync
                    new KeyValuePair<string, string>("application_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 });
 
-                HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateArticle, formContent), 4);
+                HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateArticle, formContent), 4);
                 string json = await response.Content.ReadAsStringAsync();
 
                 var respond = JObject.Parse(json)["api_status"]?.ToString();
@@ -161,7 +161,7 @@ public static partial class RequestsAsync
                    new KeyValuePair<string, string>("offset", offset)
                 });
 
-                HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticles, formContent), 4);
+                HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticles, formContent), 4);
                 string json = await response.Content.ReadAsStringAsync();
 
                 var respond = JObject.Parse(json)["api_status"]?.ToString();
@@ -211,7 +211,7 @@ public static partial class RequestsAsync
                new KeyValuePair<string, string>("article_id", articleId)
             });
 
-            HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticle, formContent), 4);
+            HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticle, formContent), 4);
             string json = await response.Content.ReadAsStringAsync();
 
             // JObject.Parse throws on a body that is not JSON, and here that exception goes to the

@@ -58,9 +58,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("year", Year),
                         new KeyValuePair<string, string>("tag", Tag),
                     });
-                    // The post task is started here and handed to SendWithRetry with a count of 4.
-                    // What that count means is set by SendWithRetry.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ArtistsUrl, formContent), 4);
+                    // SendWithRetry starts the post, with a count of 4. What that count means is
+                    // set by SendWithRetry.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ArtistsUrl, formContent), 4);
                     var json = await response.Content.ReadAsStringAsync();
 
                     // api_status is compared as text, so a numeric 200 and the string "200" both
@@ -107,7 +107,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("s", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.TopSellerUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.TopSellerUrl, formContent), 4);
                     var json = await response.Content.ReadAsStringAsync();
 
                     var apiStatus = JObject.Parse(json)["api_status"]?.ToString();
@@ -146,7 +146,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("title", Title),
                         new KeyValuePair<string, string>("genre", Genre),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.RunUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.RunUrl, formContent), 4);
 
                     // Status and payload here come from Functions.GetApiReply on the thread pool.
                     // Its exceptions are awaited here, so they still reach the catch below.

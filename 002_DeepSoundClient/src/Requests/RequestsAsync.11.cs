@@ -49,7 +49,7 @@ namespace DeepSoundClient.Requests
                     });
 
                     HttpClient client = DeepSoundApi.GetClient();
-                    var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.ApiUrlEmailLogin, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.ApiUrlEmailLogin, formContent), 4);
                     var responseString = await response.Content.ReadAsStringAsync();
 
                     // Success is decided by the text of the "data" field, not by the HTTP status.
@@ -110,7 +110,7 @@ namespace DeepSoundClient.Requests
                     var mimeType = MimeTypeMap.GetMimeType(filePath.Split('.').Last());
                     // The file is opened before the request is built, so a missing or unreadable
                     // file throws and ends as 404.
-                    var fileStream = new StreamContent(File.OpenRead(filePath));
+                    using var fileStream = new StreamContent(File.OpenRead(filePath));
                     
                     fileStream.Headers.ContentType = new MediaTypeHeaderValue(mimeType);
                     fileStream.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
@@ -207,7 +207,7 @@ namespace DeepSoundClient.Requests
                     });
 
                     HttpClient client = DeepSoundApi.GetClient();
-                    var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.ApiAdMoneyToWallet, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.ApiAdMoneyToWallet, formContent), 4);
                     var responseString = await response.Content.ReadAsStringAsync();
 
                     var typeToken = JObject.Parse(responseString)["data"]?.ToString();

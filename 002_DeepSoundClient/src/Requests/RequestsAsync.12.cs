@@ -44,7 +44,7 @@ public static partial class RequestsAsync
 
                 // The HTTP status code is never checked. Only the api_status field in the body
                 // decides success.
-                var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.GetEvent, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.GetEvent, formContent), 4);
                 var stringContent = await response.Content.ReadAsStringAsync();
                 // If api_status is missing, the response falls into the error branch. If the body
                 // is not JSON, Parse throws and the call ends as a 404. A numeric 200 matches too,
@@ -93,7 +93,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("event_id", eventId)
                 ]);
 
-                var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.GetDownloadTicket, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.GetDownloadTicket, formContent), 4);
                 var stringContent = await response.Content.ReadAsStringAsync();
                 switch (JObject.Parse(stringContent)["api_status"]?.ToString() ?? "400")
                 {
@@ -135,7 +135,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("event_id", eventId)
                 ]);
 
-                var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.DeleteEvent, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.DeleteEvent, formContent), 4);
                 var stringContent = await response.Content.ReadAsStringAsync();
                 switch (JObject.Parse(stringContent)["api_status"]?.ToString() ?? "400")
                 {

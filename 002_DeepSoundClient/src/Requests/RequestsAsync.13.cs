@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
                     // The HTTP status is never examined, so the outcome rests only on the body. A
                     // non-2xx reply whose body is a JSON object still maps to 200 or 400. A body
                     // that is not a JSON object makes JObject.Parse throw and ends as 404.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.EventSubmit, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(ApiEndpoints.EventSubmit, formContent), 4);
                     // The body is read and parsed on a pool thread through Task.Run, not on the
                     // caller's context.
                     var (apiStatus, respondUser) = await Task.Run<(int, object)>(async () =>
@@ -103,7 +103,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(1020027525 + -736886522) ^ 283201135), 61260), itemType),
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-279479040 ^ -279555854), 60073), extra),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.EventSubmitExtended, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(ApiEndpoints.EventSubmitExtended, formContent), 4);
                     var (apiStatus, respondUser) = await Task.Run<(int, object)>(async () =>
                     {
                         var respond = await response.Content.ReadAsStringAsync();
@@ -150,7 +150,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-888513870 ^ -888444230), 60361), itemId),
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(436697574 ^ -8158726 ^ -444217336), 60186), itemType),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.JoinEvent, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(ApiEndpoints.JoinEvent, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // Here a match of the field against the compared value is the success path,
                     // returning (200, MessageObject). Anything else falls through to (400,

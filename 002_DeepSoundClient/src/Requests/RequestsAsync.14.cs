@@ -39,7 +39,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("values", values),
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestUrl, formContent), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestUrl, formContent), 4);
 
                     var respondString = await respond.Content.ReadAsStringAsync();
                     // Only the api_status field in the body decides the branch, and the HTTP
@@ -98,7 +98,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("method_name", full),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestAsyncUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestAsyncUrl, formContent), 4);
 
                     var responseString = await response.Content.ReadAsStringAsync();
 
@@ -146,7 +146,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("inputName", inputName),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestFormUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestFormUrl, formContent), 4);
 
                     var responseString = await response.Content.ReadAsStringAsync();
 

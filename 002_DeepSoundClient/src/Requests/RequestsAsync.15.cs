@@ -39,7 +39,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteEditPlaylistEndpoint, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteEditPlaylistEndpoint, formContent), 4);
 
                     string respond = await response.Content.ReadAsStringAsync();
 
@@ -97,7 +97,7 @@ namespace DeepSoundClient.Requests
 
                     // Response must be assigned before ParseResponse runs on the next line,
                     // because parsing reads it from the holder.
-                    responseHolder.Response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PlaylistEndpoint, formContent), 4);
+                    responseHolder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PlaylistEndpoint, formContent), 4);
 
                     // Parsing runs on the thread pool through the holder, so its result codes come
                     // from ParseResponse rather than from the inline checks used by the other two
@@ -131,7 +131,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateUpdatePlaylistEndpoint, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateUpdatePlaylistEndpoint, formContent), 4);
 
                     string respond = await response.Content.ReadAsStringAsync();
 

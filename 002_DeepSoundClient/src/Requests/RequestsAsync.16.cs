@@ -47,7 +47,7 @@ namespace DeepSoundClient.Requests
                         { "offset", offset },
                     };
 
-                    var request = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetCartsEndpoint, new FormUrlEncodedContent(dictionary)), 4);
+                    var request = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetCartsEndpoint, new FormUrlEncodedContent(dictionary)), 4);
                     return await DeepSoundApi.ParseCartsResponse(request);
                 }
                 catch (Exception exception)
@@ -78,7 +78,7 @@ namespace DeepSoundClient.Requests
                         { "qty", qty },
                     };
 
-                    var request = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangeQtyProductEndpoint, new FormUrlEncodedContent(dictionary)), 4);
+                    var request = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangeQtyProductEndpoint, new FormUrlEncodedContent(dictionary)), 4);
                     var respond = await request.Content.ReadAsStringAsync();
                     // Success is read from the JSON "message" field being the string "200", not
                     // from the HTTP status. A non-JSON body throws here and becomes Code 404.
@@ -127,7 +127,7 @@ namespace DeepSoundClient.Requests
                         { "offset", offset },
                     };
 
-                    var request = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserProductsEndpoint, new FormUrlEncodedContent(dictionary)), 4);
+                    var request = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserProductsEndpoint, new FormUrlEncodedContent(dictionary)), 4);
                     return await DeepSoundApi.ParseProductResponse(request);
                 }
                 catch (Exception exception)
@@ -158,7 +158,7 @@ namespace DeepSoundClient.Requests
                         { "address_id", addressId },
                     };
 
-                    var request = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BuyProductEndpoint, new FormUrlEncodedContent(dictionary)), 4);
+                    var request = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BuyProductEndpoint, new FormUrlEncodedContent(dictionary)), 4);
                     var respond = await request.Content.ReadAsStringAsync();
                     var result = JObject.Parse(respond);
                     var resultMessage = result["message"]?.ToString() ?? "";

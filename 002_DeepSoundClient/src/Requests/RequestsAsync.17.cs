@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1934221242 << 3 ^ 1706063788), 61089), Quantity)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SRHD2Vop5M, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SRHD2Vop5M, formContent), 4);
                     var result = await response.Content.ReadAsStringAsync();
                     // A reply without api_status is treated as "400". A body that is not JSON
                     // makes JObject.Parse throw, which ends in the 404 branch.
@@ -89,11 +89,11 @@ namespace DeepSoundClient.Requests
                     {
                         {new StringContent(Current.AccessToken), "access_token"},
                         {new StringContent(InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)), "app_version"},
-                        {new StringContent(TitleText), "price"},
-                        {new StringContent(DescriptionText), "title"},
-                        {new StringContent(TagsText), "description"},
-                        {new StringContent(CategoryText), "type"},
-                        {new StringContent(PrivacyText), "length"},
+                        {new StringContent(TitleText), "title"},
+                        {new StringContent(DescriptionText), "description"},
+                        {new StringContent(TagsText), "tags"},
+                        {new StringContent(CategoryText), "category"},
+                        {new StringContent(PrivacyText), "privacy"},
                         {new StringContent(LicenseText), StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1516210299 ^ 1516171361), 61173)},
                         {new StringContent(OwnerText), StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~-1787274504 ^ 1787223339), 57472)},
                     };

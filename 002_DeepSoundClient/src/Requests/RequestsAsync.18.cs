@@ -47,7 +47,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("product_id", productId),
                     };
                     var formContent = new FormUrlEncodedContent(list);
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Post_Registered_Purchase_API, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Post_Registered_Purchase_API, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     // JToken.ToString makes both a numeric 200 and the string "200" compare equal
@@ -110,7 +110,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("notes", notes),
                     };
                     var formContent = new FormUrlEncodedContent(list);
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Products_API, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Products_API, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     var data = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
@@ -158,7 +158,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("load_more_from", loadMoreFrom),
                     };
                     var formContent = new FormUrlEncodedContent(list);
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Purchase_API, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Purchase_API, formContent), 4);
 
                     // Unlike the other calls, parsing and the status mapping are left to
                     // DeepSoundApi.ParseProductResponse, run through Task.Run.

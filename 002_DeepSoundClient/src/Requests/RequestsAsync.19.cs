@@ -42,7 +42,7 @@ namespace DeepSoundClient.Requests
                             "offset", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)
                         ),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetStory, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetStory, formContent), 4);
 
                     // Parsing runs inside Task.Run, so it does not run on the caller's context.
                     return await Task.Run(() => DeepSoundApi.ParseProductResponse(response));
@@ -414,7 +414,7 @@ namespace DeepSoundClient.Requests
                         ),
                     });
                      
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPurchaseInf, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPurchaseInf, formContent), 4);
                      
                     return await Task.Run<(int Code, object Response)>(async () =>
                     {

@@ -42,7 +42,7 @@ namespace DeepSoundClient.Requests
 
                     // The send goes through SendWithRetry with 4 as its second argument. Only the
                     // response it finally returns is read.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalsList, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalsList, formContent), 4);
 
                     var stringResponse = await response.Content.ReadAsStringAsync();
                     // The result depends only on the status field in the body, not on the HTTP

@@ -41,7 +41,7 @@ public static partial class RequestsAsync
 
                 // A fresh GUID boundary per request keeps part separators from matching any form
                 // value.
-                var multiPartContent = new MultipartFormDataContent(Guid.NewGuid().ToString());
+                using var multiPartContent = new MultipartFormDataContent(Guid.NewGuid().ToString());
 
                 multiPartContent.Add(new StringContent(InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)), "hash_id");
                 multiPartContent.Add(new StringContent(Current.AccessToken), "user_id");
@@ -134,7 +134,7 @@ public static partial class RequestsAsync
                 });
 
                 // The form is URL-encoded with no file part, and "url" is sent as given.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AdvertiseUrl, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AdvertiseUrl, formContent), 4);
                 var result = await response.Content.ReadAsStringAsync();
 
                 var jsonDataCheck = Newtonsoft.Json.Linq.JObject.Parse(result);

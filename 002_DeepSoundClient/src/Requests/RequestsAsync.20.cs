@@ -36,12 +36,12 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("playlist_id", trackId),
+                    new KeyValuePair<string, string>("track_id", trackId),
                     new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddToPlaylist, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddToPlaylist, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync(); //=> Async
 
                 // The HTTP status code is not checked; only the body's api_status decides. A
@@ -99,7 +99,7 @@ public static partial class RequestsAsync
                 }
                 var formContent = new FormUrlEncodedContent(keyValues);
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditTrack, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditTrack, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync(); //=> Async
 
                 var respondStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
@@ -141,7 +141,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SpotLight, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SpotLight, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync(); //=> Async
 
                 var respondStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";

@@ -46,7 +46,7 @@ namespace DeepSoundClient.Requests
 
                     var client = DeepSoundApi.GetClient();
 
-                    var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.ExportTracksEndpoint, new FormUrlEncodedContent(values)), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.ExportTracksEndpoint, new FormUrlEncodedContent(values)), 4);
                     fetchState.Response = response;
                     // This endpoint's body is parsed by fetchState rather than inline, and
                     // fetchState's result tuple is returned unchanged.
@@ -89,7 +89,7 @@ namespace DeepSoundClient.Requests
 
                     var client = DeepSoundApi.GetClient();
 
-                    var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.GetTracksByGenresEndpoint, new FormUrlEncodedContent(values)), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.GetTracksByGenresEndpoint, new FormUrlEncodedContent(values)), 4);
 
                     // The HTTP status of the response is never inspected. Only the body's
                     // "message" value decides between 200 and 400.
@@ -139,7 +139,7 @@ namespace DeepSoundClient.Requests
 
                     var client = DeepSoundApi.GetClient();
                      
-                    var response = await DeepSoundApi.SendWithRetry(client.PostAsync(InitializeDeepSound.ApiEndpoints.AddModeTrackEndpoint, new FormUrlEncodedContent(values)), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.AddModeTrackEndpoint, new FormUrlEncodedContent(values)), 4);
 
                     var json = await response.Content.ReadAsStringAsync();
                     // Only an exact, case-sensitive "success" counts as success. Anything else is

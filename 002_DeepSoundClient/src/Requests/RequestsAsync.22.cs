@@ -41,12 +41,12 @@ public static partial class RequestsAsync
                 {
                     new("access_token", Current.AccessToken),
                     new("AdsId", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
-                    new("track_privacy", Title),
-                    new("track_title", Description),
-                    new("age_restriction", Genre),
-                    new("category_id", Privacy),
+                    new("track_title", Title),
+                    new("track_description", Description),
+                    new("category_id", Genre),
+                    new("track_privacy", Privacy),
                     new("track_tags", License),
-                    new("track_description", Artist),
+                    new(nameof(Artist), Artist),
                     new("fp", Album),
                     new(nameof(Language), Language),
                     new(nameof(Credits), Credits),
@@ -62,7 +62,7 @@ public static partial class RequestsAsync
                 }
 
                 var submitTrackRequest = new FormUrlEncodedContent(dictionary);
-                var submitTrackResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.
+                var submitTrackResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.
                         GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SubmitTrack, submitTrackRequest), 4);
 
                 string responseString = await submitTrackResponse.Content.ReadAsStringAsync();
@@ -139,7 +139,7 @@ public static partial class RequestsAsync
 
                 totalRequest.Add(streamContent);
 
-                var uploadThumbnailResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.
+                var uploadThumbnailResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.
                         GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadThumbnails, totalRequest), 4);
 
                 string responseString = await uploadThumbnailResponse.Content.ReadAsStringAsync();

@@ -43,7 +43,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1250805455 + -133293416) ^ 1117407453), 62032), InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
                     // Both endpoints take the identical form. Only the URL depends on block.
-                    var response = block ? await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BlockUser, formContent), 4) : await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UnBlockUser, formContent), 4);
+                    var response = block ? await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BlockUser, formContent), 4) : await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UnBlockUser, formContent), 4);
                     var sourceAll = await response.Content.ReadAsStringAsync();
                     // Success is decided only by one field of the JSON body, never by the HTTP
                     // status code. A missing field falls back to a default that is compared
@@ -95,7 +95,7 @@ namespace DeepSoundClient.Requests
                     });
                     // There is no endpoint choice here. The form goes to ChangePassword with the
                     // same retry count of 4 used by the other calls.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangePassword, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangePassword, formContent), 4);
                     var sourceAll = await response.Content.ReadAsStringAsync();
                     if ((JObject.Parse(sourceAll)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(983458518 - 1041972262) ^ -58553616), 58073)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~-835134354 ^ 835096513), 62368)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2114608991 >> 3 ^ 264300465), 60986))
                     {
@@ -136,7 +136,7 @@ namespace DeepSoundClient.Requests
                     });
                     // The gate checks above run first, so an unlicensed app never reaches the
                     // delete endpoint.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAccount, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAccount, formContent), 4);
                     var sourceAll = await response.Content.ReadAsStringAsync();
                     if ((JObject.Parse(sourceAll)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-(1290830267)) ^ -1290874667), 62414)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1018461195 ^ 1018518643), 57846)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(636132298 ^ 636211086), 63218))
                     {

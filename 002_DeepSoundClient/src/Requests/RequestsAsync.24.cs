@@ -47,11 +47,11 @@ namespace DeepSoundClient.Requests
                     // The form content is the same either way.
                     if (useAlternateEndpoint)
                     {
-                        response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.FollowUser, formContent), 4);
+                        response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.FollowUser, formContent), 4);
                     }
                     else
                     {
-                        response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UnFollowUser, formContent), 4);
+                        response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UnFollowUser, formContent), 4);
                     }
 
                     String contentMsg = await response.Content.ReadAsStringAsync();
@@ -97,7 +97,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("s", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Genres, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Genres, formContent), 4);
 
                     String contentMsg = await response.Content.ReadAsStringAsync();
 
@@ -146,7 +146,7 @@ namespace DeepSoundClient.Requests
 
                     // The response is stored on the context so ParseResponse can read it.
                     // Classifying the reply is left entirely to ParseResponseHolder.
-                    context.Response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Artists, formContent), 4);
+                    context.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Artists, formContent), 4);
 
                     // ParseResponse runs on a thread-pool thread. Any exception it throws is
                     // caught below and becomes the 404 result.

@@ -40,9 +40,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("", extra)
                     });
 
-                    // PostAsync is called here, so the request is already under way before
-                    // SendWithRetry receives its task along with the value 4.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LoginUrl, formContent), 4);
+                    // SendWithRetry calls PostAsync, and calls it again, up to 4 more times, while
+                    // it fails on the network.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LoginUrl, formContent), 4);
                     // The response must be assigned before ParseResponse runs, because parsing
                     // reads it from the handler.
                     handler.Response = response;
@@ -85,7 +85,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token_fb", access_token_fb)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Fb_AuthUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Fb_AuthUrl, formContent), 4);
                     handler.Response = response;
                     var result = await Task.Run(handler.ParseResponse);
 
@@ -122,7 +122,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("password", password)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.RegisterUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.RegisterUrl, formContent), 4);
                     handler.Response = response;
                     var result = await Task.Run(handler.ParseResponse);
 

@@ -45,8 +45,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("offset", offset),
                     });
                      
-                    // PostAsync starts the request here, before SendWithRetry receives the task.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetMyPurchases, formContent), 4);
+                    // SendWithRetry starts the request, and starts it again while it fails on the
+                    // network.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetMyPurchases, formContent), 4);
                     string respond = await response.Content.ReadAsStringAsync();
 
                     // The status comes from the JSON body, not the HTTP status line. A missing
@@ -96,7 +97,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("offset", offset),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.FetchTrackNewFeed, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.FetchTrackNewFeed, formContent), 4);
                     string respond = await response.Content.ReadAsStringAsync();
 
                     // Same status handling as GetMyPurchases. A number 200 or the string "200"
@@ -139,7 +140,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ProRegisterData, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ProRegisterData, formContent), 4);
                     string respond = await response.Content.ReadAsStringAsync();
 
                     // Same status handling as GetMyPurchases.

@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1213471800 ^ 1213585222), 63106), value)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserAlbums, formUrl), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserAlbums, formUrl), 4);
 
                     string responseContent = await response.Content.ReadAsStringAsync();
                     // The HTTP status is never read. Only this field of the body decides success.
@@ -102,7 +102,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~502910346 ^ -502792273), 61505), value)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserLatestSong, formUrl), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserLatestSong, formUrl), 4);
                     // ParseResponse takes no arguments, so the response has to reach the holder
                     // through this property before it runs.
                     holder.Response = response;
@@ -143,7 +143,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1479800755 ^ 279011811 ^ 1217611334), 60436), value)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserStations, formUrl), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserStations, formUrl), 4);
                     holder.Response = response;
 
                     // The holder's tuple is returned as is. The meaning of the result code depends

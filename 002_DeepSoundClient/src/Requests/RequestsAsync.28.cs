@@ -44,9 +44,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1250805455 + -133293416 ^ 1117401901), 61116), requestedValue)
                     });
 
-                    // The retry wrapper receives the PostAsync task together with the count 4. The
-                    // same pattern is used in all three methods.
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserStoreUrl, formUrlEncodedContent), 4);
+                    // The retry wrapper calls PostAsync, with the count 4. The same pattern is used
+                    // in all three methods.
+                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserStoreUrl, formUrlEncodedContent), 4);
                     request.Response = respond;
 
                     // Task.Run moves parsing onto a thread-pool thread, off the caller's thread.
@@ -90,7 +90,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~2058206323 ^ -2058119400), 58171), thirdValue)
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserTopSongUrl, formUrlEncodedContent), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserTopSongUrl, formUrlEncodedContent), 4);
                     request.Response = respond;
 
                     var respond2 = await Task.Run<(int, object)>(request.ParseResponse);
@@ -129,7 +129,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~502910346 ^ -502798453), 57559), InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdatePasswordUrl, formUrlEncodedContent), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdatePasswordUrl, formUrlEncodedContent), 4);
                     request.Response = respond;
 
                     var respond2 = await Task.Run<(int, object)>(request.ParseResponse);

@@ -45,9 +45,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("offset", offset),
                     });
 
-                    // PostAsync has already started the request by the time SendWithRetry receives
-                    // its task.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SearchStation, formContent), 4);
+                    // SendWithRetry starts the post, and starts it again while it fails on the
+                    // network.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SearchStation, formContent), 4);
                     var json = await response.Content.ReadAsStringAsync();
                     // A missing api_status field falls back to "400" and takes the error branch. A
                     // numeric 200 in the JSON still matches, because ToString renders it as "200".
@@ -96,7 +96,7 @@ namespace DeepSoundClient.Requests
                     string id = filePath.Split('\\', '/').Last(),
                         contentType = MimeTypeMap.GetMimeType(filePath.Split('.').Last());
 
-                    var streamContent = new StreamContent(File.OpenRead(filePath));
+                    using var streamContent = new StreamContent(File.OpenRead(filePath));
                     streamContent.Headers.ContentType = new MediaTypeHeaderValue(contentType);
                     // The file part goes under the form field "avatar".
                     streamContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")

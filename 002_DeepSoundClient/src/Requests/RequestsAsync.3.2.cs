@@ -38,9 +38,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-427432272 ^ -427497372), 63327), url),
                     });
 
-                    // The PostAsync task is created before SendWithRetry receives it, together
-                    // with 4.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ImportTrack, formContent), 4);
+                    // SendWithRetry creates the PostAsync task, and creates it again, up to 4
+                    // more times, while it fails on the network.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ImportTrack, formContent), 4);
 
                     var stringResponse = await response.Content.ReadAsStringAsync();
                     // The status value in the body decides the branch. A match deserializes to

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
+using MimeTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -35,18 +38,27 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.DoGetSystemCacheString());
 
-                    var formContent = new FormUrlEncodedContent(new[]
+                    using var formContent = new MultipartFormDataContent();
+                    foreach (var field in new[]
                     {
                         new KeyValuePair<string, string>("song_ids", songIds),
-                        new KeyValuePair<string, string>("cover", coverFilePath),
                         new KeyValuePair<string, string>("title", title),
                         new KeyValuePair<string, string>("description", description),
                         new KeyValuePair<string, string>("price", price),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("hash", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
-                    });
+                    })
+                        formContent.Add(new StringContent(field.Value), field.Key);
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Create_Album, formContent), 4);
+                    // The cover image goes up as the file part "cover"; an empty path sends none.
+                    if (!string.IsNullOrEmpty(coverFilePath))
+                    {
+                        var cover = new StreamContent(File.OpenRead(coverFilePath));
+                        cover.Headers.ContentType = new MediaTypeHeaderValue(MimeTypeMap.GetMimeType(coverFilePath));
+                        formContent.Add(cover, "cover", Path.GetFileName(coverFilePath));
+                    }
+
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Create_Album, formContent), 4);
                     var stringResponse = await response.Content.ReadAsStringAsync();
 
                     // JObject.Parse throws on a body that is not a JSON object, which ends in the
@@ -96,7 +108,7 @@ namespace DeepSoundClient.Requests
 
                     // This awaits without ConfigureAwait(false), unlike the article calls, so the
                     // continuation resumes on the caller's context.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Update_Album, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Update_Album, formContent), 4);
                     var stringResponse = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(stringResponse)["api_status"]?.ToString() == "200")

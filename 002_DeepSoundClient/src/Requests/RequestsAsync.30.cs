@@ -54,7 +54,7 @@ namespace DeepSoundClient.Requests
 
                     // The request goes through SendWithRetry with a count of 4. The two-factor and
                     // user-data calls post once and use ConfigureAwait(false) instead.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4);
                     var data = await response.Content.ReadAsStringAsync();
 
                     // Success is decided only by an "access_token" field in the body, not by the
@@ -166,15 +166,14 @@ namespace DeepSoundClient.Requests
                         }
 
                         // A "400" api_status inside a code "200" reply is parsed as a message
-                        // object, and its own Status must be "200" to count as success. Here a
-                        // failure returns 404, while GetAuthBriteRioAsync returns 400 for the same
-                        // case.
+                        // object, and its own Status must be "200" to count as success. A failure
+                        // returns 400, as in GetAuthBriteRioAsync.
                         if (!string.IsNullOrEmpty(status) && status == "400")
                         {
                             var result = JsonConvert.DeserializeObject<BriteRioAuthMessageObject>(data);
 
                             if (result.Status != "200")
-                                return (404, JsonConvert.DeserializeObject<BriteRioErrorObject>(data)); 
+                                return (400, JsonConvert.DeserializeObject<BriteRioErrorObject>(data)); 
 
                             return (200, result);
                         }
@@ -212,7 +211,7 @@ namespace DeepSoundClient.Requests
                             new KeyValuePair<string, string>("password", password),
                         });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.AuthBriteRio, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.AuthBriteRio, formContent), 4);
                     var data = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(data)["code"]?.ToString() == "200")
@@ -232,8 +231,8 @@ namespace DeepSoundClient.Requests
                             status = "";
                         }
 
-                        // Same message-reply path as the two-factor call, but a non-"200" Status
-                        // is returned as 400 here.
+                        // Same message-reply path as the two-factor call: a non-"200" Status is
+                        // returned as 400.
                         if (!string.IsNullOrEmpty(status) && status == "400")
                         {
                             var result = JsonConvert.DeserializeObject<BriteRioAuthMessageObject>(data);

@@ -44,7 +44,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("user_id", userId),
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.GetUserData + accessToken, params1), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.GetUserData + accessToken, params1), 4);
                     var respondBody = await respond.Content.ReadAsStringAsync();
 
                     // The body is parsed as the success shape first; an empty body gives null, and
@@ -91,7 +91,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("password", mPassword),
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.Auth, params1), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.Auth, params1), 4);
                     var respondBody = await respond.Content.ReadAsStringAsync();
 
                     // A missing api_status leaves Status at 0, which counts as failure.

@@ -39,9 +39,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                         new KeyValuePair<string, string>("device_id", deviceToken)
                     });
-                    // The request task is started here and handed to SendWithRetry with the value
-                    // 4.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4);
+                    // SendWithRetry starts the request, and starts it again, up to 4 more times,
+                    // while it fails on the network.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Login, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // A body that is not JSON makes JObject.Parse throw, which lands in the outer
                     // catch as 404. ToString() gives "200" for both a numeric and a string
@@ -108,7 +108,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("device", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteUser, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteUser, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // Only a 200 api_status is treated as a completed deletion. Everything else
                     // comes back as 400 or 404.
@@ -150,7 +150,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                         new KeyValuePair<string, string>("app_version", appVersion)
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Register, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Register, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // As with login, the reply is parsed once to check api_status and again into
                     // the typed object.

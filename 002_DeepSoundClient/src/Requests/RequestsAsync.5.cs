@@ -98,9 +98,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("recipient_id", id),
                     });
 
-                    // PostAsync has already started the request when its task is handed to
-                    // SendWithRetry.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageProtocols, formContent), 4);
+                    // SendWithRetry starts the post, and starts it again while it fails on the
+                    // network.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageProtocols, formContent), 4);
                     var stringContent = await response.Content.ReadAsStringAsync();
 
                     var data = JObject.Parse(stringContent);
@@ -149,7 +149,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("recipient_id", recipientId),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateMessageProtocols, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateMessageProtocols, formContent), 4);
                     var stringContent = await response.Content.ReadAsStringAsync();
                     var data = JObject.Parse(stringContent);
                     if ((data["api_status"]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2019116728 ^ 2019137610), 57921)) == "200")
@@ -191,7 +191,7 @@ namespace DeepSoundClient.Requests
 
                     // The endpoint is GetUsersListAfterId, but the reply is still read as
                     // MessageDataObject.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUsersListAfterId, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUsersListAfterId, formContent), 4);
                     var stringContent = await response.Content.ReadAsStringAsync();
 
                     var data = JObject.Parse(stringContent);

@@ -8,6 +8,7 @@ using Android.App;
 using App.Support;
 using DeepSound.Helpers.Utils;
 using DeepSound.Networking;
+using DeepSoundClient.Classes.Common;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.User;
 using Newtonsoft.Json;
@@ -145,9 +146,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("lang", Application.Context.GetText(Resource.String.Lbl_lang)),
                     });
 
-                    // The post is already running when it reaches SendWithRetry, which awaits its
-                    // one answer.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendWithdrawAsync, formContent), 4);
+                    // SendWithRetry posts again while the post fails on the network, and gives the
+                    // answer.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendWithdrawAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -195,7 +196,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("lang", Application.Context.GetText(Resource.String.Lbl_lang)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetSessionsAsync, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetSessionsAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -237,7 +238,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("lang", Application.Context.GetText(Resource.String.Lbl_lang)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteSessionsAsync, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteSessionsAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -293,7 +294,7 @@ namespace DeepSoundClient.Requests
 
                     // The open file stream is read as the multipart body goes out, so the file
                     // must stay in place until the request completes.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadBankRecipeAsync, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadBankRecipeAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -338,7 +339,7 @@ namespace DeepSoundClient.Requests
 
                     // The link is forwarded unchanged; any validation of the link happens on the
                     // server.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.importMusicAsync, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.importMusicAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -384,7 +385,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("lang", Application.Context.GetText(Resource.String.Lbl_lang)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetWithdrawalsAsync, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetWithdrawalsAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
                         string contentStream = await response.Content.ReadAsStringAsync();
@@ -392,8 +393,8 @@ namespace DeepSoundClient.Requests
                         var data = JObject.Parse(contentStream)["api_status"]?.ToString() ?? "";
                         if (data == "200")
                         {
-                            // The success payload is deserialized as SessionsObject.
-                            var respond = JsonConvert.DeserializeObject<SessionsObject>(contentStream);
+                            // The success payload is deserialized as GetWithdrawalsList.
+                            var respond = JsonConvert.DeserializeObject<GetWithdrawalsList>(contentStream);
                             return (200, respond);
                         }
 

@@ -46,9 +46,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("like_dislike", likeDislikes)
                     });
 
-                    // PostAsync starts the POST as soon as it is called, so SendWithRetry receives
-                    // a task that is already running, together with the count 4.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddReaction, request), 4);
+                    // SendWithRetry calls PostAsync, and calls it again, up to 4 more times, while
+                    // the POST fails on the network.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddReaction, request), 4);
 
                     // GetApiReply runs on the thread pool and its tuple is returned unchanged.
                     return await Task.Run(() => Functions.GetApiReply(response));
@@ -82,7 +82,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("app_package_name", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddPlayAds, request), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddPlayAds, request), 4);
                     var json = await response.Content.ReadAsStringAsync();
 
                     // A missing status field falls back to a fixed string, so the comparison below
@@ -131,7 +131,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-(-778613203)) ^ 778679049), 59397), secondValue)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ProfileData, request), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ProfileData, request), 4);
 
                     return await Task.Run(() => Functions.GetApiReply(response));
                 }

@@ -42,7 +42,7 @@ namespace DeepSoundClient.Requests
                     });
                     // The HTTP status code is never checked; only the body's api_status decides
                     // between success and error.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetNotifications, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetNotifications, formContent), 4);
 
                     var respond = await response.Content.ReadAsStringAsync();
                     // JObject.Parse throws on a body that is not a JSON object, which the catch
@@ -87,7 +87,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPrices, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetPrices, formContent), 4);
 
                     var respond = await response.Content.ReadAsStringAsync();
                     // As in GetNotifications, a non-JSON body throws and ends as 404.
@@ -127,7 +127,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetSessions, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetSessions, formContent), 4);
 
                     var respond = await response.Content.ReadAsStringAsync();
                     // As in GetNotifications, a non-JSON body throws and ends as 404.

@@ -51,15 +51,15 @@ namespace DeepSoundClient.Requests
                     keyValueEdit.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Access_Token), Current.AccessToken));
                     keyValueEdit.Add(new KeyValuePair<string, string>(Application.Context.GetText(Resource.String.Lbl_Operationkey), StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)));
 
-                    // The name is the text after the last backslash, and a path with only forward
-                    // slashes is sent whole. Example: "a\b\pic.jpg" gives "pic.jpg".
-                    var fileName = uploadFile.Split('\\').Last();
+                    // The name is the text after the last backslash or slash. Example:
+                    // "a\b\pic.jpg" and "a/b/pic.jpg" give "pic.jpg".
+                    var fileName = uploadFile.Split('\\', '/').Last();
                     // The MIME type is looked up from the text after the last dot. With no dot,
                     // the whole path is used as the extension.
                     var mimeType = MimeTypeMap.GetMimeType(uploadFile.Split('.').Last());
                     // The file is opened here, so a missing or unreadable file throws and the
                     // caller gets 404.
-                    var partFile = new StreamContent(File.OpenRead(uploadFile))
+                    using var partFile = new StreamContent(File.OpenRead(uploadFile))
                     {
                         Headers =
                         {
@@ -148,7 +148,7 @@ namespace DeepSoundClient.Requests
                     var content = new FormUrlEncodedContent(data);
 
                     // This call posts through the shared client from GetClient.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.UpdateUserDataUrl, content), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(ApiEndpoints.UpdateUserDataUrl, content), 4);
 
                     var result = await response.Content.ReadAsStringAsync();
 
@@ -197,7 +197,7 @@ namespace DeepSoundClient.Requests
 
                     var content = new FormUrlEncodedContent(data);
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(ApiEndpoints.GetSoundDataUrl, content), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(ApiEndpoints.GetSoundDataUrl, content), 4);
 
                     var result = await response.Content.ReadAsStringAsync();
 

@@ -81,7 +81,7 @@ public static partial class RequestsAsync
 
                                 // If the post is already complete, the code skips the suspension
                                 // and reads the body in the same call.
-                                awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditAddressUrl, content), 4).GetAwaiter();
+                                awaiter = DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditAddressUrl, content), 4).GetAwaiter();
 
                                 if (!awaiter.IsCompleted)
                                 {
@@ -233,7 +233,7 @@ public static partial class RequestsAsync
 
                                 // The list request builds its form and checks its guards in the
                                 // same order as the address save.
-                                awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAddressListUrl, content), 4).GetAwaiter();
+                                awaiter = DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAddressListUrl, content), 4).GetAwaiter();
 
                                 if (!awaiter.IsCompleted)
                                 {

@@ -50,7 +50,7 @@ namespace DeepSoundClient.Requests
                     });
 
                     // The 4 is passed as the attempt count to SendWithRetry.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateAdvertise, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateAdvertise, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // JObject.Parse throws on a body that is not JSON, which turns into 404 rather
                     // than 400. If the status field is absent, the fallback value is compared
@@ -98,7 +98,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(11110576 ^ 11084514), 58076), subtitle)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAdvertise, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAdvertise, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // A missing status field falls back to a value, as in CreateAdvertiseAsync, so
                     // it is never a null comparison.

@@ -278,7 +278,8 @@ namespace DeepSoundClient.Requests
                             else
                             {
                                 CheckGuards();
-                                awaiter = DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(url(), content(machine)), 4).GetAwaiter();
+                                var body = content(machine);
+                                awaiter = DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(url(), body), 4).GetAwaiter();
 
                                 if (!awaiter.IsCompleted)
                                 {

@@ -48,10 +48,10 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device_id", deviceId),
                     });
 
-                    // PostAsync starts here, and its task is handed to SendWithRetry together with
-                    // 4. Only the body is read afterwards. The HTTP status code is never looked
-                    // at.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundLogin, formContent), 4);
+                    // SendWithRetry starts the post, and starts it again, up to 4 more times, while
+                    // it fails on the network. Only the body is read afterwards. The HTTP status
+                    // code is never looked at.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundLogin, formContent), 4);
 
                     // Check Api response status
                     var result = await response.Content.ReadAsStringAsync();
@@ -99,7 +99,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundRegister, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundRegister, formContent), 4);
 
                     // Check Api response status
                     var result = await response.Content.ReadAsStringAsync();
@@ -141,7 +141,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("device_id", deviceId),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundResetpass, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DsoundResetpass, formContent), 4);
 
                     // Check Api response status
                     var result = await response.Content.ReadAsStringAsync();

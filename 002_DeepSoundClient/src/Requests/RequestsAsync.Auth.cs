@@ -218,7 +218,7 @@ public static partial class RequestsAsync
                 
                 // Only this call wraps the post in DeepSoundApi.SendWithRetry, with an argument of
                 // 4. The other calls post once.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ConfirmUserUnusal, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ConfirmUserUnusal, formContent), 4);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
                 var errors = JObject.Parse(responseString)[IDS("104636", "e343b150")]?.ToString() ?? IDS("306979", "d49e9f0a");

@@ -50,7 +50,7 @@ public static partial class RequestsAsync
 
                 // The codes returned here (200, 400, 404) are set by this method from the reply
                 // body; the HTTP status of the response is never inspected.
-                var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetConversationList, formContent), 4);
+                var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetConversationList, formContent), 4);
 
                 var result = await respond.Content.ReadAsStringAsync();
                 // A missing status field is replaced by a fallback string rather than null, so
@@ -109,7 +109,7 @@ public static partial class RequestsAsync
                 // fields to SendMessage.
                 if (!string.IsNullOrEmpty(filePath))
                 {
-                    var fileStream = File.OpenRead(filePath);
+                    using var fileStream = File.OpenRead(filePath);
                     // The file name is the text after the last backslash, and the MIME type is
                     // looked up from the text after the last dot; a path containing neither passes
                     // the whole path to both.
@@ -184,7 +184,7 @@ public static partial class RequestsAsync
                     // throw and ends in the catch as 404.
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(keyValues);
 
-                    var respond = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendMessage, formContent), 4);
+                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendMessage, formContent), 4);
 
                     var result = await respond.Content.ReadAsStringAsync();
                     if ((JObject.Parse(result)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2026746539 ^ 2026723023), 60577)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(983458518 - 1041972262) ^ -58473788), 62563)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1372624250 ^ -1372614920), 61256)) // api_status

@@ -42,7 +42,7 @@ namespace DeepSoundClient.Requests
 
                     // Only the api_status field in the body decides the branch below; the HTTP
                     // status code is never read.
-                    HttpResponseMessage response = isSong ? await DeepSoundApi.SendWithRetry(respond.PostAsync(InitializeDeepSound.ApiEndpoints.ShowCommentsSongs, formContent), 4) : await DeepSoundApi.SendWithRetry(respond.PostAsync(InitializeDeepSound.ApiEndpoints.ShowCommentsAudios, formContent), 4);
+                    HttpResponseMessage response = isSong ? await DeepSoundApi.SendWithRetry(() => respond.PostAsync(InitializeDeepSound.ApiEndpoints.ShowCommentsSongs, formContent), 4) : await DeepSoundApi.SendWithRetry(() => respond.PostAsync(InitializeDeepSound.ApiEndpoints.ShowCommentsAudios, formContent), 4);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     // A body that is not JSON makes JObject.Parse throw, which also ends as a 404.
@@ -95,7 +95,7 @@ namespace DeepSoundClient.Requests
 
                     var respond = DeepSoundApi.GetClient();
 
-                    HttpResponseMessage response = isSong ? await DeepSoundApi.SendWithRetry(respond.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentSongs, formContent), 4) : await DeepSoundApi.SendWithRetry(respond.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentAudios, formContent), 4);
+                    HttpResponseMessage response = isSong ? await DeepSoundApi.SendWithRetry(() => respond.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentSongs, formContent), 4) : await DeepSoundApi.SendWithRetry(() => respond.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentAudios, formContent), 4);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200")

@@ -42,7 +42,7 @@ namespace DeepSoundClient.Requests
                     });
 
                     //Sent data
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LoginUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LoginUrl, formContent), 4);
 
                     //Respond
                     var content = await response.Content.ReadAsStringAsync();
@@ -91,7 +91,7 @@ namespace DeepSoundClient.Requests
                     });
 
                     //Sent data
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetNotificationsCountUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetNotificationsCountUrl, formContent), 4);
                     
                     //Respond
                     var content = await response.Content.ReadAsStringAsync();

@@ -46,7 +46,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type", type),
                     }.Concat(data));
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PostUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PostUrl, formContent), 4);
                     var content = await response.Content.ReadAsStringAsync();
                     var respondObject = JsonConvert.DeserializeObject<MessageObject>(content);
                     // A null result, for example from an empty body, counts as a failure.
@@ -100,7 +100,7 @@ namespace DeepSoundClient.Requests
 
                     string url = InitializeDeepSound.ApiEndpoints.SubmitUrl;
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(url, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(url, formContent), 4);
                     var content = await response.Content.ReadAsStringAsync();
                     // JObject.Parse throws when the body is not a JSON object, which gives 404. A
                     // missing field falls back to a default string before the comparison.
@@ -149,7 +149,7 @@ namespace DeepSoundClient.Requests
                         ? InitializeDeepSound.ApiEndpoints.SandboxBaseUrl + StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(79384), 59142)
                         : InitializeDeepSound.ApiEndpoints.BaseUrl + StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(79384), 59142);
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(url, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(url, formContent), 4);
                     var content = await response.Content.ReadAsStringAsync();
                     var respondObject = JsonConvert.DeserializeObject<CashFreeGetStatusObject>(content);
                     // The ordinal comparison is case-sensitive, so "success" is treated as a

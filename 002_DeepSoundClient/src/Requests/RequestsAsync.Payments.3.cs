@@ -45,7 +45,7 @@ namespace DeepSoundClient.Requests
                     postData.AddRange(data.Select(item => new KeyValuePair<string, string>(item.Key, item.Value)));
 
                     var content = new FormUrlEncodedContent(postData);
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PaymentPaypal, content), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PaymentPaypal, content), 4);
 
                     // Get the response string.
                     string respond = await response.Content.ReadAsStringAsync();
@@ -98,7 +98,7 @@ namespace DeepSoundClient.Requests
                     postData.AddRange(data.Select(item => new KeyValuePair<string, string>(item.Key, item.Value)));
 
                     var content = new FormUrlEncodedContent(postData);
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.InitializePaymentUrl, content), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.InitializePaymentUrl, content), 4);
 
                     // Get the response string.
                     string respond = await response.Content.ReadAsStringAsync();
@@ -144,7 +144,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("request_id", requestId)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PaymentPaypalRequest, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PaymentPaypalRequest, formContent), 4);
 
                     // Get the response string.
                     string respond = await response.Content.ReadAsStringAsync();

@@ -39,9 +39,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    // PostAsync runs while this argument is evaluated, so SendWithRetry receives a
-                    // task that has already started, together with the value 4.
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Update, formContent), 4);
+                    // SendWithRetry calls PostAsync, and calls it again, up to 4 more times, while
+                    // it fails on the network.
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Update, formContent), 4);
                     // The body is read whatever HTTP status came back, so an error page still
                     // reaches the parser below. A body that is not a JSON object makes
                     // JObject.Parse throw, which ends in the 404 path.
@@ -94,7 +94,7 @@ namespace DeepSoundClient.Requests
 
                     var formContent = new FormUrlEncodedContent(keyValues);
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(request, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(request, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -135,7 +135,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Update, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Update, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -174,7 +174,7 @@ namespace DeepSoundClient.Requests
 
                     var formContent = new FormUrlEncodedContent(keyValues);
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(request, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(request, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -215,7 +215,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("price", price)
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(request, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(request, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -249,7 +249,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("charge", charge),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(request, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(request, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -300,7 +300,7 @@ namespace DeepSoundClient.Requests
 
                     // The card details are in this form, so every send made through SendWithRetry
                     // carries them.
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.TopWalletAuthorizeNetAsync, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.TopWalletAuthorizeNetAsync, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -347,7 +347,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("price", price),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.TopWalletPayUmoneyAsync, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.TopWalletPayUmoneyAsync, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -391,7 +391,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("via", via),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PurchaseTrackAsync, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PurchaseTrackAsync, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -435,7 +435,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("via", via),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PurchaseAlbumAsync, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.PurchaseAlbumAsync, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -480,7 +480,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("price", price)
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.IyziPayAsync, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.IyziPayAsync, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -525,7 +525,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("mobile", phone),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AamarpayAsync, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AamarpayAsync, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -570,7 +570,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("payStatus", payStatus),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SuccessAamarPayAsync, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SuccessAamarPayAsync, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
@@ -611,7 +611,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CancelAamarpayAsync, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CancelAamarpayAsync, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(respond)["api_status"]?.ToString() == "200")

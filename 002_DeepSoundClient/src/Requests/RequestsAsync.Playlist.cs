@@ -54,7 +54,7 @@ public static partial class RequestsAsync
              
                 // The post goes through the shared retry helper with a count of 4. The retry rules
                 // are set by that helper, not here.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreatePlaylist, client), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreatePlaylist, client), 4);
                 // Reading and parsing the reply run on a thread-pool task. The awaited result is
                 // still the same (Code, Data) tuple.
                 return await Task.Run<(int Code, object Data)>(async () =>
@@ -146,7 +146,7 @@ public static partial class RequestsAsync
                     var mimeType = MimeTypeMap.GetMimeType(image.Split('.').Last());
                     // The file is opened as this line runs. A missing path throws here and is
                     // reported through the catch.
-                    StreamContent streamContent = new StreamContent(File.OpenRead(image)) { Headers = { ContentType = new MediaTypeHeaderValue(mimeType) } };
+                    using StreamContent streamContent = new StreamContent(File.OpenRead(image)) { Headers = { ContentType = new MediaTypeHeaderValue(mimeType) } };
                     // The server receives the file in the form field named "image".
                     streamContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "image", FileName = fileName };
 
@@ -198,7 +198,7 @@ public static partial class RequestsAsync
                     // client.
                     var content = new FormUrlEncodedContent(request);
            
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditPlaylist, content), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditPlaylist, content), 4);
                     var json = await response.Content.ReadAsStringAsync();
                     var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
                     switch (jsonObject)

@@ -133,7 +133,7 @@ public static partial class RequestsAsync
                     var mimeType = MimeTypeMap.GetMimeType(attachmentsFile.FirstOrDefault().Value.Split('.').Last());
                     // Opening the file here means an unreadable path throws before the request is
                     // built, and the catch reports it as 399.
-                    StreamContent streamContent = new StreamContent(File.OpenRead(attachmentsFile.FirstOrDefault().Value)) { Headers = { ContentType = new MediaTypeHeaderValue(mimeType) } };
+                    using StreamContent streamContent = new StreamContent(File.OpenRead(attachmentsFile.FirstOrDefault().Value)) { Headers = { ContentType = new MediaTypeHeaderValue(mimeType) } };
                     streamContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "linked", FileName = fileName };
                    
                     var guid = Guid.NewGuid();

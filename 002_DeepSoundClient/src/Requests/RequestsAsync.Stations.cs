@@ -653,7 +653,7 @@ public static partial class RequestsAsync
 
                 // The post is handed to SendWithRetry with a count of 4, and the response it
                 // returns is read below in the usual way.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync();
 
                 // Unlike the other methods, this body is parsed without a JSON check first. An

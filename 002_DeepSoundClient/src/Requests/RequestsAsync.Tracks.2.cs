@@ -54,7 +54,7 @@ namespace DeepSoundClient.Requests
                     // whole path to the lookup.
                     var fileMimeType = MimeTypeMap.GetMimeType(path.Split('.').Last());
 
-                    var fileStream = new StreamContent(File.OpenRead(path));
+                    using var fileStream = new StreamContent(File.OpenRead(path));
                     fileStream.Headers.ContentType = new MediaTypeHeaderValue(fileMimeType!);
                     fileStream.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                     {
@@ -72,7 +72,7 @@ namespace DeepSoundClient.Requests
                     // The text fields go in first, then the file part, under the form name "file".
                     multipartContent.Add(fileStream);
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadTrackApi, multipartContent), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadTrackApi, multipartContent), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     // If api_status is missing it counts as "400", so the body is read as an
                     // ErrorObject.

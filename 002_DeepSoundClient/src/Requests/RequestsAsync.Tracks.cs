@@ -46,9 +46,9 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 });
 
-                // PostAsync is invoked here, before SendWithRetry receives the task. The HTTP
+                // SendWithRetry invokes PostAsync, again while it fails on the network. The HTTP
                 // status code is never checked, so the body alone decides the outcome.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ConvertTrackUrl, values), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ConvertTrackUrl, values), 4);
                 var responseString = await response.Content.ReadAsStringAsync();
 
                 // A body that is not a JSON object, such as an HTML error page, makes Parse throw
@@ -102,7 +102,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddTrackUrl, values), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddTrackUrl, values), 4);
                 var responseString = await response.Content.ReadAsStringAsync();
 
                 var data = JObject.Parse(responseString);
@@ -150,7 +150,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SellTrackUrl, values), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SellTrackUrl, values), 4);
                 var responseString = await response.Content.ReadAsStringAsync();
 
                 var data = JObject.Parse(responseString);

@@ -53,7 +53,7 @@ public static partial class RequestsAsync
                 var formContent = new FormUrlEncodedContent(formData);
                 // The HTTP status code is never examined. Success or failure is decided only by
                 // the JSON body read below.
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SignIn, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SignIn, formContent), 4);
                 var t = await response.Content.ReadAsStringAsync();
                 // A body that is not a JSON object makes JObject.Parse throw, which yields a 404.
                 // A missing field falls back to the default string, so the request is treated as
@@ -106,7 +106,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-244677343 ^ -244621035), 60929), Recipient)
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserData, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserData, formContent), 4);
                 var t = await response.Content.ReadAsStringAsync();
                 var data = JObject.Parse(t)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1020027525 + -736886522) ^ 283215815), 57964)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1592333262 ^ -1592326034), 63039);
                 if (data == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1381637512 - -407662646) ^ 1789356504), 57997))
@@ -149,7 +149,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(286524704 << 1 ^ 573172796), 59283), PlanId)
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpgradeMembership, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpgradeMembership, formContent), 4);
                 var t = await response.Content.ReadAsStringAsync();
                 // Here too the outcome depends on one field of the reply body, not on the HTTP
                 // status.

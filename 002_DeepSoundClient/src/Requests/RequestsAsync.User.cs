@@ -51,7 +51,7 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("password", cPass)
                      };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAccountApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAccountApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     // The comparison uses the string form of api_status, so a numeric 200 and a
                     // string "200" both pass. A missing field falls back to "400".
@@ -104,7 +104,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("confirm", confirmNewPassword),
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangePasswordApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangePasswordApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     // On success the body is parsed as PasswordObject. On failure it is parsed as
                     // ErrorObject.
@@ -186,7 +186,7 @@ namespace DeepSoundClient.Requests
                             }
                     }
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserDataApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserDataApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -249,7 +249,7 @@ namespace DeepSoundClient.Requests
                             }
                     }
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserDataApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserDataApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -326,7 +326,7 @@ namespace DeepSoundClient.Requests
                     // name "file".
                     multipartContent.Add(fileStream);
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateCoverUserApi, multipartContent), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateCoverUserApi, multipartContent), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -394,7 +394,7 @@ namespace DeepSoundClient.Requests
 
                     multipartContent.Add(fileStream);
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateAvatarUserApi, multipartContent), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateAvatarUserApi, multipartContent), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -441,7 +441,7 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                      };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BlockUnBlockApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BlockUnBlockApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -488,7 +488,7 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                      };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.FollowApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.FollowApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -530,7 +530,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("fetch", fetch)
                     };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserDataApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserDataApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -574,7 +574,7 @@ namespace DeepSoundClient.Requests
                                 new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                           };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GenresApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GenresApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -625,7 +625,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -673,7 +673,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -722,7 +722,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -771,7 +771,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -818,7 +818,7 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                      };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpgradeMembershipApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpgradeMembershipApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -862,7 +862,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetProUserApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetProUserApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -910,7 +910,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type", "123")
                     };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -957,7 +957,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -1004,7 +1004,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -1049,7 +1049,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.NewsFeedApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.NewsFeedApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -1095,7 +1095,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
@@ -1142,7 +1142,7 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
                     var stringData = await getResponse.Content.ReadAsStringAsync();
                     if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {

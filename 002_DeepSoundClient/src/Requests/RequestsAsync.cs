@@ -104,8 +104,8 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("zip", zip),
                         new KeyValuePair<string, string>("address", address),
                     });
-                    // PostAsync is already running when its task reaches SendWithRetry.
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + "/create-address", formContent), 4);
+                    // SendWithRetry posts again while the post fails on the network.
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + "/create-address", formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     // Same status rule as the list call: only the text "200" counts as success.
                     if (JObject.Parse(respond)["status"]?.ToString() == "200")
@@ -195,7 +195,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                         new KeyValuePair<string, string>("id", id),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + "/delete-address", formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey) + "/delete-address", formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
                     if (JObject.Parse(respond)["status"]?.ToString() == "200")
                     {

@@ -41,7 +41,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", Current.AccessToken),
                         new KeyValuePair<string, string>("user_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
-                    var response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetTracksToCategories, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetTracksToCategories, formContent), 4);
                     var result = await response.Content.ReadAsStringAsync();
                     // A numeric or string 200 both give "200" here; a missing api_status gives
                     // null and takes the error branch, and a body that is not a JSON object throws
@@ -96,11 +96,11 @@ namespace DeepSoundClient.Requests
                     });
                     if (useAlternateEndpoint)
                     {
-                        response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFavouriteTracks, formContent), 4);
+                        response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFavouriteTracks, formContent), 4);
                     }
                     else
                     {
-                        response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserTracks, formContent), 4);
+                        response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserTracks, formContent), 4);
                     }
 
                     var respond = await response.Content.ReadAsStringAsync();

@@ -53,7 +53,7 @@ namespace DeepSoundClient.Requests
 
                     // get response 
                     var myHttpClient = DeepSoundApi.GetClient();
-                    var response = await DeepSoundApi.SendWithRetry(myHttpClient.PostAsync(ApiEndpoints.GetFeed, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => myHttpClient.PostAsync(ApiEndpoints.GetFeed, formContent), 4);
 
                     // Reads and parses the body on the thread pool. Exceptions there are caught by
                     // the inner handler, not the outer one.
@@ -127,7 +127,7 @@ namespace DeepSoundClient.Requests
 
                     // get response 
                     var myHttpClient = DeepSoundApi.GetClient();
-                    var response = await DeepSoundApi.SendWithRetry(myHttpClient.PostAsync(ApiEndpoints.GetRecentPosts, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => myHttpClient.PostAsync(ApiEndpoints.GetRecentPosts, formContent), 4);
 
                     // Unlike the other two calls, the body is read whatever the HTTP status, so a
                     // failed status with a parsable body still reaches the comparison below.
@@ -171,7 +171,7 @@ namespace DeepSoundClient.Requests
 
                     // get response 
                     var myHttpClient = DeepSoundApi.GetClient();
-                    var response = await DeepSoundApi.SendWithRetry(myHttpClient.PostAsync(ApiEndpoints.GetPostData, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => myHttpClient.PostAsync(ApiEndpoints.GetPostData, formContent), 4);
 
                     // As in GetFeedByFilterAsync, parse errors are reported and returned as 404 from
                     // inside the task, so the outer catch only sees failures from the guards and
@@ -184,9 +184,11 @@ namespace DeepSoundClient.Requests
                             if (response.IsSuccessStatusCode)
                             {
                                 var json = await response.Content.ReadAsStringAsync();
-                                // The null-coalescing fallback stands in for a missing field.
-                                var jsonFeed = JObject.Parse(json)[PlStorageHelper.Util.Get(-1218056004)]?.ToString() ?? PlStorageHelper.Util.Get(1800914254 - -89349366);
-                                return jsonFeed != null ? (200, JsonConvert.DeserializeObject<GetFeedObject>(json)) : (400, JsonConvert.DeserializeObject<ErrorObject>(json));
+                                // The null-coalescing fallback stands in for a missing field, and
+                                // such a body is read as an ErrorObject.
+                                var missing = PlStorageHelper.Util.Get(1800914254 - -89349366);
+                                var jsonFeed = JObject.Parse(json)[PlStorageHelper.Util.Get(-1218056004)]?.ToString() ?? missing;
+                                return jsonFeed != missing ? (200, JsonConvert.DeserializeObject<GetFeedObject>(json)) : (400, JsonConvert.DeserializeObject<ErrorObject>(json));
                             }
                             else
                             {

@@ -46,9 +46,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1372624250 ^ -1372659768), 57520), Category),
                     });
 
-                    // PostAsync starts the request before SendWithRetry receives it; 4 is the
-                    // count passed to it.
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetBlocksUrl, formContent), 4);
+                    // SendWithRetry posts again, up to 4 more times, while the post fails on the
+                    // network.
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetBlocksUrl, formContent), 4);
                     request.Response = response;
 
                     // Parsing runs on the thread pool so the caller's thread is not held while the
@@ -86,7 +86,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1574215163 << 2 ^ -2001977480), 59099), Category),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFavoriteUrl, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFavoriteUrl, formContent), 4);
                     request.Response = response;
 
                     return await Task.Run(() => request.ParseResponse());
@@ -120,7 +120,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1184109655 ^ 1184214165), 62141), Category),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFeedUrl, formContent), 4);
+                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFeedUrl, formContent), 4);
 
                     // The feed body is read and parsed here instead of through a parser object, so
                     // the returned code comes from the body's status field and never from the HTTP
