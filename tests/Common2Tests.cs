@@ -116,7 +116,7 @@ namespace DeepSoundClient.Tests
             Assert.Equal("Receipt for 9", Assert.IsType<MessageObject>(respond).Message);
             var sent = Assert.Single(licence.Api.Requests);
             Assert.Equal(new[] { "bank", "4.99", "paid", GrantedLicence.AccessToken }, new[] { sent.Form["transfer_mode"], sent.Form["price"], sent.Form["description"], sent.Form["access_token"] });
-            Assert.Equal(image, Assert.Single(sent.FileNames));
+            Assert.Equal(Path.GetFileName(image), Assert.Single(sent.FileNames));
         }
 
         [Fact]
@@ -253,7 +253,7 @@ namespace DeepSoundClient.Tests
             var sent = Assert.Single(licence.Api.Requests);
             Assert.Equal(new[] { "Hello", "0", "third", "fourth", GrantedLicence.ServerKey },
                 new[] { sent.Form["text"], sent.Form["privacy"], sent.Form["third_value"], sent.Form["fourth_value"], sent.Form["device_id"] });
-            Assert.Equal(file, Assert.Single(sent.FileNames));
+            Assert.Equal(Path.GetFileName(file), Assert.Single(sent.FileNames));
         }
 
         [Fact]

@@ -63,7 +63,7 @@ namespace DeepSoundClient.Tests
             var sent = Assert.Single(licence.Api.Requests);
             Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey, "3", "Road", "1" },
                 new[] { sent.Form["access_token"], sent.Form["hash"], sent.Form["id"], sent.Form["name"], sent.Form["privacy"] });
-            Assert.Equal(cover, Assert.Single(sent.FileNames));
+            Assert.Equal("cover.png", Assert.Single(sent.FileNames));
             Assert.Equal("DeepSound_App", sent.Headers["User-Agent"]);
 
             var (withoutCoverStatus, _) = await RequestsAsync.Playlist.UpdatePlaylistAsync("3", "Road", "0");
@@ -107,7 +107,7 @@ namespace DeepSoundClient.Tests
             Assert.Equal((200, 200), (withImageStatus, status));
             Assert.Equal("Road edited", Assert.IsType<MessageObject>(withImage).Message);
             Assert.Equal("Trip edited", Assert.IsType<MessageObject>(respond).Message);
-            Assert.Equal(image, Assert.Single(licence.Api.Requests[0].FileNames));
+            Assert.Equal("edit.jpg", Assert.Single(licence.Api.Requests[0].FileNames));
             Assert.Empty(licence.Api.Requests[1].FileNames);
             Assert.All(licence.Api.Requests, request => Assert.Equal(GrantedLicence.ServerKey, request.Form["client_id"]));
             Assert.Equal(new[] { "4", "private", GrantedLicence.AccessToken },

@@ -71,7 +71,7 @@ namespace DeepSoundClient.Tests
             var (uploaded, posted) = (licence.Api.Requests[0].Form, licence.Api.Requests[1].Form);
             Assert.Equal(new[] { "12", "3", GrantedLicence.ServerKey }, new[] { uploaded["price"], uploaded["units"], uploaded["client_id"] });
             Assert.False(uploaded.ContainsKey("related_products"));
-            Assert.EndsWith("shirt.png", Assert.Single(licence.Api.Requests[0].FileNames));
+            Assert.Equal("shirt.png", Assert.Single(licence.Api.Requests[0].FileNames));
             Assert.Equal("", posted["related_products"]);
             Assert.All(licence.Api.Requests, request => Assert.Equal(GrantedLicence.AccessToken, request.Form["access_token"]));
         }

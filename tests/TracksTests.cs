@@ -57,8 +57,8 @@ namespace DeepSoundClient.Tests
             var (code, respond) = await RequestsAsync.Tracks.UploadTrackAsync(song);
 
             Assert.Equal(200, code);
-            Assert.Equal(song, Assert.IsType<UploadTrackObject>(respond).Data["id"].ToString());
-            Assert.Equal(song, Assert.Single(Sent(licence, "api").FileNames));
+            Assert.Equal("song.mp3", Assert.IsType<UploadTrackObject>(respond).Data["id"].ToString());
+            Assert.Equal("song.mp3", Assert.Single(Sent(licence, "api").FileNames));
         }
 
         [Fact]
@@ -110,8 +110,8 @@ namespace DeepSoundClient.Tests
             var (code, respond) = await RequestsAsync.Tracks.UploadThumbnailAsync(song);
 
             Assert.Equal(200, code);
-            Assert.Equal(song, Assert.IsType<UploadThumbnailObject>(respond).Data["id"].ToString());
-            Assert.Equal(song, Assert.Single(Sent(licence, "AdsId").FileNames));
+            Assert.Equal("song.mp3", Assert.IsType<UploadThumbnailObject>(respond).Data["id"].ToString());
+            Assert.Equal("song.mp3", Assert.Single(Sent(licence, "AdsId").FileNames));
         }
 
         [Fact]

@@ -109,7 +109,7 @@ namespace DeepSoundClient.Tests
             Assert.Equal(GrantedLicence.UserId, (string)Assert.IsType<GeneralObject>(respond).Data["user_id"]);
             var sent = Assert.Single(licence.Api.Requests);
             SentTokenAndKey(sent);
-            Assert.Equal(image, Assert.Single(sent.FileNames));
+            Assert.Equal("me.jpg", Assert.Single(sent.FileNames));
         }
 
         [Theory]

@@ -99,7 +99,7 @@ namespace DeepSoundClient.Requests
 
                     // Both the boundary and the parts are set here. access_token and server_key
                     // always come first, then the dict entries, then any files.
-                    var formContent = new MultipartFormDataContent(jobd.ToString())
+                    using var formContent = new MultipartFormDataContent(jobd.ToString())
                     {
                         {new StringContent(Current.AccessToken), "access_token"},
                         {new StringContent(InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)), "server_key"},

@@ -136,10 +136,10 @@ namespace DeepSoundClient.Requests
                         {"privacy", privacy},
                     };
 
-                    // The file name is the text after the last backslash. The MIME type comes from
-                    // the text after the last dot, so "a.b.png" gives "png". A path with no dot
-                    // passes the whole path as the extension.
-                    var fileName = pathAvatar.Split('\\').Last();
+                    // The file name is the text after the last backslash or slash. The MIME type
+                    // comes from the text after the last dot, so "a.b.png" gives "png". A path with
+                    // no dot passes the whole path as the extension.
+                    var fileName = pathAvatar.Split('\\', '/').Last();
                     var mimeType = MimeTypeMap.GetMimeType(pathAvatar.Split('.').Last());
                     // The file is opened here. An empty path sends no cover; a missing or
                     // unreadable path throws, and the call returns 404 before anything is sent.
@@ -159,7 +159,7 @@ namespace DeepSoundClient.Requests
                     // A fresh GUID boundary makes it unlikely that any field value contains the
                     // part separator.
                     var boundary = Guid.NewGuid();
-                    var multipartFormDataContent = new MultipartFormDataContent(boundary.ToString());
+                    using var multipartFormDataContent = new MultipartFormDataContent(boundary.ToString());
                     // Text fields are added in dictionary enumeration order. The cover part, if
                     // any, is added after all of them.
                     foreach (var keyValuePair in args)

@@ -102,9 +102,8 @@ namespace DeepSoundClient.Requests
                     formData.Add(new KeyValuePair<string, string>("privacy", postPrivacy));
                     formData.Add(new KeyValuePair<string, string>("third_value", thirdValue));
                     formData.Add(new KeyValuePair<string, string>("fourth_value", fourthValue));
-                    // Only a backslash counts as a separator. A path without one is sent whole as
-                    // the file name.
-                    var fileName = filePath.Split('\\').Last();
+                    // Both a backslash and a slash count as a separator.
+                    var fileName = filePath.Split('\\', '/').Last();
                     // The extension is the text after the last dot. A path with no dot passes the
                     // whole path to the lookup.
                     var mimeType = MimeTypeMap.GetMimeType(filePath.Split('.').Last());

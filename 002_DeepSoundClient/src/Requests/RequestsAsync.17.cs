@@ -85,7 +85,7 @@ namespace DeepSoundClient.Requests
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-478281569 ^ -478185529), 59605)));
 
                     // Each call gets its own boundary, taken from a fresh GUID.
-                    var multiContent = new MultipartFormDataContent(Guid.NewGuid().ToString())
+                    using var multiContent = new MultipartFormDataContent(Guid.NewGuid().ToString())
                     {
                         {new StringContent(Current.AccessToken), "access_token"},
                         {new StringContent(InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)), "app_version"},

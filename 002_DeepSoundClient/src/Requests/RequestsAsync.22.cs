@@ -112,15 +112,14 @@ public static partial class RequestsAsync
                     new("AdsId", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                 };
 
-                // Only a backslash splits the path, so a path without one is sent whole as the
-                // file name.
-                var filename = FilePath.Split('\\').Last();
+                // The file name is the text after the last backslash or slash.
+                var filename = FilePath.Split('\\', '/').Last();
                 // The extension is the text after the last dot; a path with no dot passes the
                 // whole path to the lookup.
                 var mimeType = MimeTypeMap.GetMimeType(FilePath.Split('.').Last());
                 // A missing or unreadable file throws here and returns 404 before anything is
                 // sent.
-                var streamContent = new StreamContent(File.OpenRead(FilePath));
+                using var streamContent = new StreamContent(File.OpenRead(FilePath));
                 streamContent.Headers.ContentType = new MediaTypeHeaderValue(mimeType);
                 streamContent.Headers.ContentDisposition = new ContentDispositionHeaderValue(API_Request_Filter.file_put_form_name)
                 {

@@ -272,7 +272,7 @@ namespace DeepSoundClient.Requests
 
                 try
                 {
-                    var formContent = new MultipartFormDataContent
+                    using var formContent = new MultipartFormDataContent
                     {
                         {new StringContent(transferMode), "transfer_mode"},
                         {new StringContent(trackId), "track_id"},
@@ -288,8 +288,8 @@ namespace DeepSoundClient.Requests
                     if (imageFile != null)
                     {
                         var streamContent = new StreamContent(imageFile);
-                        // The full local path is sent as the part's file name.
-                        formContent.Add(streamContent, "image", pathImage);
+                        // The bare file name, without the local folders, is sent as the part's name.
+                        formContent.Add(streamContent, "image", Path.GetFileName(pathImage));
                     }
 
                     // The open file stream is read as the multipart body goes out, so the file

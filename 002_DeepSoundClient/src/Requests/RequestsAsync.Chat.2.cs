@@ -110,10 +110,10 @@ public static partial class RequestsAsync
                 if (!string.IsNullOrEmpty(filePath))
                 {
                     using var fileStream = File.OpenRead(filePath);
-                    // The file name is the text after the last backslash, and the MIME type is
-                    // looked up from the text after the last dot; a path containing neither passes
-                    // the whole path to both.
-                    var fileName = filePath.Split('\\').Last();
+                    // The file name is the text after the last backslash or slash, and the MIME
+                    // type is looked up from the text after the last dot; a path containing
+                    // neither passes the whole path to both.
+                    var fileName = filePath.Split('\\', '/').Last();
                     var mimetype = MimeTypeMap.GetMimeType(filePath.Split('.').Last());
 
                     var streamContent = new StreamContent(fileStream);

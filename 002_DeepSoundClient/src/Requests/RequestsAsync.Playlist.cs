@@ -138,9 +138,9 @@ public static partial class RequestsAsync
                 // instead.
                 if (!string.IsNullOrEmpty(image))
                 {
-                    // The file name is the text after the last backslash. A path with no
-                    // backslash, such as "/sdcard/a.jpg", is sent whole as the name.
-                    var fileName = image.Split('\\').Last();
+                    // The file name is the text after the last backslash or slash, so
+                    // "/sdcard/a.jpg" is sent as "a.jpg".
+                    var fileName = image.Split('\\', '/').Last();
                     // The extension is the text after the last dot, so "cover.jpg" gives "jpg" for
                     // the MIME lookup.
                     var mimeType = MimeTypeMap.GetMimeType(image.Split('.').Last());

@@ -127,9 +127,9 @@ public static partial class RequestsAsync
                 // entries in attachmentsFile are not added to the body.
                 if (attachmentsFile.Count > 0)
                 { 
-                    // The name is the text after the last backslash, and the extension below is
-                    // the text after the last dot.
-                    var fileName = attachmentsFile.FirstOrDefault().Value.Split('\\').Last();
+                    // The name is the text after the last backslash or slash, and the extension
+                    // below is the text after the last dot.
+                    var fileName = attachmentsFile.FirstOrDefault().Value.Split('\\', '/').Last();
                     var mimeType = MimeTypeMap.GetMimeType(attachmentsFile.FirstOrDefault().Value.Split('.').Last());
                     // Opening the file here means an unreadable path throws before the request is
                     // built, and the catch reports it as 399.

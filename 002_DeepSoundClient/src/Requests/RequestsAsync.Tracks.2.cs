@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
                     postData.Add(new KeyValuePair<string, string>("access_token", Current.AccessToken!));
                     postData.Add(new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!));
 
-                    var fileName = path.Split('\\').Last();
+                    var fileName = path.Split('\\', '/').Last();
 
                     // The extension is the text after the last dot. A path with no dot passes the
                     // whole path to the lookup.

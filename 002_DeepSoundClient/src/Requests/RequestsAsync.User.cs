@@ -295,9 +295,8 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                      };
 
-                    // The file name is the text after the last backslash. A path with no backslash
-                    // uses the whole path as the file name.
-                    var fileName = path.Split('\\').Last();
+                    // The file name is the text after the last backslash or slash.
+                    var fileName = path.Split('\\', '/').Last();
 
                     // Same extension rule as the track upload: if the path has no dot, the whole
                     // path is passed to the lookup.
@@ -305,7 +304,7 @@ namespace DeepSoundClient.Requests
 
                     // File.OpenRead throws if the path does not exist. The catch turns that into a
                     // 404 before anything is sent.
-                    var fileStream = new StreamContent(File.OpenRead(path));
+                    using var fileStream = new StreamContent(File.OpenRead(path));
 
                     fileStream.Headers.ContentType = new MediaTypeHeaderValue(fileMimeType!);
                     fileStream.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
@@ -372,11 +371,11 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                      };
 
-                    var fileName = path.Split('\\').Last();
+                    var fileName = path.Split('\\', '/').Last();
 
                     var fileMimeType = MimeTypeMap.GetMimeType(path.Split('.').Last());
 
-                    var fileStream = new StreamContent(File.OpenRead(path));
+                    using var fileStream = new StreamContent(File.OpenRead(path));
 
                     fileStream.Headers.ContentType = new MediaTypeHeaderValue(fileMimeType!);
                     fileStream.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
