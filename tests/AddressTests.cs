@@ -44,8 +44,7 @@ namespace DeepSoundClient.Tests
             var created = Assert.IsType<CreateAddressObject>(respond);
             Assert.Equal("11", created.Data.Id);
             Assert.Equal("Home", created.Data.Name);
-            Assert.Equal(2, licence.Api.Requests.Count);
-            var sent = licence.Api.Requests[1].Form;
+            var sent = licence.Resent().Form;
             Assert.Equal(GrantedLicence.AccessToken, sent["access_token"]);
             Assert.Equal(GrantedLicence.ServerKey, sent["server_key"]);
             Assert.Equal(new[] { "Home", "555", "NL", "Delft", "2611", "1 Road" },

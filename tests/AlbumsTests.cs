@@ -23,8 +23,7 @@ namespace DeepSoundClient.Tests
 
             Assert.Equal(200, apiStatus);
             Assert.Equal("Live-7", Assert.IsType<SubmitAlbumObject>(respond).AlbumId);
-            Assert.Equal(2, licence.Api.Requests.Count);
-            var sent = licence.Api.Requests[1];
+            var sent = licence.Resent();
             Assert.Equal("album-cover.jpg", Assert.Single(sent.FileNames));
             Assert.Equal(new[] { "1,2", "Live", "Songs on stage", "3", GrantedLicence.AccessToken, GrantedLicence.ServerKey },
                 new[] { sent.Form["song_ids"], sent.Form["title"], sent.Form["description"], sent.Form["price"], sent.Form["access_token"], sent.Form["hash"] });

@@ -167,9 +167,8 @@ namespace DeepSoundClient.Tests
             Assert.Equal(200, apiStatus);
             var session = Assert.IsType<MessageDataObject>(respond);
             Assert.Equal(new[] { "cookie-h1", "42" }, new[] { session.AccessToken, (string)session.Data["user_id"] });
-            Assert.Equal(2, licence.Api.Requests.Count);
-            Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey },
-                new[] { licence.Api.Requests[1].Form["access_token"], licence.Api.Requests[1].Form["server_key"] });
+            var sent = licence.Resent().Form;
+            Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey }, new[] { sent["access_token"], sent["server_key"] });
         }
 
         [Fact]
@@ -184,9 +183,8 @@ namespace DeepSoundClient.Tests
             Assert.Equal(200, apiStatus);
             var count = Assert.IsType<NotificationsCountObject>(respond).Data;
             Assert.Equal(("messages", 3), ((string)count["type"], (int)count["count"]));
-            Assert.Equal(2, licence.Api.Requests.Count);
-            Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey },
-                new[] { licence.Api.Requests[1].Form["access_token"], licence.Api.Requests[1].Form["server_key"] });
+            var sent = licence.Resent().Form;
+            Assert.Equal(new[] { GrantedLicence.AccessToken, GrantedLicence.ServerKey }, new[] { sent["access_token"], sent["server_key"] });
         }
 
         [Fact]

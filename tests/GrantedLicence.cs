@@ -57,6 +57,15 @@ namespace DeepSoundClient.Tests
             return request => Interlocked.Increment(ref calls) == 1 ? null : reply(request);
         }
 
+        /// <summary>
+        /// The request sent again after DropFirst dropped the first one.
+        /// </summary>
+        internal StandInRequest Resent()
+        {
+            Assert.Equal(2, Api.Requests.Count);
+            return Api.Requests[1];
+        }
+
         public async ValueTask DisposeAsync()
         {
             PurchaseVerifier.EncodedKey = null;
