@@ -10,7 +10,7 @@ using Xunit;
 namespace DeepSoundClient.Tests
 {
     /// <summary>
-    /// The User calls of RequestsAsync.24, 25, 26 and 29.
+    /// The User calls of RequestsAsync.User.Follow, .Auth, .Purchases and .Image.
     /// </summary>
     public class UserRequestsTests
     {

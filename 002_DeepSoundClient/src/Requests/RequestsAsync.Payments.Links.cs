@@ -133,7 +133,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                RetryState.LogException(e, "Payments.Async.cs", nameof(CreateProPaymentAsync), 396);
+                RetryState.LogException(e, "RequestsAsync.Payments.Links.cs", nameof(CreateProPaymentAsync), 396);
                 return (404, "Error occurred - " + e.Message);
             }
         }
@@ -185,7 +185,7 @@ public static partial class RequestsAsync
             }
             catch (Exception e)
             {
-                RetryState.LogException(e, "Payments.Async.cs", nameof(InitializePointPaymentAsync), 552);
+                RetryState.LogException(e, "RequestsAsync.Payments.Links.cs", nameof(InitializePointPaymentAsync), 552);
                 return (404, "Error occurred - " + e.Message);
             }
         }

@@ -13,9 +13,9 @@ using Xunit;
 namespace DeepSoundClient.Tests
 {
     /// <summary>
-    /// The Common calls of RequestsAsync.6, 7, 8, 10 and 11.
+    /// The Common calls of RequestsAsync.Common.Withdrawals, .Reactions, .Notifications, .Artists and .Posts.
     /// </summary>
-    public class Common2Tests
+    public class CommonWalletAndSessionsTests
     {
         private static string Reply(string data) => "{\"api_status\":\"200\",\"data\":" + data + "}";
 

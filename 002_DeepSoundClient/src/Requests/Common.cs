@@ -1,9 +1,0 @@
-namespace DeepSoundClient.Requests
-{
-    public static partial class RequestsAsync
-    {
-        public static partial class Common
-        {
-        }
-    }
-}
