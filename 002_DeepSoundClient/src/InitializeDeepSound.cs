@@ -254,8 +254,8 @@ public static class InitializeDeepSound
         internal static string ChangeQtyProductEndpoint => Url("/change-qty-product-endpoint");
         internal static string GetUserProductsEndpoint => Url("/get-user-products-endpoint");
         internal static string BuyProductEndpoint => Url("/buy-product-endpoint");
-        internal static string SRHD2Vop5M => Url("/srhd2-vop5-m");
-        internal static string tkvDHgoEQx => Url("/tkv-d-hgo-e-qx");
+        internal static string ChangeQty => Url("/change-qty");
+        internal static string CreateProductByUpload => Url("/create-product-by-upload");
         internal static string Post_Registered_Purchase_API => Url("/post_registered_purchase_api");
         internal static string Get_Products_API => Url("/get_products_api");
         internal static string Get_Purchase_API => Url("/get_purchase_api");

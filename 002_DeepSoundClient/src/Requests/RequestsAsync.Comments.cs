@@ -62,8 +62,8 @@ namespace DeepSoundClient.Requests
                 {
                     // The trailing integer is handed to LogException as is. The returned text is a
                     // fixed prefix followed by the exception message.
-                    RetryState.LogException(e, InitializeDeepSound.PlStorageHelper.Util.Get(international_release_warning.boundary ^ international_release_warning.x), InitializeDeepSound.PlStorageHelper.Util.Get(international_release_warning.boundary2), 1291);
-                    return (apiStatus: 404, respond: InitializeDeepSound.PlStorageHelper.Util.Get(international_release_warning.adjust1) + e.Message); // Error 
+                    RetryState.LogException(e, InitializeDeepSound.PlStorageHelper.Util.Get(CommentFailureTextIds.boundary ^ CommentFailureTextIds.x), InitializeDeepSound.PlStorageHelper.Util.Get(CommentFailureTextIds.boundary2), 1291);
+                    return (apiStatus: 404, respond: InitializeDeepSound.PlStorageHelper.Util.Get(CommentFailureTextIds.adjust1) + e.Message); // Error 
                 }
             }
 
@@ -197,8 +197,8 @@ namespace DeepSoundClient.Requests
                 }
                 catch (Exception e)
                 {
-                    RetryState.LogException(e, InitializeDeepSound.PlStorageHelper.Util.Get(international_release_warning.adjust8 ^ international_release_warning.boundary20), InitializeDeepSound.PlStorageHelper.Util.Get(international_release_warning.adjust9 ^ international_release_warning.x5), 1181);
-                    return (apiStatus: 404, respond: InitializeDeepSound.PlStorageHelper.Util.Get(international_release_warning.boundary21 ^ international_release_warning.adjust10) + e.Message); // Error 
+                    RetryState.LogException(e, InitializeDeepSound.PlStorageHelper.Util.Get(CommentFailureTextIds.adjust8 ^ CommentFailureTextIds.boundary20), InitializeDeepSound.PlStorageHelper.Util.Get(CommentFailureTextIds.adjust9 ^ CommentFailureTextIds.x5), 1181);
+                    return (apiStatus: 404, respond: InitializeDeepSound.PlStorageHelper.Util.Get(CommentFailureTextIds.boundary21 ^ CommentFailureTextIds.adjust10) + e.Message); // Error 
                 }
             }
 
@@ -223,8 +223,8 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(233887783 ^ 233900924), Current.AccessToken), // access_token
                         new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(546794096 ^ 546844216), InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)), // server_key
                         new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(233887783 ^ 233883394), id), // comment_id
-                        new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(1467385243 ^ 1467382452), requestAction ? InitializeDeepSound.PlStorageHelper.Util.Get(received_comment.adjust12) : commentDescription), // report unreport
-                        new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(received_comment.adjust13), requestAction ? InitializeDeepSound.PlStorageHelper.Util.Get(received_comment.adjust14) : InitializeDeepSound.PlStorageHelper.Util.Get(received_comment.adjust15)), // report unreport
+                        new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(1467385243 ^ 1467382452), requestAction ? InitializeDeepSound.PlStorageHelper.Util.Get(CommentReportTextIds.adjust12) : commentDescription), // report unreport
+                        new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(CommentReportTextIds.adjust13), requestAction ? InitializeDeepSound.PlStorageHelper.Util.Get(CommentReportTextIds.adjust14) : InitializeDeepSound.PlStorageHelper.Util.Get(CommentReportTextIds.adjust15)), // report unreport
 
                     ]);
 
@@ -233,7 +233,7 @@ namespace DeepSoundClient.Requests
                     var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // Success is tested against the Code of UserResponseObject, and the body is
                     // deserialized again for the returned payload.
-                    if (JsonConvert.DeserializeObject<UserResponseObject>(result)?.Code == InitializeDeepSound.PlStorageHelper.Util.Get(received_comment.AdjustForigner ^ received_comment.AdjustForigner2 ^ 649488437)) //200 successfully
+                    if (JsonConvert.DeserializeObject<UserResponseObject>(result)?.Code == InitializeDeepSound.PlStorageHelper.Util.Get(CommentReportTextIds.AdjustForigner ^ CommentReportTextIds.AdjustForigner2 ^ 649488437)) //200 successfully
                     {
                         var data = JsonConvert.DeserializeObject<UserResponseObject>(result);
                         return (apiStatus: 200, respond: data);
@@ -248,8 +248,8 @@ namespace DeepSoundClient.Requests
                 {
                     // Failures are logged with their own trailing integer and returned as 404 with
                     // the exception message, like the other comment calls.
-                    RetryState.LogException(e, InitializeDeepSound.PlStorageHelper.Util.Get(received_comment.AdjustForigner3 ^ received_comment.AdjustForigner4), InitializeDeepSound.PlStorageHelper.Util.Get(received_comment.AdjustForigner5 ^ received_comment.AdjustForigner6), 980);
-                    return (apiStatus: 404, respond: InitializeDeepSound.PlStorageHelper.Util.Get(received_comment.AdjustForigner7 ^ received_comment.AdjustForigner8) + e.Message); // Error 
+                    RetryState.LogException(e, InitializeDeepSound.PlStorageHelper.Util.Get(CommentReportTextIds.AdjustForigner3 ^ CommentReportTextIds.AdjustForigner4), InitializeDeepSound.PlStorageHelper.Util.Get(CommentReportTextIds.AdjustForigner5 ^ CommentReportTextIds.AdjustForigner6), 980);
+                    return (apiStatus: 404, respond: InitializeDeepSound.PlStorageHelper.Util.Get(CommentReportTextIds.AdjustForigner7 ^ CommentReportTextIds.AdjustForigner8) + e.Message); // Error 
                 }
             }
         }

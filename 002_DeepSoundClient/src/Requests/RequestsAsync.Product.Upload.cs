@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1934221242 << 3 ^ 1706063788), 61089), Quantity)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SRHD2Vop5M, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangeQty, formContent), 4);
                     var result = await response.Content.ReadAsStringAsync();
                     // A reply without api_status is treated as "400". A body that is not JSON
                     // makes JObject.Parse throw, which ends in the 404 branch.
@@ -120,7 +120,7 @@ namespace DeepSoundClient.Requests
 
                     var request = new HttpRequestMessage
                     {
-                        RequestUri = new Uri(InitializeDeepSound.ApiEndpoints.tkvDHgoEQx),
+                        RequestUri = new Uri(InitializeDeepSound.ApiEndpoints.CreateProductByUpload),
                         Method = HttpMethod.Post,
                         Content = multiContent
                     };

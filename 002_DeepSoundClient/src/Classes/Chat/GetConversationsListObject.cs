@@ -62,7 +62,7 @@ namespace DeepSoundClient.Classes.Chat
                 Converters =
                 {
                     LastMessageJsonConverter.Instance,
-                    RKbmv8sdaFP20sT3Hi5.SubmitionConverter.Instance,
+                    ChatJsonConverters.SubmitionConverter.Instance,
                     new IsoDateTimeConverter { DateTimeStyles = System.Globalization.DateTimeStyles.AssumeUniversal }
                 },
             };

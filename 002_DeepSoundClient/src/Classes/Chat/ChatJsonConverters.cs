@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 
 namespace DeepSoundClient.Classes.Chat
 {
-    internal static class RKbmv8sdaFP20sT3Hi5
+    internal static class ChatJsonConverters
     {
         /// <summary>
         /// Listed among the conversation list's converters; no type of the chat replies is its own,

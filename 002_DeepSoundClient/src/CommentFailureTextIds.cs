@@ -5,7 +5,7 @@ namespace DeepSoundClient
     /// fail. The ids came with the hidden texts and are not in this build either, so none is
     /// assigned.
     /// </summary>
-    internal static class international_release_warning
+    internal static class CommentFailureTextIds
     {
         internal static readonly int boundary, boundary2, boundary20, boundary21;
         internal static readonly int x, x5;
