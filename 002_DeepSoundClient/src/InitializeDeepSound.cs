@@ -139,7 +139,7 @@ public static class InitializeDeepSound
         internal static string DsoundLogin => Url("/dsound-login");
         internal static string DsoundRegister => Url("/dsound-register");
         internal static string DsoundResetpass => Url("/dsound-resetpass");
-        internal static string ResetPassword_1 => Url("/reset-password-1");
+        internal static string ResetPassword => Url("/reset-password");
         internal static string Logout => Url("/logout");
         internal static string TwoFactor => Url("/two-factor");
         internal static string ConfirmUserUnusal => Url("/confirm-user-unusal");

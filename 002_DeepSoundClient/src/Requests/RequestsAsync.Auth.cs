@@ -45,7 +45,7 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>(IDS("318680", "22748acf"), emailCode??"")
                 });
                 
-                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ResetPassword_1, formContent);
+                var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ResetPassword, formContent);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
                 // JObject.Parse throws when the body is not a JSON object, such as an HTML error
