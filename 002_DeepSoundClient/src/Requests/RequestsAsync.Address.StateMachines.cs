@@ -19,7 +19,7 @@ public static partial class RequestsAsync
 {
     public static partial class Address
     {
-        private partial struct CreateAddressStateMachine2 : IAsyncStateMachine
+        private partial struct EditAddressStateMachine : IAsyncStateMachine
         {
             /// <summary>
             /// Steps by State: -1 checks the guards and starts the post, 0 resumes after the post,
@@ -27,8 +27,8 @@ public static partial class RequestsAsync
             /// </summary>
             void IAsyncStateMachine.MoveNext()
             {
-                var num = State;
-                (int apiStatus, object respond) t;
+                var entryState = State;
+                (int apiStatus, object respond) result;
 
                 // The inner catch turns every failure into a (404, message) result, including the
                 // guard throws, network errors and a reply that is not JSON. Only an exception
@@ -37,22 +37,22 @@ public static partial class RequestsAsync
                 {
                     try
                     {
-                        TaskAwaiter<HttpResponseMessage> awaiter;
-                        TaskAwaiter<string> awaiter2;
+                        TaskAwaiter<HttpResponseMessage> postAwaiter;
+                        TaskAwaiter<string> bodyAwaiter;
 
-                        if (num == 1)
+                        if (entryState == 1)
                         {
                             // The awaiter field is cleared before use so the boxed machine drops
                             // its reference to the finished task.
-                            awaiter2 = ContentAwaiter;
+                            bodyAwaiter = ContentAwaiter;
                             ContentAwaiter = default;
                             State = -1;
                         }
                         else
                         {
-                            if (num == 0)
+                            if (entryState == 0)
                             {
-                                awaiter = HttpAwaiter;
+                                postAwaiter = HttpAwaiter;
                                 HttpAwaiter = default;
                                 State = -1;
                             }
@@ -81,9 +81,9 @@ public static partial class RequestsAsync
 
                                 // If the post is already complete, the code skips the suspension
                                 // and reads the body in the same call.
-                                awaiter = DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditAddressUrl, content), 4).GetAwaiter();
+                                postAwaiter = DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditAddressUrl, content), 4).GetAwaiter();
 
-                                if (!awaiter.IsCompleted)
+                                if (!postAwaiter.IsCompleted)
                                 {
                                     // State and awaiter must be stored before
                                     // AwaitUnsafeOnCompleted, because the continuation can run
@@ -91,26 +91,26 @@ public static partial class RequestsAsync
                                     // Returning straight away keeps this run from touching the
                                     // struct afterwards.
                                     State = 0;
-                                    HttpAwaiter = awaiter;
-                                    Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+                                    HttpAwaiter = postAwaiter;
+                                    Builder.AwaitUnsafeOnCompleted(ref postAwaiter, ref this);
                                     return;
                                 }
                             }
 
                             // A response with a failing HTTP status is not rejected here; its body
                             // is still read and judged by the status field below.
-                            awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
+                            bodyAwaiter = postAwaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
 
-                            if (!awaiter2.IsCompleted)
+                            if (!bodyAwaiter.IsCompleted)
                             {
                                 State = 1;
-                                ContentAwaiter = awaiter2;
-                                Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
+                                ContentAwaiter = bodyAwaiter;
+                                Builder.AwaitUnsafeOnCompleted(ref bodyAwaiter, ref this);
                                 return;
                             }
                         }
 
-                        var respond = awaiter2.GetResult();
+                        var respond = bodyAwaiter.GetResult();
 
                         // The body is parsed twice, once as a JObject for the status field and
                         // once into the typed reply. A missing status field falls back to a fixed
@@ -119,18 +119,18 @@ public static partial class RequestsAsync
                         if ((JObject.Parse(respond)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(781306659 ^ 781276899), 63419)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1381637512 - -407662646) ^ 1789268078), 61906)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(974785092 ^ 974821278), 62552))
                         {
                             var data = JsonConvert.DeserializeObject<CreateAddressObject>(respond);
-                            t = (200, data);
+                            result = (200, data);
                         }
                         else
                         {
-                            var data2 = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                            t = (400, data2);
+                            var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            result = (400, error);
                         }
                     }
                     catch (Exception ex)
                     {
                         RetryState.LogException(ex, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-(-44280629)) ^ 44250833), 63454), StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-144826698 ^ -144801602), 61967), 165);
-                        t = (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-581177128 ^ -581210502), 63405) + ex.Message);
+                        result = (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-581177128 ^ -581210502), 63405) + ex.Message);
                     }
                 }
                 catch (Exception exception)
@@ -143,18 +143,18 @@ public static partial class RequestsAsync
                 }
 
                 State = -2;
-                Builder.SetResult(t);
+                Builder.SetResult(result);
             }
 
             [DebuggerHidden]
-            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
             {
-                Builder.SetStateMachine(a);
+                Builder.SetStateMachine(stateMachine);
             }
         }
 
         [StructLayout(LayoutKind.Auto)]
-        private partial struct CreateAddressStateMachine2
+        private partial struct EditAddressStateMachine
         {
             public int State;
             public AsyncTaskMethodBuilder<(int apiStatus, object respond)> Builder;
@@ -194,27 +194,27 @@ public static partial class RequestsAsync
 
             void IAsyncStateMachine.MoveNext()
             {
-                var num = State;
-                (int apiStatus, object respond) tuple;
+                var entryState = State;
+                (int apiStatus, object respond) result;
 
                 try
                 {
                     try
                     {
-                        TaskAwaiter<HttpResponseMessage> awaiter;
-                        TaskAwaiter<string> awaiter2;
+                        TaskAwaiter<HttpResponseMessage> postAwaiter;
+                        TaskAwaiter<string> bodyAwaiter;
 
-                        if (num == 1)
+                        if (entryState == 1)
                         {
-                            awaiter2 = ReadAwaiter;
+                            bodyAwaiter = ReadAwaiter;
                             ReadAwaiter = default;
                             State = -1;
                         }
                         else
                         {
-                            if (num == 0)
+                            if (entryState == 0)
                             {
-                                awaiter = HttpAwaiter;
+                                postAwaiter = HttpAwaiter;
                                 HttpAwaiter = default;
                                 State = -1;
                             }
@@ -233,32 +233,32 @@ public static partial class RequestsAsync
 
                                 // The list request builds its form and checks its guards in the
                                 // same order as the address save.
-                                awaiter = DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAddressListUrl, content), 4).GetAwaiter();
+                                postAwaiter = DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetAddressListUrl, content), 4).GetAwaiter();
 
-                                if (!awaiter.IsCompleted)
+                                if (!postAwaiter.IsCompleted)
                                 {
                                     State = 0;
-                                    HttpAwaiter = awaiter;
-                                    Builder.AwaitUnsafeOnCompleted(ref awaiter, ref this);
+                                    HttpAwaiter = postAwaiter;
+                                    Builder.AwaitUnsafeOnCompleted(ref postAwaiter, ref this);
                                     return;
                                 }
                             }
 
-                            awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
+                            bodyAwaiter = postAwaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
 
-                            if (!awaiter2.IsCompleted)
+                            if (!bodyAwaiter.IsCompleted)
                             {
                                 State = 1;
 
-                                ReadAwaiter = awaiter2;
+                                ReadAwaiter = bodyAwaiter;
 
-                                Builder.AwaitUnsafeOnCompleted(ref awaiter2, ref this);
+                                Builder.AwaitUnsafeOnCompleted(ref bodyAwaiter, ref this);
 
                                 return;
                             }
                         }
 
-                        var respond = awaiter2.GetResult();
+                        var respond = bodyAwaiter.GetResult();
                         // Same rule as the address save: a matching status field gives (200,
                         // DataAddressList), anything else (400, ErrorObject), and unparsable
                         // text ends in the 404 catch.
@@ -266,19 +266,19 @@ public static partial class RequestsAsync
                         {
                             var data = JsonConvert.DeserializeObject<Classes.Addresses.DataAddressList>(respond);
 
-                            tuple = (200, data);
+                            result = (200, data);
                         }
                         else
                         {
-                            var data2 = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
 
-                            tuple = (400, data2);
+                            result = (400, error);
                         }
                     }
                     catch (Exception ex)
                     {
                         RetryState.LogException(ex, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(983458518 - 1041972262) ^ -58489100), 61228), StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(974785092 ^ 974826026), 59602), 57);
-                        tuple = (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(636132298 ^ 636107458), 60190) + ex.Message);
+                        result = (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(636132298 ^ 636107458), 60190) + ex.Message);
                     }
                 }
                 catch (Exception exception)
@@ -292,14 +292,14 @@ public static partial class RequestsAsync
 
                 State = -2;
 
-                Builder.SetResult(tuple);
+                Builder.SetResult(result);
             }
 
             [DebuggerHidden]
 
-            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
             {
-                Builder.SetStateMachine(a);
+                Builder.SetStateMachine(stateMachine);
             }
         }
     }

@@ -57,16 +57,16 @@ namespace DeepSoundClient.Requests
                         // Resolves to the Classes.Address DataAddressList through the using
                         // directive, so items are AddressDataObject.
                         var data = JsonConvert.DeserializeObject<DataAddressList>(respond);
-                        // The name Api_status is ignored. The tuple binds to (apiStatus, respond)
-                        // by position.
-                        return (Api_status: 200, data);
+                        // The element name apiStatus matches the declared (apiStatus, respond)
+                        // return tuple; elements still bind by position.
+                        return (apiStatus: 200, data);
                     }
                     else
                     {
                         // The ErrorObject is built from the same reply body, whatever the status
                         // said.
                         var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                        return (Api_status: 400, error);
+                        return (apiStatus: 400, error);
                     }
                 }
                 catch (Exception exception)
@@ -74,7 +74,7 @@ namespace DeepSoundClient.Requests
                     DeepSoundTools.PrintConsole(exception.Message, Console.ForegroundColor, 3034);
                     // This path also catches reply text that is not JSON, because JObject.Parse
                     // throws on it.
-                    return (Api_status: 404, respond: "Error: " + exception.Message);
+                    return (apiStatus: 404, respond: "Error: " + exception.Message);
                 }
             }
 
@@ -111,18 +111,18 @@ namespace DeepSoundClient.Requests
                     if (JObject.Parse(respond)["status"]?.ToString() == "200")
                     {
                         var data = JsonConvert.DeserializeObject<CreateAddressObject>(respond);
-                        return (Api_status: 200, data);
+                        return (apiStatus: 200, data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                        return (Api_status: 400, error);
+                        return (apiStatus: 400, error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, "RequestsAsync.Address", "CreateAddressAsync", 110);
-                    return (Api_status: 404, respond: "Error: " + exception.Message);
+                    return (apiStatus: 404, respond: "Error: " + exception.Message);
                 }
             }
 
@@ -159,18 +159,18 @@ namespace DeepSoundClient.Requests
                     {
                         // An edit reply has the same shape as a create reply.
                         var data = JsonConvert.DeserializeObject<CreateAddressObject>(respond);
-                        return (Api_status: 200, data);
+                        return (apiStatus: 200, data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                        return (Api_status: 400, error);
+                        return (apiStatus: 400, error);
                     }
                 }
                 catch (Exception exception)
                 {
                     DeepSoundTools.PrintConsole(exception.Message, Console.ForegroundColor, 3034);
-                    return (Api_status: 404, respond: "Error: " + exception.Message);
+                    return (apiStatus: 404, respond: "Error: " + exception.Message);
                 }
             }
 
@@ -202,18 +202,18 @@ namespace DeepSoundClient.Requests
                         // Read only when status is "200". A failed delete gives an ErrorObject
                         // with status 400.
                         var data = JsonConvert.DeserializeObject<MessageObject>(respond);
-                        return (Api_status: 200, data);
+                        return (apiStatus: 200, data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                        return (Api_status: 400, error);
+                        return (apiStatus: 400, error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, "RequestsAsync.Address", "DeleteAddressesAsync", 208);
-                    return (Api_status: 404, respond: "Error: " + exception.Message);
+                    return (apiStatus: 404, respond: "Error: " + exception.Message);
                 }
             }
         }

@@ -58,20 +58,20 @@ namespace DeepSoundClient.Requests
                     if ((JObject.Parse(respond)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-2006158681 ^ -2006133411), 63525)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-478281569 ^ -478238571), 57795)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1018461195 ^ 1018483743), 59736))
                     {
                         var respondObject = JsonConvert.DeserializeObject<CreateAdvertiseObject>(respond);
-                        return (200, respondObject)!;
+                        return (200, respondObject);
                     }
 
                     // Every parsed reply that lacks the success marker is read as an ErrorObject,
                     // whatever its HTTP status was.
                     var dataJson = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, dataJson)!;
+                    return (400, dataJson);
                 }
                 catch (Exception e)
                 {
                     RetryState.LogException(e, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-(-44280629) ^ 44237611), 59770), StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1437135637 ^ -1437096787), 59207), 188);
                     // The returned text is a fixed prefix followed by the exception message, so
                     // the caller sees why the call failed.
-                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(987034980 ^ 986996096), 58480) + e.Message)!;
+                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(987034980 ^ 986996096), 58480) + e.Message);
                 }
             }
 
@@ -105,16 +105,16 @@ namespace DeepSoundClient.Requests
                     if ((JObject.Parse(respond)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(286524704 << 1 ^ 573087778), 59102)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-74026306 ^ 1810983861 ^ -1872252039), 59319)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-741030652 ^ -741052552), 58731))
                     {
                         var respondObject = JsonConvert.DeserializeObject<GetAdvertiseListObject>(respond);
-                        return (200, respondObject)!;
+                        return (200, respondObject);
                     }
 
                     var dataJson = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, dataJson)!;
+                    return (400, dataJson);
                 }
                 catch (Exception e)
                 {
                     RetryState.LogException(e, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-136868680 ^ -136894914), 59648), StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-846366141 ^ -846343945), 58233), 60);
-                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(647059625 ^ 527558131 ^ 970987016), 61266) + e.Message)!;
+                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(647059625 ^ 527558131 ^ 970987016), 61266) + e.Message);
                 }
             }
         }

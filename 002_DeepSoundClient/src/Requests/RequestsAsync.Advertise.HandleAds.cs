@@ -87,8 +87,8 @@ public static partial class RequestsAsync
                 var jsonDataCheck = Newtonsoft.Json.Linq.JObject.Parse(result);
                 // A body without api_status counts as "404" and so takes the error path with
                 // status 400. A body that is not a JSON object throws and returns 404.
-                string check = jsonDataCheck["api_status"]?.ToString() ?? "404";
-                if (check == "200")
+                string apiStatus = jsonDataCheck["api_status"]?.ToString() ?? "404";
+                if (apiStatus == "200")
                 {
                     var respondObject = Newtonsoft.Json.JsonConvert.DeserializeObject<Classes.Advertise.CreateAdvertiseObject>(result);
                     return (200, respondObject);
@@ -138,8 +138,8 @@ public static partial class RequestsAsync
                 var result = await response.Content.ReadAsStringAsync();
 
                 var jsonDataCheck = Newtonsoft.Json.Linq.JObject.Parse(result);
-                string check = jsonDataCheck["api_status"]?.ToString() ?? "404";
-                if (check == "200")
+                string apiStatus = jsonDataCheck["api_status"]?.ToString() ?? "404";
+                if (apiStatus == "200")
                 {
                     var respondObject = Newtonsoft.Json.JsonConvert.DeserializeObject<Classes.Global.MessageObject>(result);
                     return (200, respondObject);

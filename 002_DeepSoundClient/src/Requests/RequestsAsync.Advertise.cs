@@ -30,12 +30,8 @@ namespace DeepSoundClient.Requests
             {
                 GetAdvertiseListStateMachine stateMachine = default;
                 stateMachine.Builder = AsyncTaskMethodBuilder<(int, object)>.Create();
-                string offset1 = offset;
-                string limit1 = limit;
-                // The offset is held in Subtitle and the limit in Title; with the defaults that is
-                // "0" and "15".
-                stateMachine.Subtitle = offset1;
-                stateMachine.Title = limit1;
+                stateMachine.Offset = offset;
+                stateMachine.Limit = limit;
                 // State must be -1 before Start so the first MoveNext takes the initial branch.
                 stateMachine.State = -1;
                 stateMachine.Builder.Start(ref stateMachine);
@@ -47,35 +43,27 @@ namespace DeepSoundClient.Requests
             {
                 CreateAdvertiseStateMachine stateMachine = default;
                 stateMachine.Builder = AsyncTaskMethodBuilder<(int, object)>.Create();
-                Dictionary<string, string> dictionary1 = dictionary;
-                string type1 = type;
-                // The type argument is stored in FileName and the dictionary in FormData.
                 stateMachine.FilePath = filePath;
-                stateMachine.FileName = type1;
-                stateMachine.FormData = dictionary1;
+                stateMachine.FileType = type;
+                stateMachine.FormData = dictionary;
                 stateMachine.State = -1;
                 stateMachine.Builder.Start(ref stateMachine);
                 return stateMachine.Builder.Task;
             }
             
-            [AsyncStateMachine(typeof(AdvertiseStateMachineStub))]
+            [AsyncStateMachine(typeof(EditAdvertiseStateMachine))]
             public static Task<(int apiStatus, object respond)> EditAdvertiseAsync(string id, string name, string phone, string country,
-                string city, string zip, string Advertise)
+                string city, string zip, string address)
             {
-                // Arguments go into fields with different names: id to Name, name to Link, phone
-                // to Headline, country to Placement, city to Country, zip to Budget, Advertise to
-                // Duration.
-                AdvertiseStateMachineStub stateMachine = default;
+                EditAdvertiseStateMachine stateMachine = default;
                 stateMachine.Builder = AsyncTaskMethodBuilder<(int apiStatus, object respond)>.Create();
-                string id1 = id;
-                string name1 = name;
-                stateMachine.Headline = phone;
-                stateMachine.Placement = country;
-                stateMachine.Country = city;
-                stateMachine.Budget = zip;
-                stateMachine.Duration = Advertise;
-                stateMachine.Link = name1;
-                stateMachine.Name = id1;
+                stateMachine.Phone = phone;
+                stateMachine.Country = country;
+                stateMachine.City = city;
+                stateMachine.Zip = zip;
+                stateMachine.Address = address;
+                stateMachine.Name = name;
+                stateMachine.Id = id;
                 stateMachine.State = -1;
                 stateMachine.Builder.Start(ref stateMachine);
                 return stateMachine.Builder.Task;
@@ -86,9 +74,7 @@ namespace DeepSoundClient.Requests
             {
                 DeleteAdvertiseStateMachine stateMachine = default;
                 stateMachine.Builder = AsyncTaskMethodBuilder<(int, object)>.Create();
-                string id1 = id;
-                // The id is carried in ExtraValue.
-                stateMachine.ExtraValue = id1;
+                stateMachine.Id = id;
                 stateMachine.State = -1;
                 stateMachine.Builder.Start(ref stateMachine);
                 return stateMachine.Builder.Task;
@@ -101,7 +87,7 @@ namespace DeepSoundClient.Requests
                 public AsyncTaskMethodBuilder<(int apiStatus, object respond)> Builder;
                 public Dictionary<string, string> FormData;
                 public string FilePath;
-                public string FileName;
+                public string FileType;
                 /// <summary>
                 /// These hold the pending post and body read while the machine is suspended.
                 /// </summary>
@@ -127,14 +113,14 @@ namespace DeepSoundClient.Requests
                                 content.Add(new StringContent(field.Value), field.Key);
 
                             if (!string.IsNullOrEmpty(machine.FilePath))
-                                content.Add(new StreamContent(File.OpenRead(machine.FilePath)), machine.FileName == "image" ? "ad_image" : "video_mp4", Path.GetFileName(machine.FilePath));
+                                content.Add(new StreamContent(File.OpenRead(machine.FilePath)), machine.FileType == "image" ? "ad_image" : "video_mp4", Path.GetFileName(machine.FilePath));
                             return content;
                         }, nameof(CreateAdvertiseAsync));
 
                 [DebuggerHidden]
-                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
                 {
-                    Builder.SetStateMachine(a);
+                    Builder.SetStateMachine(stateMachine);
                 }
             }
 
@@ -143,13 +129,13 @@ namespace DeepSoundClient.Requests
             {
                 public int State;
                 public AsyncTaskMethodBuilder<(int apiStatus, object respond)> Builder;
-                public string Title;
-                public string Subtitle;
+                public string Limit;
+                public string Offset;
                 private TaskAwaiter<HttpResponseMessage> HttpAwaiter;
                 private TaskAwaiter<string> ReadAwaiter;
 
                 /// <summary>
-                /// Posts the page's limit and offset, which the kickoff keeps in Title and Subtitle.
+                /// Posts the page's limit and offset.
                 /// </summary>
                 void IAsyncStateMachine.MoveNext() =>
                     Step<GetAdvertiseListStateMachine, GetAdvertiseListObject>(ref this, ref State, ref Builder, ref HttpAwaiter, ref ReadAwaiter,
@@ -158,56 +144,56 @@ namespace DeepSoundClient.Requests
                         {
                             new KeyValuePair<string, string>("access_token", Current.AccessToken),
                             new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
-                            new KeyValuePair<string, string>("limit", machine.Title),
-                            new KeyValuePair<string, string>("offset", machine.Subtitle),
+                            new KeyValuePair<string, string>("limit", machine.Limit),
+                            new KeyValuePair<string, string>("offset", machine.Offset),
                         }), nameof(GetAdvertiseListAsync));
 
                 [DebuggerHidden]
-                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
                 {
-                    Builder.SetStateMachine(a);
+                    Builder.SetStateMachine(stateMachine);
                 }
             }
 
             [StructLayout(LayoutKind.Auto)]
-            private struct AdvertiseStateMachineStub : IAsyncStateMachine
+            private struct EditAdvertiseStateMachine : IAsyncStateMachine
             {
                 public int State;
                 public AsyncTaskMethodBuilder<(int apiStatus, object respond)> Builder;
+                public string Id;
                 public string Name;
-                public string Link;
-                public string Headline;
-                public string Placement;
+                public string Phone;
                 public string Country;
-                public string Budget;
-                public string Duration;
+                public string City;
+                public string Zip;
+                public string Address;
                 private TaskAwaiter<HttpResponseMessage> HttpAwaiter;
                 private TaskAwaiter<string> ReadAwaiter;
 
                 /// <summary>
-                /// Posts each argument of the edit under its own name, from the field that the kickoff
-                /// keeps it in.
+                /// Posts each argument of the edit under its own name, from the field of the same
+                /// name.
                 /// </summary>
                 void IAsyncStateMachine.MoveNext() =>
-                    Step<AdvertiseStateMachineStub, CreateAdvertiseObject>(ref this, ref State, ref Builder, ref HttpAwaiter, ref ReadAwaiter,
+                    Step<EditAdvertiseStateMachine, CreateAdvertiseObject>(ref this, ref State, ref Builder, ref HttpAwaiter, ref ReadAwaiter,
                         () => InitializeDeepSound.ApiEndpoints.EditAdvertiseUrl, machine =>
                         new FormUrlEncodedContent(new[]
                         {
                             new KeyValuePair<string, string>("access_token", Current.AccessToken),
                             new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
-                            new KeyValuePair<string, string>("id", machine.Name),
-                            new KeyValuePair<string, string>("name", machine.Link),
-                            new KeyValuePair<string, string>("phone", machine.Headline),
-                            new KeyValuePair<string, string>("country", machine.Placement),
-                            new KeyValuePair<string, string>("city", machine.Country),
-                            new KeyValuePair<string, string>("zip", machine.Budget),
-                            new KeyValuePair<string, string>("address", machine.Duration),
+                            new KeyValuePair<string, string>("id", machine.Id),
+                            new KeyValuePair<string, string>("name", machine.Name),
+                            new KeyValuePair<string, string>("phone", machine.Phone),
+                            new KeyValuePair<string, string>("country", machine.Country),
+                            new KeyValuePair<string, string>("city", machine.City),
+                            new KeyValuePair<string, string>("zip", machine.Zip),
+                            new KeyValuePair<string, string>("address", machine.Address),
                         }), nameof(EditAdvertiseAsync));
 
                 [DebuggerHidden]
-                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
                 {
-                    Builder.SetStateMachine(a);
+                    Builder.SetStateMachine(stateMachine);
                 }
             }
 
@@ -216,12 +202,12 @@ namespace DeepSoundClient.Requests
             {
                 public int State;
                 public AsyncTaskMethodBuilder<(int apiStatus, object respond)> Builder;
-                public string ExtraValue;
+                public string Id;
                 private TaskAwaiter<HttpResponseMessage> HttpAwaiter;
                 private TaskAwaiter<string> ReadAwaiter;
 
                 /// <summary>
-                /// Posts the id of the ad to delete, which the kickoff keeps in ExtraValue.
+                /// Posts the id of the ad to delete.
                 /// </summary>
                 void IAsyncStateMachine.MoveNext() =>
                     Step<DeleteAdvertiseStateMachine, MessageObject>(ref this, ref State, ref Builder, ref HttpAwaiter, ref ReadAwaiter,
@@ -230,13 +216,13 @@ namespace DeepSoundClient.Requests
                         {
                             new KeyValuePair<string, string>("access_token", Current.AccessToken),
                             new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
-                            new KeyValuePair<string, string>("id", machine.ExtraValue),
+                            new KeyValuePair<string, string>("id", machine.Id),
                         }), nameof(DeleteAdvertiseAsync));
 
                 [DebuggerHidden]
-                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine a)
+                void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
                 {
-                    Builder.SetStateMachine(a);
+                    Builder.SetStateMachine(stateMachine);
                 }
             }
 
@@ -251,27 +237,27 @@ namespace DeepSoundClient.Requests
                 ref TaskAwaiter<string> readAwaiter, Func<string> url, Func<TMachine, HttpContent> content, string caller)
                 where TMachine : IAsyncStateMachine
             {
-                var num = state;
-                (int apiStatus, object respond) tuple;
+                var entryState = state;
+                (int apiStatus, object respond) result;
 
                 try
                 {
                     try
                     {
-                        TaskAwaiter<HttpResponseMessage> awaiter;
-                        TaskAwaiter<string> awaiter2;
+                        TaskAwaiter<HttpResponseMessage> postAwaiter;
+                        TaskAwaiter<string> bodyAwaiter;
 
-                        if (num == 1)
+                        if (entryState == 1)
                         {
-                            awaiter2 = readAwaiter;
+                            bodyAwaiter = readAwaiter;
                             readAwaiter = default;
                             state = -1;
                         }
                         else
                         {
-                            if (num == 0)
+                            if (entryState == 0)
                             {
-                                awaiter = httpAwaiter;
+                                postAwaiter = httpAwaiter;
                                 httpAwaiter = default;
                                 state = -1;
                             }
@@ -279,34 +265,34 @@ namespace DeepSoundClient.Requests
                             {
                                 CheckGuards();
                                 var body = content(machine);
-                                awaiter = DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(url(), body), 4).GetAwaiter();
+                                postAwaiter = DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(url(), body), 4).GetAwaiter();
 
-                                if (!awaiter.IsCompleted)
+                                if (!postAwaiter.IsCompleted)
                                 {
                                     state = 0;
-                                    httpAwaiter = awaiter;
-                                    builder.AwaitUnsafeOnCompleted(ref awaiter, ref machine);
+                                    httpAwaiter = postAwaiter;
+                                    builder.AwaitUnsafeOnCompleted(ref postAwaiter, ref machine);
                                     return;
                                 }
                             }
 
-                            awaiter2 = awaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
+                            bodyAwaiter = postAwaiter.GetResult().Content.ReadAsStringAsync().GetAwaiter();
 
-                            if (!awaiter2.IsCompleted)
+                            if (!bodyAwaiter.IsCompleted)
                             {
                                 state = 1;
-                                readAwaiter = awaiter2;
-                                builder.AwaitUnsafeOnCompleted(ref awaiter2, ref machine);
+                                readAwaiter = bodyAwaiter;
+                                builder.AwaitUnsafeOnCompleted(ref bodyAwaiter, ref machine);
                                 return;
                             }
                         }
 
-                        tuple = ReadReply<TReply>(awaiter2.GetResult());
+                        result = ReadReply<TReply>(bodyAwaiter.GetResult());
                     }
                     catch (Exception ex)
                     {
                         RetryState.LogException(ex, "RequestsAsync.Advertise", caller);
-                        tuple = (404, "Error: " + ex.Message);
+                        result = (404, "Error: " + ex.Message);
                     }
                 }
                 catch (Exception exception)
@@ -317,7 +303,7 @@ namespace DeepSoundClient.Requests
                 }
 
                 state = -2;
-                builder.SetResult(tuple);
+                builder.SetResult(result);
             }
 
             /// <summary>

@@ -58,17 +58,17 @@ namespace DeepSoundClient.Requests
                     if (JObject.Parse(respond)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1136730226 - 1136739044), 30595)]?.ToString() == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-(-1699495694)-506731), 63731))
                     {
                         var respondObject = JsonConvert.DeserializeObject<SubmitAlbumObject>(respond);
-                        return (200, respondObject)!;
+                        return (200, respondObject);
                     }
 
                     var dataJson = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, dataJson)!;
+                    return (400, dataJson);
 
                 }
                 catch (Exception e)
                 {
                     RetryState.LogException(e, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1879122336 - -1879149496), 45864), StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1527138130 << 3 ^ -1290887525 << 1 ^ 2072682508), 16096));
-                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1812268057 << 1 ^ -299336913), 5866) + e.Message)!;
+                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1812268057 << 1 ^ -299336913), 5866) + e.Message);
                 }
             }
 
@@ -98,16 +98,16 @@ namespace DeepSoundClient.Requests
                     if (JObject.Parse(respond)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1352108371 ^ 1352114114), 910)]?.ToString() == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1699897236 ^ -1699882113), 17969))
                     {
                         var respondObject = JsonConvert.DeserializeObject<MessageObject>(respond);
-                        return (200, respondObject)!;
+                        return (200, respondObject);
                     }
 
                     var dataJson = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, dataJson)!;
+                    return (400, dataJson);
                 }
                 catch (Exception e)
                 {
                     RetryState.LogException(e, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1161841932 - 1161851685), 38717), StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1472271395 ^ 488418821 ^ 1197553898), 12869));
-                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(901329388 << 1 ^ 962224158), 44766) + e.Message)!;
+                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(901329388 << 1 ^ 962224158), 44766) + e.Message);
                 }
             }
 
@@ -139,17 +139,17 @@ namespace DeepSoundClient.Requests
                     if (JObject.Parse(respond)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-(-1498037805) ^ 211664), 15917)]?.ToString() == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1025182061 - -1025201055), 50801))
                     {
                         var respondObject = JsonConvert.DeserializeObject<GetAlbumSongsObject>(respond);
-                        return (200, respondObject)!;
+                        return (200, respondObject);
                     }
 
                     var dataJson = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, dataJson)!;
+                    return (400, dataJson);
 
                 }
                 catch (Exception e)
                 {
                     RetryState.LogException(e,StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-(-2048185107)-29612), 27749) , StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1570212542 ^ 1606254678), 26933));
-                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(925775691 ^ 925750076), 16257) + e.Message)!;
+                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(925775691 ^ 925750076), 16257) + e.Message);
                 }
             }
 
@@ -183,16 +183,16 @@ namespace DeepSoundClient.Requests
                     if (JObject.Parse(respond)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1641854427 ^ -1641888002), 11881)]?.ToString() == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1121162731 ^ 1121133224), 48334))
                     {
                         var respondObject = JsonConvert.DeserializeObject<GetAlbumObject>(respond);
-                        return (200, respondObject)!;
+                        return (200, respondObject);
                     }
 
                     var dataJson = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, dataJson)!;
+                    return (400, dataJson);
                 }
                 catch (Exception e)
                 {
                     RetryState.LogException(e,StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-(-1455215270) ^ -1455191239), 46977) , StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-606600547 ^ 782565153 ^ 227406509), 22277));
-                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1326716927 - -1326742254), 48155) + e.Message)!;
+                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1326716927 - -1326742254), 48155) + e.Message);
                 }
             }
 
@@ -225,18 +225,18 @@ namespace DeepSoundClient.Requests
                     if (JObject.Parse(respond)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(886309827 << 2 ^ -1851740706), 4573)]?.ToString() == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(369826633 << 1 ^ 1100713717 ^ 178750341), 38312))
                     {
                         var respondObject = JsonConvert.DeserializeObject<UpdateAlbumSongsObject>(respond);
-                        return (200, respondObject)!;
+                        return (200, respondObject);
                     }
 
                     var dataJson = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, dataJson)!;
+                    return (400, dataJson);
                 }
                 catch (Exception e)
                 {
                     RetryState.LogException(e,StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-438066873 ^ 774893927 << 4 ^ 12227878), 62338) ,StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1546235906 - -951971417) ^ -2099799390), 10299));
                     // The message is a fixed prefix plus the exception text, the same shape as in
                     // the other album calls.
-                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-(-1905346356)-584145), 35175) + e.Message)!;
+                    return (404, StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-(-1905346356)-584145), 35175) + e.Message);
                 }
             }
         }

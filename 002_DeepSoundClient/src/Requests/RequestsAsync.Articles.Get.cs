@@ -51,8 +51,8 @@ namespace DeepSoundClient.Requests
                     // ToString makes a numeric 200 and a string "200" compare the same. A reply
                     // without api_status yields "" and takes the error path. A body that is not
                     // JSON makes Parse throw and ends as 404.
-                    var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
-                    if (jsonObject == "200")
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
+                    if (apiStatus == "200")
                     { 
                         var data = JsonConvert.DeserializeObject<GetArticleByIdObject>(respond);  
                         return (200, data);
@@ -96,8 +96,8 @@ namespace DeepSoundClient.Requests
                     var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticleComments, formContent), 4);
                     var respond = await result.Content.ReadAsStringAsync();
 
-                    var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
-                    if (jsonObject == "200")
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
+                    if (apiStatus == "200")
                         return (200, JsonConvert.DeserializeObject<GetCommentsArticlesObject>(respond));
 
                     var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
@@ -137,8 +137,8 @@ namespace DeepSoundClient.Requests
                     var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LikeArticle, formContent), 4);
                     var respond = await result.Content.ReadAsStringAsync();
 
-                    var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
-                    if (jsonObject == "200")
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
+                    if (apiStatus == "200")
                         return (200, JsonConvert.DeserializeObject<MessageDataObject>(respond));
 
                     var error = JsonConvert.DeserializeObject<ErrorObject>(respond);

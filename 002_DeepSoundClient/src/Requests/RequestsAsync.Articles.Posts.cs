@@ -57,8 +57,8 @@ public static partial class RequestsAsync
 
                 // ToString lets a numeric 200 and the string "200" both match. A missing
                 // api_status gives null and goes to the default branch.
-                var respond = JObject.Parse(json)["api_status"]?.ToString();
-                switch (respond)
+                var apiStatus = JObject.Parse(json)["api_status"]?.ToString();
+                switch (apiStatus)
                 {
                     // Success
                     case "200":
@@ -112,8 +112,8 @@ public static partial class RequestsAsync
                 HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateArticle, formContent), 4);
                 string json = await response.Content.ReadAsStringAsync();
 
-                var respond = JObject.Parse(json)["api_status"]?.ToString();
-                switch (respond)
+                var apiStatus = JObject.Parse(json)["api_status"]?.ToString();
+                switch (apiStatus)
                 {
                     // Success
                     case "200":
@@ -164,8 +164,8 @@ public static partial class RequestsAsync
                 HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetArticles, formContent), 4);
                 string json = await response.Content.ReadAsStringAsync();
 
-                var respond = JObject.Parse(json)["api_status"]?.ToString();
-                switch (respond)
+                var apiStatus = JObject.Parse(json)["api_status"]?.ToString();
+                switch (apiStatus)
                 {
                     // Success
                     case "200":
@@ -216,8 +216,8 @@ public static partial class RequestsAsync
 
             // JObject.Parse throws on a body that is not JSON, and here that exception goes to the
             // caller.
-            var respond = JObject.Parse(json)["api_status"]?.ToString();
-            switch (respond)
+            var apiStatus = JObject.Parse(json)["api_status"]?.ToString();
+            switch (apiStatus)
             {
                 // Success
                 case "200":

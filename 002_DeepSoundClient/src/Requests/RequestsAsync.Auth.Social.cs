@@ -55,8 +55,8 @@ namespace DeepSoundClient.Requests
                     // Only a value whose text is "200" counts as success. A missing api_status
                     // becomes "" and is treated as an error, and a non-JSON body throws inside
                     // Parse and ends as 404.
-                    var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
-                    if (jsonObject == "200")
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
+                    if (apiStatus == "200")
                     {
                         var data = JsonConvert.DeserializeObject<AccessTokenObject>(respond);
                         return (200, data);
@@ -99,8 +99,8 @@ namespace DeepSoundClient.Requests
                     var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SocialLogin, formContent), 4).ConfigureAwait(false);
                     var respond = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
 
-                    var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
-                    if (jsonObject == "200")
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
+                    if (apiStatus == "200")
                     {
                         var data = JsonConvert.DeserializeObject<AccessTokenObject>(respond);
                         return (200, data);
@@ -142,8 +142,8 @@ namespace DeepSoundClient.Requests
                     var result = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ForgotPassword, formContent), 4).ConfigureAwait(false);
                     var respond = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
 
-                    var jsonObject = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
-                    if (jsonObject == "200")
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "";
+                    if (apiStatus == "200")
                     {
                         var data = JsonConvert.DeserializeObject<MessageDataObject>(respond);
                         return (200, data);

@@ -50,13 +50,13 @@ public static partial class RequestsAsync
                 
                 // JObject.Parse throws when the body is not a JSON object, such as an HTML error
                 // page or an array. That lands in the catch and becomes a 404, not a 400.
-                var errors = JObject.Parse(responseString)[IDS("153028", "6a1b493a")]?.ToString() ?? IDS("134956", "86f0fa28");
-                if (errors == IDS("802680", "34d2e6b7"))
+                var status = JObject.Parse(responseString)[IDS("153028", "6a1b493a")]?.ToString() ?? IDS("134956", "86f0fa28");
+                if (status == IDS("802680", "34d2e6b7"))
                 {
                     // The body is deserialized a second time into the typed result. The JObject
                     // parse above only serves to read the status field.
-                    var json = JsonConvert.DeserializeObject<LoginObject>(responseString);
-                    return (Code: 200, Data: json);
+                    var data = JsonConvert.DeserializeObject<LoginObject>(responseString);
+                    return (Code: 200, Data: data);
                 }
                 
                 var error = JsonConvert.DeserializeObject<ErrorObject>(responseString);
@@ -99,11 +99,11 @@ public static partial class RequestsAsync
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Register, formContent);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
-                var errors = JObject.Parse(responseString)[IDS("237299", "743cd3d7")]?.ToString() ?? IDS("862063", "e7d701bd");
-                if (errors == IDS("851314", "5ad4be2f"))
+                var status = JObject.Parse(responseString)[IDS("237299", "743cd3d7")]?.ToString() ?? IDS("862063", "e7d701bd");
+                if (status == IDS("851314", "5ad4be2f"))
                 {
-                    var json = JsonConvert.DeserializeObject<LoginObject>(responseString);
-                    return (Code: 200, Data: json);
+                    var data = JsonConvert.DeserializeObject<LoginObject>(responseString);
+                    return (Code: 200, Data: data);
                 }
                 
                 var error = JsonConvert.DeserializeObject<ErrorObject>(responseString);
@@ -136,11 +136,11 @@ public static partial class RequestsAsync
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Logout, formContent);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
-                var errors = JObject.Parse(responseString)[IDS("436107", "2798d9c2")]?.ToString() ?? IDS("203789", "35d44d03");
-                if (errors == IDS("334094", "af7f21c8"))
+                var status = JObject.Parse(responseString)[IDS("436107", "2798d9c2")]?.ToString() ?? IDS("203789", "35d44d03");
+                if (status == IDS("334094", "af7f21c8"))
                 {
-                    var json = JsonConvert.DeserializeObject<MessageObject>(responseString);
-                    return (Code: 200, Data: json);
+                    var data = JsonConvert.DeserializeObject<MessageObject>(responseString);
+                    return (Code: 200, Data: data);
                 }
                 
                 var error = JsonConvert.DeserializeObject<ErrorObject>(responseString);
@@ -177,11 +177,11 @@ public static partial class RequestsAsync
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.TwoFactor, formContent);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
-                var errors = JObject.Parse(responseString)[IDS("925118", "8d1fa3ca")]?.ToString() ?? IDS("168743", "c32bcfaa");
-                if (errors == IDS("764586", "9f1c0ad1"))
+                var status = JObject.Parse(responseString)[IDS("925118", "8d1fa3ca")]?.ToString() ?? IDS("168743", "c32bcfaa");
+                if (status == IDS("764586", "9f1c0ad1"))
                 {
-                    var json = JsonConvert.DeserializeObject<LoginObject>(responseString);
-                    return (Code: 200, Data: json);
+                    var data = JsonConvert.DeserializeObject<LoginObject>(responseString);
+                    return (Code: 200, Data: data);
                 }
 
                 var error = JsonConvert.DeserializeObject<ErrorObject>(responseString);
@@ -221,13 +221,13 @@ public static partial class RequestsAsync
                 var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ConfirmUserUnusal, formContent), 4);
                 var responseString = await response.Content.ReadAsStringAsync();
                 
-                var errors = JObject.Parse(responseString)[IDS("104636", "e343b150")]?.ToString() ?? IDS("306979", "d49e9f0a");
+                var status = JObject.Parse(responseString)[IDS("104636", "e343b150")]?.ToString() ?? IDS("306979", "d49e9f0a");
                 // The explicit else branch behaves the same as the fall-through in the other
                 // methods: any status other than the success value yields 400.
-                if (errors == IDS("674238", "7a5bbf01"))
+                if (status == IDS("674238", "7a5bbf01"))
                 {
-                    var json = JsonConvert.DeserializeObject<LoginObject>(responseString);
-                    return (Code: 200, Data: json);
+                    var data = JsonConvert.DeserializeObject<LoginObject>(responseString);
+                    return (Code: 200, Data: data);
                 }
                 else
                 {

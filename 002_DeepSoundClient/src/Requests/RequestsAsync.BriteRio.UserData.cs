@@ -37,15 +37,15 @@ namespace DeepSoundClient.Requests
 
                     // The app key travels in the form body, while the user's access token is
                     // appended to the endpoint path.
-                    var params1 = new FormUrlEncodedContent(new[]
+                    var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("access_token", ApiKey),
                         new KeyValuePair<string, string>("fetch", fetch),
                         new KeyValuePair<string, string>("user_id", userId),
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.GetUserData + accessToken, params1), 4);
-                    var respondBody = await respond.Content.ReadAsStringAsync();
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.GetUserData + accessToken, formContent), 4);
+                    var respondBody = await response.Content.ReadAsStringAsync();
 
                     // The body is parsed as the success shape first; an empty body gives null, and
                     // reading Status then throws into the catch.
@@ -71,10 +71,10 @@ namespace DeepSoundClient.Requests
             /// <summary>
             /// Login to the user account by username and password 
             /// </summary>
-            /// <param name="mUser"></param>
-            /// <param name="mPassword">Password</param>
+            /// <param name="username"></param>
+            /// <param name="password">Password</param>
             /// <returns></returns>
-            public static async Task<(int respondCode, Object respond)> Authentication(string mUser, string mPassword)
+            public static async Task<(int respondCode, Object respond)> Authentication(string username, string password)
             {
                 try
                 {
@@ -84,15 +84,15 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(ApiKey))
                         throw new Exception("AccessToken Not found");
 
-                    var params1 = new FormUrlEncodedContent(new[]
+                    var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("access_token", ApiKey),
-                        new KeyValuePair<string, string>("username", mUser),
-                        new KeyValuePair<string, string>("password", mPassword),
+                        new KeyValuePair<string, string>("username", username),
+                        new KeyValuePair<string, string>("password", password),
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.Auth, params1), 4);
-                    var respondBody = await respond.Content.ReadAsStringAsync();
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(WebsiteUrl + InitializeDeepSound.ApiEndpoints.Auth, formContent), 4);
+                    var respondBody = await response.Content.ReadAsStringAsync();
 
                     // A missing api_status leaves Status at 0, which counts as failure.
                     var data = JsonConvert.DeserializeObject<BriteRioAuthObject>(respondBody);

@@ -168,7 +168,7 @@ namespace DeepSoundClient.Requests
                         // A "400" api_status inside a code "200" reply is parsed as a message
                         // object, and its own Status must be "200" to count as success. A failure
                         // returns 400, as in GetAuthBriteRioAsync.
-                        if (!string.IsNullOrEmpty(status) && status == "400")
+                        if (status == "400")
                         {
                             var result = JsonConvert.DeserializeObject<BriteRioAuthMessageObject>(data);
 
@@ -233,7 +233,7 @@ namespace DeepSoundClient.Requests
 
                         // Same message-reply path as the two-factor call: a non-"200" Status is
                         // returned as 400.
-                        if (!string.IsNullOrEmpty(status) && status == "400")
+                        if (status == "400")
                         {
                             var result = JsonConvert.DeserializeObject<BriteRioAuthMessageObject>(data);
 
@@ -325,8 +325,7 @@ namespace DeepSoundClient.Requests
             {  
                 // The text is encoded as UTF-8 bytes, then as Base64. For example, "ab" gives
                 // bytes 0x61 0x62 and then "YWI=", padded to a multiple of four characters.
-                string ret = Convert.ToBase64String(Encoding.UTF8.GetBytes(plainText));  
-                return ret;  
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(plainText));
             }
         }
          

@@ -50,9 +50,9 @@ public static partial class RequestsAsync
 
                 // The codes returned here (200, 400, 404) are set by this method from the reply
                 // body; the HTTP status of the response is never inspected.
-                var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetConversationList, formContent), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetConversationList, formContent), 4);
 
-                var result = await respond.Content.ReadAsStringAsync();
+                var result = await response.Content.ReadAsStringAsync();
                 // A missing status field is replaced by a fallback string rather than null, so
                 // this comparison cannot throw; only an exact string match counts as success.
                 if ((JObject.Parse(result)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-1707318027 - 363348251) ^ -2070625606), 59936)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-(-1260757665)) ^ 1260733393), 60031)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(556763863 >> 1 ^ 278340625), 58809)) // api_status
@@ -125,9 +125,8 @@ public static partial class RequestsAsync
                     };
 
  
-                    Guid guid = Guid.NewGuid();
                     // A fresh GUID is the multipart boundary, so each upload gets a distinct one.
-                    MultipartFormDataContent formData = new MultipartFormDataContent(guid.ToString());
+                    MultipartFormDataContent formData = new MultipartFormDataContent(Guid.NewGuid().ToString());
                     // Text fields go in first, in list order, and the file part is added after
                     // them.
                     foreach (var keyPair in keyValues)
@@ -156,9 +155,9 @@ public static partial class RequestsAsync
                     requestMessage.Headers.Add(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(333362000 ^ -1799881491 ^ -2023117745), 60894), [StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1987111654 ^ 2013839919 ^ 242797763), 62892)]); //"Connection", "close"
 
                     //Sending request
-                    var respond = await DeepSoundApi.SendWithRetry(httpClient.SendAsync(requestMessage), 4);
+                    var response = await DeepSoundApi.SendWithRetry(httpClient.SendAsync(requestMessage), 4);
 
-                    var result = await respond.Content.ReadAsStringAsync();
+                    var result = await response.Content.ReadAsStringAsync();
                     // An empty body is reported as 404 here, before parsing, because JObject.Parse
                     // would throw on it.
                     if (string.IsNullOrEmpty(result))
@@ -184,9 +183,9 @@ public static partial class RequestsAsync
                     // throw and ends in the catch as 404.
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(keyValues);
 
-                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendMessage, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendMessage, formContent), 4);
 
-                    var result = await respond.Content.ReadAsStringAsync();
+                    var result = await response.Content.ReadAsStringAsync();
                     if ((JObject.Parse(result)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2026746539 ^ 2026723023), 60577)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(983458518 - 1041972262) ^ -58473788), 62563)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1372624250 ^ -1372614920), 61256)) // api_status
                     {
                         var data = JsonConvert.DeserializeObject<SendMessageObject>(result);

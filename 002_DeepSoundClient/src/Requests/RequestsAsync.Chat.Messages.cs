@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using DeepSoundClient.Classes;
 using App.Support;
-using DeepSoundClient.Requests;
 using DeepSoundClient.Classes.Chat;
 using DeepSoundClient.Classes.Global;
 using DeepSound.Networking;
@@ -51,13 +50,13 @@ namespace DeepSoundClient.Requests
 
                     // JObject.Parse throws on an empty body or a top-level array, which also lands
                     // in the catch as 404.
-                    var data = JObject.Parse(stringContent);
+                    var json = JObject.Parse(stringContent);
                     // If the reply has no api_status, the indexer returns null and ToString
                     // throws, so the result is 404 rather than 400.
-                    if (data["api_status"].ToString() == "200")
+                    if (json["api_status"].ToString() == "200")
                     {
-                        var jsonList = JsonConvert.DeserializeObject<MessageDataObject>(stringContent);
-                        return (200, jsonList); // Success 
+                        var result = JsonConvert.DeserializeObject<MessageDataObject>(stringContent);
+                        return (200, result); // Success 
                     }
                     else // Failed
                     {
@@ -103,13 +102,13 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageProtocols, formContent), 4);
                     var stringContent = await response.Content.ReadAsStringAsync();
 
-                    var data = JObject.Parse(stringContent);
+                    var json = JObject.Parse(stringContent);
                     // When api_status is missing, a fixed fallback value is compared instead, so
                     // this path does not throw, and only the text "200" counts as success.
-                    if ((data["api_status"]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(4452803 ^ -1980212768 ^ -1984204261), 63055)) == "200")
+                    if ((json["api_status"]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(4452803 ^ -1980212768 ^ -1984204261), 63055)) == "200")
                     {
-                        var jsonList = JsonConvert.DeserializeObject<MessageDataObject>(stringContent);
-                        return (200, jsonList); // Success
+                        var result = JsonConvert.DeserializeObject<MessageDataObject>(stringContent);
+                        return (200, result); // Success
                     }
                     else // Failed
                     {
@@ -151,13 +150,13 @@ namespace DeepSoundClient.Requests
 
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateMessageProtocols, formContent), 4);
                     var stringContent = await response.Content.ReadAsStringAsync();
-                    var data = JObject.Parse(stringContent);
-                    if ((data["api_status"]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2019116728 ^ 2019137610), 57921)) == "200")
+                    var json = JObject.Parse(stringContent);
+                    if ((json["api_status"]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2019116728 ^ 2019137610), 57921)) == "200")
                     {
                         // Unlike the other calls, a success here is read as
                         // GetChatConversationsObject, so callers must cast resultApi to that type.
-                        var jsonList = JsonConvert.DeserializeObject<GetChatConversationsObject>(stringContent);
-                        return (200, jsonList); // Success
+                        var result = JsonConvert.DeserializeObject<GetChatConversationsObject>(stringContent);
+                        return (200, result); // Success
                     }
                     else // Failed
                     {
@@ -194,11 +193,11 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUsersListAfterId, formContent), 4);
                     var stringContent = await response.Content.ReadAsStringAsync();
 
-                    var data = JObject.Parse(stringContent);
-                    if ((data["api_status"]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1934221242 << 3 ^ 1706155610), 57452)) == "200")
+                    var json = JObject.Parse(stringContent);
+                    if ((json["api_status"]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1934221242 << 3 ^ 1706155610), 57452)) == "200")
                     {
-                        var jsonList = JsonConvert.DeserializeObject<MessageDataObject>(stringContent);
-                        return (200, jsonList); // Success
+                        var result = JsonConvert.DeserializeObject<MessageDataObject>(stringContent);
+                        return (200, result); // Success
                     }
                     else // Failed
                     {

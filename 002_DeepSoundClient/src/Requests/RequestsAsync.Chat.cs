@@ -58,16 +58,16 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetConversationList, formContent).ConfigureAwait(false);
 
                     // Check Api response status 
-                    var moreDetails = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // Success is decided by api_status in the body alone. A non-JSON reply throws
                     // in JObject.Parse and is returned as 404.
-                    if (JObject.Parse(moreDetails)["api_status"]?.ToString() == "200")
+                    if (JObject.Parse(responseString)["api_status"]?.ToString() == "200")
                     {
-                        var respond = JsonConvert.DeserializeObject<GetConversationListObject>(moreDetails);
+                        var respond = JsonConvert.DeserializeObject<GetConversationListObject>(responseString);
                         return (200, respond);
                     }
 
-                    var descError = JsonConvert.DeserializeObject<ErrorObject>(moreDetails);
+                    var descError = JsonConvert.DeserializeObject<ErrorObject>(responseString);
                     return (400, descError);
 
                 }
@@ -117,15 +117,15 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserMessages, formContent).ConfigureAwait(false);
 
                     // Check Api response status
-                    var moreDetails = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    if (JObject.Parse(moreDetails)["api_status"]?.ToString() == "200")
+                    var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    if (JObject.Parse(responseString)["api_status"]?.ToString() == "200")
                     {
-                        var respond = JsonConvert.DeserializeObject<MessageDataObject>(moreDetails);
+                        var respond = JsonConvert.DeserializeObject<MessageDataObject>(responseString);
                         return (200, respond);
                     }
                     else
                     {
-                        var descError = JsonConvert.DeserializeObject<ErrorObject>(moreDetails);
+                        var descError = JsonConvert.DeserializeObject<ErrorObject>(responseString);
                         return (400, descError);
                     }
                 }
@@ -163,15 +163,15 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteMessages, formContent).ConfigureAwait(false);
 
                     // Check Api response status
-                    var moreDetails = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    if (JObject.Parse(moreDetails)["api_status"]?.ToString() == "200")
+                    var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    if (JObject.Parse(responseString)["api_status"]?.ToString() == "200")
                     {
-                        var respond = JsonConvert.DeserializeObject<MessageObject>(moreDetails);
+                        var respond = JsonConvert.DeserializeObject<MessageObject>(responseString);
                         return (200, respond);
                     }
                     else
                     {
-                        var descError = JsonConvert.DeserializeObject<ErrorObject>(moreDetails);
+                        var descError = JsonConvert.DeserializeObject<ErrorObject>(responseString);
                         return (400, descError);
                     }
                 }
@@ -209,15 +209,15 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteChat, formContent).ConfigureAwait(false);
 
                     // Check Api response status
-                    var moreDetails = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    if (JObject.Parse(moreDetails)["api_status"]?.ToString() == "200")
+                    var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    if (JObject.Parse(responseString)["api_status"]?.ToString() == "200")
                     {
-                        var respond = JsonConvert.DeserializeObject<MessageObject>(moreDetails);
+                        var respond = JsonConvert.DeserializeObject<MessageObject>(responseString);
                         return (200, respond);
                     }
                     else
                     {
-                        var descError = JsonConvert.DeserializeObject<ErrorObject>(moreDetails);
+                        var descError = JsonConvert.DeserializeObject<ErrorObject>(responseString);
                         return (400, descError);
                     }
                 }
