@@ -54,16 +54,16 @@ namespace DeepSoundClient.Requests
                     var respond = await response.Content.ReadAsStringAsync();
                     // A missing api_status counts as "400", and any value other than "200", not
                     // only "400", ends up in the error branch and is reported as 400.
-                    var jsonString = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
 
-                    if (jsonString == "200")
+                    if (apiStatus == "200")
                     {
-                        var json = JsonConvert.DeserializeObject<CreateCommentObject>(respond);
-                        return (apiStatus: 200, respond: json);
+                        var data = JsonConvert.DeserializeObject<CreateCommentObject>(respond);
+                        return (apiStatus: 200, respond: data);
                     }
                      
-                    var json2 = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (apiStatus: 400, respond: json2);
+                    var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                    return (apiStatus: 400, respond: error);
                 }
                 catch (Exception e)
                 {
@@ -99,18 +99,18 @@ namespace DeepSoundClient.Requests
 
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CommentAction, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
-                    var jsonString = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
 
-                    if (jsonString == "200")
+                    if (apiStatus == "200")
                     {
                         // A successful action is parsed as CommentsObject, not as the
                         // CreateCommentObject that CreateComment returns.
-                        var json = JsonConvert.DeserializeObject<CommentsObject>(respond);
-                        return (apiStatus: 200, respond: json);
+                        var data = JsonConvert.DeserializeObject<CommentsObject>(respond);
+                        return (apiStatus: 200, respond: data);
                     }
                     
-                    var json2 = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (apiStatus: 400, respond: json2);
+                    var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                    return (apiStatus: 400, respond: error);
                 }
                 catch (Exception e)
                 {
@@ -142,16 +142,16 @@ namespace DeepSoundClient.Requests
 
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetCommentData, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
-                    var jsonString = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
 
-                    if (jsonString == "200")
+                    if (apiStatus == "200")
                     {
-                        var json = JsonConvert.DeserializeObject<MessageObject>(respond);
-                        return (apiStatus: 200, respond: json);
+                        var data = JsonConvert.DeserializeObject<MessageObject>(respond);
+                        return (apiStatus: 200, respond: data);
                     }
                      
-                    var json2 = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (apiStatus: 400, respond: json2);
+                    var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                    return (apiStatus: 400, respond: error);
                 }
                 catch (Exception e)
                 {

@@ -38,25 +38,25 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey))
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // Only the api_status field in the body decides the branch below; the HTTP
                     // status code is never read.
-                    HttpResponseMessage response = isSong ? await DeepSoundApi.SendWithRetry(() => respond.PostAsync(InitializeDeepSound.ApiEndpoints.ShowCommentsSongs, formContent), 4) : await DeepSoundApi.SendWithRetry(() => respond.PostAsync(InitializeDeepSound.ApiEndpoints.ShowCommentsAudios, formContent), 4);
+                    HttpResponseMessage response = isSong ? await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.ShowCommentsSongs, formContent), 4) : await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.ShowCommentsAudios, formContent), 4);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     // A body that is not JSON makes JObject.Parse throw, which also ends as a 404.
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200")
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        // The compiler ignores the name Api here because the declared return type
-                        // names this element apiStatus, so callers read it as apiStatus.
-                        return (Api: 200, respond: data);
+                        // The element names match the declared return type, so callers read
+                        // the status as apiStatus.
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
@@ -64,7 +64,7 @@ namespace DeepSoundClient.Requests
                     RetryState.LogException(exception, nameof(Comments), nameof(GetCommentsAsync), 196);
                     // The failure value is a plain string, not passed through ApiRequest.Message
                     // as in Common, so callers of the two classes get different failure types.
-                    return (Api: 404, respond: "Error: " + exception.Message);
+                    return (apiStatus: 404, respond: "Error: " + exception.Message);
                 }
             }
 
@@ -93,26 +93,26 @@ namespace DeepSoundClient.Requests
                     });
 
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
-                    HttpResponseMessage response = isSong ? await DeepSoundApi.SendWithRetry(() => respond.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentSongs, formContent), 4) : await DeepSoundApi.SendWithRetry(() => respond.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentAudios, formContent), 4);
+                    HttpResponseMessage response = isSong ? await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentSongs, formContent), 4) : await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.CreateNewCommentAudios, formContent), 4);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200")
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Comments), nameof(CreateCommentsAsync), 245);
-                    return (Api: 404, respond: "Error: " + exception.Message);
+                    return (apiStatus: 404, respond: "Error: " + exception.Message);
                 }
             }
 

@@ -39,11 +39,11 @@ namespace DeepSoundClient.Requests
 
                     // ConfigureAwait(false) lets the rest of this method run off the caller's
                     // synchronization context. The caller's own await is unaffected.
-                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateComment, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateComment, formContent).ConfigureAwait(false);
 
                     // The HTTP status is not checked; success depends only on the Code field in
                     // the body matching the expected value.
-                    var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    var result = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // The body is deserialized twice: once to read Code, then again for the
                     // returned object. An empty body makes DeserializeObject return null, so Code
                     // compares as null and the call returns 400 with a null error object.
@@ -90,9 +90,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(1866319813 ^ 1866328424), offset), // offset
                     ]);
 
-                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetComments, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetComments, formContent).ConfigureAwait(false);
 
-                    var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    var result = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // Same double deserialization and null handling as CreateCommentAsync, against
                     // CommentsObject.
                     if (JsonConvert.DeserializeObject<CommentsObject>(result)?.Code == InitializeDeepSound.PlStorageHelper.Util.Get(966290230 ^ 1699714568 ^ 1640469774)) //200 successfully
@@ -135,9 +135,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(43928881 ^ 43979059), id), // comment_id
                     ]);
 
-                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteComment, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteComment, formContent).ConfigureAwait(false);
 
-                    var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    var result = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // Success needs the Code of DeleteCommentObject to match; an empty or
                     // unparsable body gives 400 or 404, never 200.
                     if (JsonConvert.DeserializeObject<DeleteCommentObject>(result)?.Code == InitializeDeepSound.PlStorageHelper.Util.Get(705583990 ^ 59625576 ^ 687541575)) //200 successfully
@@ -178,9 +178,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(InitializeDeepSound.PlStorageHelper.Util.Get(1655793650 ^ 1655784949), requestAction ? InitializeDeepSound.PlStorageHelper.Util.Get(1327027199 ^ 1327040196 ^ 143740536) : InitializeDeepSound.PlStorageHelper.Util.Get(2014884397 ^ 2014856830)), // reaction
                     ]);
 
-                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LikeUnlikeComment, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LikeUnlikeComment, formContent).ConfigureAwait(false);
 
-                    var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    var result = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                     // Deserialized once here, and the same object is used for both the check and
                     // the result.
@@ -228,9 +228,9 @@ namespace DeepSoundClient.Requests
 
                     ]);
 
-                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ReportComment, formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ReportComment, formContent).ConfigureAwait(false);
 
-                    var result = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    var result = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // Success is tested against the Code of UserResponseObject, and the body is
                     // deserialized again for the returned payload.
                     if (JsonConvert.DeserializeObject<UserResponseObject>(result)?.Code == InitializeDeepSound.PlStorageHelper.Util.Get(CommentReportTextIds.AdjustForigner ^ CommentReportTextIds.AdjustForigner2 ^ 649488437)) //200 successfully

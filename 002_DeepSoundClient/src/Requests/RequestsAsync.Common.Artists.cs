@@ -22,7 +22,7 @@ namespace DeepSoundClient.Requests
             /// ErrorObject, or 404 with a message string when any step throws. Callers must check
             /// the code before using the payload.
             /// </summary>
-            public static async Task<(int apiStatus, dynamic respond)> GetMyArtistsAsync(string Title, string Genre, string Artist, string Album, string Duration,
+            public static async Task<(int apiStatus, dynamic respond)> GetMyArtistsAsync(string fetch, string userId, string limit, string Album, string userArtist,
                 string Format, string Keyword, string Label, string Country, string Year, string Tag)
             {
                 try
@@ -41,11 +41,11 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("s", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
 
-                        new KeyValuePair<string, string>("fetch", Title),
-                        new KeyValuePair<string, string>("user_id", Genre),
-                        new KeyValuePair<string, string>("limit", Artist),
+                        new KeyValuePair<string, string>("fetch", fetch),
+                        new KeyValuePair<string, string>("user_id", userId),
+                        new KeyValuePair<string, string>("limit", limit),
                         new KeyValuePair<string, string>("offset", Album),
-                        new KeyValuePair<string, string>("user_artist", Duration),
+                        new KeyValuePair<string, string>("user_artist", userArtist),
                         new KeyValuePair<string, string>("album_id", Album),
                         new KeyValuePair<string, string>("format", Format),
                         new KeyValuePair<string, string>("album_format", Album),
@@ -70,10 +70,10 @@ namespace DeepSoundClient.Requests
                     if (apiStatus != "200")
                     {
                         //Error
-                        var errorr = JsonConvert.DeserializeObject<ErrorObject>(json);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(json);
                         // 400 stands for any api_status other than "200", not for the HTTP status
                         // of the response.
-                        return (400, errorr);
+                        return (400, error);
                     }
 
                     var respond = JsonConvert.DeserializeObject<SearchObject>(json);
@@ -114,8 +114,8 @@ namespace DeepSoundClient.Requests
                     if (apiStatus != "200")
                     {
                         //Error
-                        var errorr = JsonConvert.DeserializeObject<ErrorObject>(json);
-                        return (400, errorr);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(json);
+                        return (400, error);
                     }
 
                     var respond = JsonConvert.DeserializeObject<TopSellerObject>(json);

@@ -47,8 +47,8 @@ namespace DeepSoundClient.Requests
                     // ImportTrackObject with 200. Otherwise, even when the field is absent, the
                     // body becomes an ErrorObject with 400. Any other failure becomes 404.
                     return (JObject.Parse(stringResponse)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~-247262705 ^ 247325468), 63308)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1432042577 ^ -1511971480 ^ 256174139), 58160)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(286524704 << 1 ^ 573113670), 61753)
-                        ? (200, (object)JsonConvert.DeserializeObject<ImportTrackObject>(stringResponse))
-                        : (400, (object)JsonConvert.DeserializeObject<ErrorObject>(stringResponse));
+                        ? (200, JsonConvert.DeserializeObject<ImportTrackObject>(stringResponse))
+                        : (400, JsonConvert.DeserializeObject<ErrorObject>(stringResponse));
                 }
                 catch (Exception e)
                 {

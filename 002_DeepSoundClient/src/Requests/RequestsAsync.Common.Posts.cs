@@ -55,10 +55,10 @@ namespace DeepSoundClient.Requests
                     // Success is decided by the text of the "data" field, not by the HTTP status.
                     // A missing "data" field gives null and takes the error branch. A body that is
                     // not JSON makes Parse throw, and the catch below turns that into 404.
-                    var typeToken = JObject.Parse(responseString)["data"]?.ToString();
+                    var dataText = JObject.Parse(responseString)["data"]?.ToString();
                     // The match is exact and case-sensitive. Any other text is read as an
                     // ErrorObject and returns 400.
-                    if (typeToken == "You have successfully authorized")
+                    if (dataText == "You have successfully authorized")
                     {
                         var dataSend = JsonConvert.DeserializeObject<MessageObject>(responseString);
                         return (200, dataSend);
@@ -109,10 +109,10 @@ namespace DeepSoundClient.Requests
                     var mimeType = MimeTypeMap.GetMimeType(filePath.Split('.').Last());
                     // The file is opened before the request is built, so a missing or unreadable
                     // file throws and ends as 404.
-                    using var fileStream = new StreamContent(File.OpenRead(filePath));
+                    using var fileContent = new StreamContent(File.OpenRead(filePath));
                     
-                    fileStream.Headers.ContentType = new MediaTypeHeaderValue(mimeType);
-                    fileStream.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
+                    fileContent.Headers.ContentType = new MediaTypeHeaderValue(mimeType);
+                    fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                     {
                         Name = "file",
                         FileName = fileName,
@@ -130,7 +130,7 @@ namespace DeepSoundClient.Requests
 
                     // The file part is added last and keeps the "file" name and file name set on
                     // its own header.
-                    multiPartContent.Add(fileStream);
+                    multiPartContent.Add(fileContent);
 
                     // Uploads use their own client, with a timeout of DeepSoundApi.timeoutMinutes
                     // minutes.
@@ -157,10 +157,10 @@ namespace DeepSoundClient.Requests
                         return (404, nameof(HttpStatusCode.NotFound) + responseString);
                     }
 
-                    var typeToken = JObject.Parse(responseString)["data"]?.ToString();
+                    var dataText = JObject.Parse(responseString)["data"]?.ToString();
                     // This endpoint's success marker is "200 Ok". Login and wallet calls each look
                     // for a different one.
-                    if (typeToken == "200 Ok")
+                    if (dataText == "200 Ok")
                     {
                         var dataSend = JsonConvert.DeserializeObject<MessageDataObject>(responseString);
                         return (200, dataSend);
@@ -209,9 +209,9 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.ApiAdMoneyToWallet, formContent), 4);
                     var responseString = await response.Content.ReadAsStringAsync();
 
-                    var typeToken = JObject.Parse(responseString)["data"]?.ToString();
+                    var dataText = JObject.Parse(responseString)["data"]?.ToString();
                     // Only the exact text "success" counts as a successful top-up.
-                    if (typeToken == "success")
+                    if (dataText == "success")
                     {
                         var dataSend = JsonConvert.DeserializeObject<MessageObject>(responseString);
                         return (200, dataSend);

@@ -38,7 +38,7 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1478820228 ^ -1478884442), 61270)));
 
-                    var request = new FormUrlEncodedContent(new[]
+                    var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("app_package_name", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
 
                     // SendWithRetry calls PostAsync, and calls it again, up to 4 more times, while
                     // the POST fails on the network.
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddReaction, request), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddReaction, formContent), 4);
 
                     // GetApiReply runs on the thread pool and its tuple is returned unchanged.
                     return await Task.Run(() => Functions.GetApiReply(response));
@@ -76,13 +76,13 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(575431533 - -284326885) ^ 859823986), 58020)));
 
-                    var request = new FormUrlEncodedContent(new[]
+                    var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("app_package_name", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddPlayAds, request), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddPlayAds, formContent), 4);
                     var json = await response.Content.ReadAsStringAsync();
 
                     // A missing status field falls back to a fixed string, so the comparison below
@@ -123,7 +123,7 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1537639030 ^ 1537703994), 62776)));
 
-                    var request = new FormUrlEncodedContent(new[]
+                    var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("app_package_name", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
@@ -131,7 +131,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-(-778613203)) ^ 778679049), 59397), secondValue)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ProfileData, request), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ProfileData, formContent), 4);
 
                     return await Task.Run(() => Functions.GetApiReply(response));
                 }

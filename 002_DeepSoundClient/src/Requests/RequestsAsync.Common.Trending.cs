@@ -47,8 +47,8 @@ namespace DeepSoundClient.Requests
                     // fallback string is compared instead of null. A body that is not JSON makes
                     // JObject.Parse throw, which gives 404.
                     return (JObject.Parse(stringResponse)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-453639600 ^ -453572512), 62948)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1563292682 ^ 1563229770), 62941)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(436697574 ^ -8158726 ^ -444206506), 61287)
-                        ? (200, (object)JsonConvert.DeserializeObject<GetTrendingObject>(stringResponse))
-                        : (400, (object)JsonConvert.DeserializeObject<ErrorObject>(stringResponse));
+                        ? (200, JsonConvert.DeserializeObject<GetTrendingObject>(stringResponse))
+                        : (400, JsonConvert.DeserializeObject<ErrorObject>(stringResponse));
                 }
                 catch (Exception e)
                 {

@@ -41,15 +41,15 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetNewestMusic, formContent).ConfigureAwait(false);
                     if (response.IsSuccessStatusCode)
                     {
-                        string contentStream = await response.Content.ReadAsStringAsync();
+                        string content = await response.Content.ReadAsStringAsync();
 
                         // api_status is read as text, so both a numeric 200 and a string "200"
                         // match. A body without the field yields "" and goes to the error branch.
                         // A body that is not JSON throws here and ends in the catch with 404.
-                        var data = JObject.Parse(contentStream)["api_status"]?.ToString() ?? "";
-                        if (data == "200")
+                        var apiStatus = JObject.Parse(content)["api_status"]?.ToString() ?? "";
+                        if (apiStatus == "200")
                         {
-                            var respond = JsonConvert.DeserializeObject<LatestMusicObject>(contentStream);
+                            var respond = JsonConvert.DeserializeObject<LatestMusicObject>(content);
 
                             // The latest-music list is filled before returning, so callers can
                             // read it as soon as the call reports 200.
@@ -59,7 +59,7 @@ namespace DeepSoundClient.Requests
                         }
                         else
                         {
-                            var respond = JsonConvert.DeserializeObject<ErrorObject>(contentStream);
+                            var respond = JsonConvert.DeserializeObject<ErrorObject>(content);
 
                             return (400, respond);
                         }
@@ -151,18 +151,18 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SendWithdrawAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
-                        string contentStream = await response.Content.ReadAsStringAsync();
-                        var data = JObject.Parse(contentStream)["api_status"]?.ToString() ?? "";
-                        if (data == "200")
+                        string content = await response.Content.ReadAsStringAsync();
+                        var apiStatus = JObject.Parse(content)["api_status"]?.ToString() ?? "";
+                        if (apiStatus == "200")
                         {
-                            var respond = JsonConvert.DeserializeObject<MessageObject>(contentStream);
+                            var respond = JsonConvert.DeserializeObject<MessageObject>(content);
                             return (200, respond);
                         }
 
                         // A successful HTTP response whose api_status is anything but "200" is
                         // still a failure and is parsed as an ErrorObject.
-                        var respond1 = JsonConvert.DeserializeObject<ErrorObject>(contentStream);
-                        return (400, respond1);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(content);
+                        return (400, error);
                     }
                     else
                     {
@@ -199,16 +199,16 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetSessionsAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
-                        string contentStream = await response.Content.ReadAsStringAsync();
-                        var data = JObject.Parse(contentStream)["api_status"]?.ToString() ?? "";
-                        if (data == "200")
+                        string content = await response.Content.ReadAsStringAsync();
+                        var apiStatus = JObject.Parse(content)["api_status"]?.ToString() ?? "";
+                        if (apiStatus == "200")
                         {
-                            var respond = JsonConvert.DeserializeObject<SessionsObject>(contentStream);
+                            var respond = JsonConvert.DeserializeObject<SessionsObject>(content);
                             return (200, respond);
                         }
 
-                        var respond1 = JsonConvert.DeserializeObject<ErrorObject>(contentStream);
-                        return (400, respond1);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(content);
+                        return (400, error);
                     }
                     else
                     {
@@ -241,16 +241,16 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteSessionsAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
-                        string contentStream = await response.Content.ReadAsStringAsync();
-                        var data = JObject.Parse(contentStream)["api_status"]?.ToString() ?? "";
-                        if (data == "200")
+                        string content = await response.Content.ReadAsStringAsync();
+                        var apiStatus = JObject.Parse(content)["api_status"]?.ToString() ?? "";
+                        if (apiStatus == "200")
                         {
-                            var respond = JsonConvert.DeserializeObject<MessageObject>(contentStream);
+                            var respond = JsonConvert.DeserializeObject<MessageObject>(content);
                             return (200, respond);
                         }
 
-                        var respond1 = JsonConvert.DeserializeObject<ErrorObject>(contentStream);
-                        return (400, respond1);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(content);
+                        return (400, error);
                     }
                     else
                     {
@@ -297,16 +297,16 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadBankRecipeAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
-                        string contentStream = await response.Content.ReadAsStringAsync();
-                        var data = JObject.Parse(contentStream)["api_status"]?.ToString() ?? "";
-                        if (data == "200")
+                        string content = await response.Content.ReadAsStringAsync();
+                        var apiStatus = JObject.Parse(content)["api_status"]?.ToString() ?? "";
+                        if (apiStatus == "200")
                         {
-                            var respond = JsonConvert.DeserializeObject<MessageObject>(contentStream);
+                            var respond = JsonConvert.DeserializeObject<MessageObject>(content);
                             return (200, respond);
                         }
 
-                        var respond1 = JsonConvert.DeserializeObject<ErrorObject>(contentStream);
-                        return (400, respond1);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(content);
+                        return (400, error);
                     }
                     else
                     {
@@ -342,17 +342,17 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.importMusicAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
-                        string contentStream = await response.Content.ReadAsStringAsync();
+                        string content = await response.Content.ReadAsStringAsync();
 
-                        var data = JObject.Parse(contentStream)["api_status"]?.ToString() ?? "";
-                        if (data == "200")
+                        var apiStatus = JObject.Parse(content)["api_status"]?.ToString() ?? "";
+                        if (apiStatus == "200")
                         {
-                            var respond = JsonConvert.DeserializeObject<MessageObject>(contentStream);
+                            var respond = JsonConvert.DeserializeObject<MessageObject>(content);
                             return (200, respond);
                         }
 
-                        var respond1 = JsonConvert.DeserializeObject<ErrorObject>(contentStream);
-                        return (400, respond1);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(content);
+                        return (400, error);
                     }
                     else
                     {
@@ -388,18 +388,18 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetWithdrawalsAsync, formContent), 4);
                     if (response.IsSuccessStatusCode)
                     {
-                        string contentStream = await response.Content.ReadAsStringAsync();
+                        string content = await response.Content.ReadAsStringAsync();
 
-                        var data = JObject.Parse(contentStream)["api_status"]?.ToString() ?? "";
-                        if (data == "200")
+                        var apiStatus = JObject.Parse(content)["api_status"]?.ToString() ?? "";
+                        if (apiStatus == "200")
                         {
                             // The success payload is deserialized as GetWithdrawalsList.
-                            var respond = JsonConvert.DeserializeObject<GetWithdrawalsList>(contentStream);
+                            var respond = JsonConvert.DeserializeObject<GetWithdrawalsList>(content);
                             return (200, respond);
                         }
 
-                        var respond1 = JsonConvert.DeserializeObject<ErrorObject>(contentStream);
-                        return (400, respond1);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(content);
+                        return (400, error);
                     }
                     else
                     {

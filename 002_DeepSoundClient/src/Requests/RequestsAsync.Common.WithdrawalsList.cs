@@ -50,8 +50,8 @@ namespace DeepSoundClient.Requests
                     // including a missing field, yields (400, ErrorObject). Unparseable JSON
                     // throws and becomes 404.
                     return (JObject.Parse(stringResponse)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~-247262705 ^ 247325054), 63510)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-477112677 + -157459425) ^ -634634716), 63679)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1432042577 ^ -1511971480 ^ 256174703), 59954)
-                        ? (200, (object)JsonConvert.DeserializeObject<GetWithdrawalsList>(stringResponse))
-                        : (400, (object)JsonConvert.DeserializeObject<ErrorObject>(stringResponse));
+                        ? (200, JsonConvert.DeserializeObject<GetWithdrawalsList>(stringResponse))
+                        : (400, JsonConvert.DeserializeObject<ErrorObject>(stringResponse));
                 }
                 catch (Exception e)
                 {

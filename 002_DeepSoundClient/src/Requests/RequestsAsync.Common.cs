@@ -51,13 +51,13 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // With ConfigureAwait(false), the rest of this method may continue on a pool
                     // thread, so nothing added after this await may touch Android views. The
                     // awaiting caller still resumes on its own context. This send is not wrapped
                     // in SendWithRetry as the comment requests are.
-                    HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.ContactUs, formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync(InitializeDeepSound.ApiEndpoints.ContactUs, formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     // api_status is compared as text, so a numeric 200 and the string "200" both
@@ -65,12 +65,12 @@ namespace DeepSoundClient.Requests
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
@@ -78,7 +78,7 @@ namespace DeepSoundClient.Requests
                     RetryState.LogException(exception, nameof(Common), nameof(ContactAsync));
                     // Guard failures, network errors and non-JSON bodies all land here with the
                     // same 404, so callers cannot tell them apart by status alone.
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -104,27 +104,27 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // The form is sent once; a failed send goes straight to the catch below.
-                    HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.GetNotifications, formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync(InitializeDeepSound.ApiEndpoints.GetNotifications, formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(GetNotificationsAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -151,26 +151,26 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
-                    HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.GetCountNotifications, formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync(InitializeDeepSound.ApiEndpoints.GetCountNotifications, formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(GetCountNotificationsAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -195,28 +195,28 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken)
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // Like the other Common sends, no retry wrapper is used, so a single failed
                     // send is reported to the caller.
-                    HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.GetPrices, formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync(InitializeDeepSound.ApiEndpoints.GetPrices, formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(GetPricesAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -242,26 +242,26 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
-                    HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.GetDiscover, formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync(InitializeDeepSound.ApiEndpoints.GetDiscover, formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(GetDiscoverAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -304,28 +304,28 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // The body's api_status alone picks the branch; an empty search result with
                     // status "200" still returns 200.
-                    HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.GetSearch, formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync(InitializeDeepSound.ApiEndpoints.GetSearch, formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200")
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(SearchAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -343,28 +343,28 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("SettingsException"));
                     
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // The path is relative and hard-coded, not taken from ApiEndpoints. It
                     // resolves against the client's BaseAddress, the website URL.
-                    HttpResponseMessage response = await respond.GetAsync("android/get_top_sellers.php").ConfigureAwait(false);
+                    HttpResponseMessage response = await client.GetAsync("android/get_top_sellers.php").ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(TopSellerAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -393,27 +393,27 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
-                    HttpResponseMessage response = await respond.PostAsync("android/get_top_songs.php", formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync("android/get_top_songs.php", formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(TopSongsAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -439,27 +439,27 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
-                    HttpResponseMessage response = await respond.PostAsync("android/get_trending_artists.php", formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync("android/get_trending_artists.php", formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(GetTrendingAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -487,27 +487,27 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
-                    HttpResponseMessage response = await respond.PostAsync("android/get_new_releases.php", formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync("android/get_new_releases.php", formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(GetNewReleasesAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -536,27 +536,27 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
-                    HttpResponseMessage response = await respond.PostAsync("android/create_copyright.php", formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync("android/create_copyright.php", formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(CreateCopyrightAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -585,27 +585,27 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // Unlike the nearby hard-coded paths, this endpoint comes from ApiEndpoints.
-                    HttpResponseMessage response = await respond.PostAsync(InitializeDeepSound.ApiEndpoints.UpdateInterest, formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync(InitializeDeepSound.ApiEndpoints.UpdateInterest, formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception, nameof(Common), nameof(UpdateInterestAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
 
@@ -630,21 +630,21 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     });
 
-                    var respond = DeepSoundApi.GetClient();
+                    var client = DeepSoundApi.GetClient();
 
                     // This path is hard-coded, so changing ApiEndpoints does not move it.
-                    HttpResponseMessage response = await respond.PostAsync("android/get_new_music_list.php", formContent).ConfigureAwait(false);
+                    HttpResponseMessage response = await client.PostAsync("android/get_new_music_list.php", formContent).ConfigureAwait(false);
                     var contents = await response.Content.ReadAsStringAsync();
 
                     if (JObject.Parse(contents)["api_status"]?.ToString() == "200") // Validate error
                     {
                         var data = JsonConvert.DeserializeObject<MessageObject>(contents);
-                        return (Api: 200, respond: data);
+                        return (apiStatus: 200, respond: data);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(contents);
-                        return (Api: 400, respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
@@ -652,7 +652,7 @@ namespace DeepSoundClient.Requests
                     // The failure text passes through ApiRequest.Message, as in every other Common
                     // request.
                     RetryState.LogException(exception, nameof(Common), nameof(GetNewMusicListAsync));
-                    return (Api: 404, respond: ApiRequest.Message(exception.Message));
+                    return (apiStatus: 404, respond: ApiRequest.Message(exception.Message));
                 }
             }
         }

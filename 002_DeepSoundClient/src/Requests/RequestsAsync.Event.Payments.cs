@@ -51,26 +51,24 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(ApiEndpoints.EventSubmit, formContent), 4);
                     // The body is read and parsed on a pool thread through Task.Run, not on the
                     // caller's context.
-                    var (apiStatus, respondUser) = await Task.Run<(int, object)>(async () =>
+                    return await Task.Run<(int, object)>(async () =>
                     {
                         var respond = await response.Content.ReadAsStringAsync();
                         // If the field is absent, the indexer yields null and the fallback string
                         // is compared instead, so a missing field does not throw. A match sends
                         // the body to the ErrorObject branch.
                         var error = (JObject.Parse(respond)! [StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(959051356 >> 4 ^ 261792433 ^ 1111601847), 63289)]?.ToString() ?? StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(1592271880 - -683694070) ^ 1836768668), 62061)) == StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-1543761421 << 4 ^ -257025894), 63549);
-                        if (error == false)
+                        if (!error)
                         {
                             var data = JsonConvert.DeserializeObject<MessageObject>(respond);
                             return (200, data);
                         }
                         else
                         {
-                            var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                            return (400, errorDataUser);
+                            var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            return (400, errorData);
                         }
                     });
-
-                    return (apiStatus, respondUser);
                 }
                 catch (Exception exception)
                 {
@@ -104,25 +102,23 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-279479040 ^ -279555854), 60073), extra),
                     });
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(ApiEndpoints.EventSubmitExtended, formContent), 4);
-                    var (apiStatus, respondUser) = await Task.Run<(int, object)>(async () =>
+                    return await Task.Run<(int, object)>(async () =>
                     {
                         var respond = await response.Content.ReadAsStringAsync();
                         // As in EventSubmitAsync, a missing field falls back to a fixed string,
                         // and a match selects the 400 branch.
                         var error = (JObject.Parse(respond)! [StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(925258564 ^ -318351578 ^ 1411661400), 63414)]?.ToString() ?? StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-329717144 - -1454233694) ^ 1124610016), 58142)) == StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-1459594653 >> 4 ^ 1059714760), 62426);
-                        if (error == false)
+                        if (!error)
                         {
                             var data = JsonConvert.DeserializeObject<MessageObject>(respond);
                             return (200, data);
                         }
                         else
                         {
-                            var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                            return (400, errorDataUser);
+                            var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            return (400, errorData);
                         }
                     });
-
-                    return (apiStatus, respondUser);
                 }
                 catch (Exception exception)
                 {
@@ -162,8 +158,8 @@ namespace DeepSoundClient.Requests
                         return (200, data);
                     }
 
-                    var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, errorDataUser);
+                    var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                    return (400, errorData);
                 }
                 catch (Exception exception)
                 {
@@ -201,7 +197,7 @@ namespace DeepSoundClient.Requests
                     // the method may run off the caller's context.
                     var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.Purchase, formContent).ConfigureAwait(false);
 
-                    var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
+                    return await Task.Run<(int, object)>(() =>
                     {
                         // PostAsync buffers the whole response content by default before
                         // completing, so .Result here does not wait on the network.
@@ -209,19 +205,17 @@ namespace DeepSoundClient.Requests
                         // The field check works as in the event calls: an absent field is compared
                         // through its fallback string, and a match selects (400, ErrorObject).
                         var error = (JObject.Parse(respond)! [StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-612540100 ^ -194614776 ^ -447706596), 60985)]?.ToString() ?? StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(1593225548 - -1239974790) ^ -1643940214), 63746)) == StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-1952114189 << 2 ^ 1629380718 ^ -878407658), 60428);
-                        if (error == false)
+                        if (!error)
                         {
                             var data = JsonConvert.DeserializeObject<MessageObject>(respond);
                             return (200, data);
                         }
                         else
                         {
-                            var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                            return (400, errorDataUser);
+                            var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            return (400, errorData);
                         }
                     });
-
-                    return (apiStatus, respondUser);
                 }
                 catch (Exception exception)
                 {
@@ -262,15 +256,15 @@ namespace DeepSoundClient.Requests
                     {
                         var respond = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                         var error = (JObject.Parse(respond)! [StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(478170904 - 21823037) ^ 659875291), 64057)]?.ToString() ?? StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-173383966 - -1628084092) ^ -1454600630), 60171)) == StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-1657570535 << 1 ^ 1615829190), 63066);
-                        if (error == false)
+                        if (!error)
                         {
                             var data = JsonConvert.DeserializeObject<MessageObject>(respond);
                             return (200, data);
                         }
                         else
                         {
-                            var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                            return (400, errorDataUser);
+                            var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            return (400, errorData);
                         }
                     }
                     else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized) // 401 
@@ -278,8 +272,8 @@ namespace DeepSoundClient.Requests
                         // The 401 body is deserialized without the field check. If it is not valid
                         // JSON, the deserializer throws and the result becomes 404.
                         var respond = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                        return (401, errorDataUser);
+                        var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                        return (401, errorData);
                     }
                     else
                     {
@@ -314,25 +308,23 @@ namespace DeepSoundClient.Requests
                     // As with the purchase call, a network failure on this single attempt surfaces
                     // as 404 rather than being retried.
                     var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.TopWalletStripe, formContent).ConfigureAwait(false);
-                    var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
+                    return await Task.Run<(int, object)>(() =>
                     {
                         var respond = response.Content.ReadAsStringAsync().Result;
                         // An absent field is compared through its fallback string, and a match
                         // selects (400, ErrorObject).
                         var error = (JObject.Parse(respond)! [StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-443919406 - -1430539420 - 420935507) ^ -1446355279), 60224)]?.ToString() ?? StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-621683101 - -1326284939 ^ 241738754), 64255)) == StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-1761280881 << 3 ^ -1464053174), 59709);
-                        if (error == false)
+                        if (!error)
                         {
                             var data = JsonConvert.DeserializeObject<MessageObject>(respond);
                             return (200, data);
                         }
                         else
                         {
-                            var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                            return (400, errorDataUser);
+                            var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            return (400, errorData);
                         }
                     });
-
-                    return (apiStatus, respondUser);
                 }
                 catch (Exception exception)
                 {
@@ -358,23 +350,21 @@ namespace DeepSoundClient.Requests
 
                     // Single attempt without SendWithRetry, so any transport failure returns 404.
                     var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.TopWalletRazorpay, formContent).ConfigureAwait(false);
-                    var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
+                    return await Task.Run<(int, object)>(() =>
                     {
                         var respond = response.Content.ReadAsStringAsync().Result;
                         var error = (JObject.Parse(respond)! [StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-1844246078 ^ -1780793040 ^ -23175435), 64089)]?.ToString() ?? StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-1259366240 - -1762976607) ^ 1911723686), 58294)) == StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-992433636 + -487854419) ^ -484613899), 60505);
-                        if (error == false)
+                        if (!error)
                         {
                             var data = JsonConvert.DeserializeObject<MessageObject>(respond);
                             return (200, data);
                         }
                         else
                         {
-                            var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                            return (400, errorDataUser);
+                            var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            return (400, errorData);
                         }
                     });
-
-                    return (apiStatus, respondUser);
                 }
                 catch (Exception exception)
                 {
@@ -399,25 +389,23 @@ namespace DeepSoundClient.Requests
                     });
 
                     var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.Paystack, formContent).ConfigureAwait(false);
-                    var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
+                    return await Task.Run<(int, object)>(() =>
                     {
                         var respond = response.Content.ReadAsStringAsync().Result;
                         // An absent field is compared through its fallback string, and a match
                         // selects (400, ErrorObject).
                         var error = (JObject.Parse(respond)! [StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(1386444828 ^ 1373958166) ^ 344578929), 61323)]?.ToString() ?? StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-591830220 - 746322281) ^ 1604117457), 60421)) == StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(-1843055639 >> 3 ^ -797688318), 63245);
-                        if (error == false)
+                        if (!error)
                         {
                             var data = JsonConvert.DeserializeObject<MessageObject>(respond);
                             return (200, data);
                         }
                         else
                         {
-                            var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                            return (400, errorDataUser);
+                            var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            return (400, errorData);
                         }
                     });
-
-                    return (apiStatus, respondUser);
                 }
                 catch (Exception exception)
                 {
@@ -442,25 +430,23 @@ namespace DeepSoundClient.Requests
                     });
 
                     var response = await DeepSoundApi.GetClient().PostAsync(ApiEndpoints.paystack_request, formContent).ConfigureAwait(false);
-                    var (apiStatus, respondUser) = await Task.Run<(int, object)>(() =>
+                    return await Task.Run<(int, object)>(() =>
                     {
                         var respond = response.Content.ReadAsStringAsync().Result;
                         // An absent field is compared through its fallback string, and a match
                         // selects (400, ErrorObject).
                         var error = (JObject.Parse(respond)! [StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-1289116587 ^ -758240599 - -1585917197) ^ -254260138), 58544)]?.ToString() ?? StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(unchecked(-1794476420 - -1808773640) ^ -64098508), 60431)) == StringDecoding.StringDecryptor.Decrypt(SecureResources.ResourceDecoder.ReadUnicodeString(1461367260 + -84827158 ^ -1431546744), 60747);
-                        if (error == false)
+                        if (!error)
                         {
                             var data = JsonConvert.DeserializeObject<MessageObject>(respond);
                             return (200, data);
                         }
                         else
                         {
-                            var errorDataUser = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                            return (400, errorDataUser);
+                            var errorData = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                            return (400, errorData);
                         }
                     });
-
-                    return (apiStatus, respondUser);
                 }
                 catch (Exception exception)
                 {

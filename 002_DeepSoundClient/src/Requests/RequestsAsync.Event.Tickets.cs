@@ -57,8 +57,8 @@ public static partial class RequestsAsync
                     default:
                         // Every non-200 api_status is reported as 400, whatever value the server
                         // sent.
-                        var errorText = JsonConvert.DeserializeObject<ErrorObject>(stringContent);
-                        return (400, errorText);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(stringContent);
+                        return (400, error);
                 }
             }
             catch (Exception e)
@@ -101,8 +101,8 @@ public static partial class RequestsAsync
                         var respond = JsonConvert.DeserializeObject<DownloadTicketEventObject>(stringContent);
                         return (200, respond);
                     default:
-                        var errorText = JsonConvert.DeserializeObject<ErrorObject>(stringContent);
-                        return (400, errorText);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(stringContent);
+                        return (400, error);
                 }
             }
             catch (Exception e)
@@ -143,8 +143,8 @@ public static partial class RequestsAsync
                         var respond = JsonConvert.DeserializeObject<MessageObject>(stringContent);
                         return (200, respond);
                     default:
-                        var errorText = JsonConvert.DeserializeObject<ErrorObject>(stringContent);
-                        return (400, errorText);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(stringContent);
+                        return (400, error);
                 }
             }
             catch (Exception e)

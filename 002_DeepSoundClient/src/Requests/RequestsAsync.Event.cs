@@ -9,7 +9,6 @@ using MimeTypes;
 using DeepSoundClient.Classes.Common;
 using DeepSoundClient.Classes.Event;
 using DeepSoundClient.Classes.Global;
-using Object = Java.Lang.Object;
 using System.Collections.Generic;
 using App.Support;
 using DeepSound.Networking;
@@ -95,11 +94,11 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("ENCODED_MESSAGE_2"));
 
-                    Guid jobd = Guid.NewGuid();
+                    Guid boundary = Guid.NewGuid();
 
                     // Both the boundary and the parts are set here. access_token and server_key
                     // always come first, then the dict entries, then any files.
-                    using var formContent = new MultipartFormDataContent(jobd.ToString())
+                    using var formContent = new MultipartFormDataContent(boundary.ToString())
                     {
                         {new StringContent(Current.AccessToken), "access_token"},
                         {new StringContent(InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)), "server_key"},
@@ -117,33 +116,33 @@ namespace DeepSoundClient.Requests
                     {
                         // File.OpenRead throws if the path is missing or unreadable. The catch
                         // then turns that into a 404 and nothing is sent.
-                        var stringContent = new StreamContent(System.IO.File.OpenRead(image));
+                        var imageContent = new StreamContent(System.IO.File.OpenRead(image));
                         // The MIME lookup uses the text after the last dot, so "clip.v2.png" gives
                         // "png". A path with no dot hands the whole path to GetMimeType.
-                        stringContent.Headers.ContentType = new MediaTypeHeaderValue(MimeTypeMap.GetMimeType(image.Split('.').LastOrDefault()));
+                        imageContent.Headers.ContentType = new MediaTypeHeaderValue(MimeTypeMap.GetMimeType(image.Split('.').LastOrDefault()));
                         // FileName drops directories under either separator, e.g.
                         // "C:\\in/pics/a.jpg" becomes "a.jpg". Only the name is sent, never the
                         // local path.
-                        stringContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
+                        imageContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                         {
                             Name = "image",
                             FileName = image.Split('\\').LastOrDefault()?.Split('/').LastOrDefault()
                         };
-                        formContent.Add(stringContent);
+                        formContent.Add(imageContent);
                     }
 
                     if (!string.IsNullOrEmpty(video))
                     {
                         // The file passed as `video` is uploaded under the form name "cover". An
                         // empty or null value leaves the part out entirely.
-                        var stringContent = new StreamContent(System.IO.File.OpenRead(video));
-                        stringContent.Headers.ContentType = new MediaTypeHeaderValue(MimeTypeMap.GetMimeType(video.Split('.').LastOrDefault()));
-                        stringContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
+                        var videoContent = new StreamContent(System.IO.File.OpenRead(video));
+                        videoContent.Headers.ContentType = new MediaTypeHeaderValue(MimeTypeMap.GetMimeType(video.Split('.').LastOrDefault()));
+                        videoContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                         {
                             Name = "cover",
                             FileName = video.Split('\\').LastOrDefault()?.Split('/').LastOrDefault()
                         };
-                        formContent.Add(stringContent);
+                        formContent.Add(videoContent);
                     }
 
                     var request = new HttpRequestMessage

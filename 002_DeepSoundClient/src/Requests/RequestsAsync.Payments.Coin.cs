@@ -49,20 +49,18 @@ namespace DeepSoundClient.Requests
                     var json = await response.Content.ReadAsStringAsync();
                     // A reply without api_status falls back to "400" and takes the error path. A
                     // body that is not JSON makes Parse throw, which ends as 404.
-                    var contentResult = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
+                    var apiStatus = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
                     // The value is compared as text, so both 200 and "200" in the JSON match.
-                    if (contentResult is "200")
+                    if (apiStatus is "200")
                     {
-                        var time = JsonConvert.DeserializeObject<MessageObject>(json);
+                        respond = JsonConvert.DeserializeObject<MessageObject>(json);
 
-                        respond = time;
                         return (200, respond);
                     }
 
                     // This runs for any non-200 reply, and the ErrorObject may be null if the body
                     // has none of its fields.
-                    var errorObject = JsonConvert.DeserializeObject<ErrorObject>(json);
-                    respond = errorObject;
+                    respond = JsonConvert.DeserializeObject<ErrorObject>(json);
 
                     return (400, respond);
                 }
@@ -103,17 +101,15 @@ namespace DeepSoundClient.Requests
 
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CoinbaseUrl, formContent), 4);
                     var json = await response.Content.ReadAsStringAsync();
-                    var contentResult = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
-                    if (contentResult is "200")
+                    var apiStatus = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
+                    if (apiStatus is "200")
                     {
-                        var jsonData = JsonConvert.DeserializeObject<MessageObject>(json);
+                        respond = JsonConvert.DeserializeObject<MessageObject>(json);
 
-                        respond = jsonData;
                         return (200, respond);
                     }
 
-                    var errorObject = JsonConvert.DeserializeObject<ErrorObject>(json);
-                    respond = errorObject;
+                    respond = JsonConvert.DeserializeObject<ErrorObject>(json);
 
                     return (400, respond);
                 }
@@ -165,8 +161,7 @@ namespace DeepSoundClient.Requests
                     }
 
                     // The same body is parsed a second time as ErrorObject.
-                    var errorObject = JsonConvert.DeserializeObject<ErrorObject>(json);
-                    respond = errorObject;
+                    respond = JsonConvert.DeserializeObject<ErrorObject>(json);
 
                     return (400, respond);
                 }

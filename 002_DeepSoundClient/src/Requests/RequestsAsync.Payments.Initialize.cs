@@ -135,7 +135,7 @@ public static partial class RequestsAsync
                     throw new Exception(Application.Context.GetText(Resource.String.Lbl_Error_CheckCurrencyUser));
 
                 //Insert data to api
-                var data = new FormUrlEncodedContent(new[]
+                var formContent = new FormUrlEncodedContent(new[]
                 {
                     new KeyValuePair<string, string>("server_key", Current.AccessToken),
                     new KeyValuePair<string, string>("currency", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
@@ -144,14 +144,14 @@ public static partial class RequestsAsync
                     new KeyValuePair<string, string>("google_play_order_id", google_play_order_id),
                 });
 
-                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageUrl, data), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.MessageUrl, formContent), 4);
                 var respond = await response.Content.ReadAsStringAsync();
-                var jsonSearch = JObject.Parse(respond);
+                var json = JObject.Parse(respond);
                 // A missing "error" field counts as success. Newtonsoft renders a JSON false as
                 // "False", so only that value or no field passes. A body that is not JSON makes
                 // JObject.Parse throw, which ends in the 404 branch.
-                string type = jsonSearch["error"]?.ToString() ?? "False";
-                if (type == "False")
+                string error = json["error"]?.ToString() ?? "False";
+                if (error == "False")
                 {
                     //Auth Api Successfully. 
                     var respondObject = JsonConvert.DeserializeObject<MessageObject>(respond);

@@ -24,10 +24,10 @@ public static partial class RequestsAsync
         /// <param name="orderId">The value sent with the payment form, must not be empty</param>
         /// <param name="customerId">The value sent with the order request</param>
         /// <param name="extras">Additional fields sent with the order request</param>
-        /// <param name="apiKey">The value sent as currency with the payment form</param>
+        /// <param name="currency">The value sent as currency with the payment form</param>
         /// <param name="environment">Selects the live or the sandbox payment site</param>
         /// <returns>Return structure</returns>
-        public static async Task<(int apiStatus, object? cashFreeObject)> CreateProPaymentAsync(string orderId, string customerId, Dictionary<string, string> extras, string apiKey, string environment)
+        public static async Task<(int apiStatus, object? cashFreeObject)> CreateProPaymentAsync(string orderId, string customerId, Dictionary<string, string> extras, string currency, string environment)
         {
             // Every exception ends in the catch and returns (404, "Error occurred - " + message).
             // This includes the checks below, an empty orderId and network or parse failures. So
@@ -48,7 +48,6 @@ public static partial class RequestsAsync
                 
                 var data = new List<KeyValuePair<string, string>>
                 {
-                    //Add Parameters here
                     new("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     new("access_token", Current.AccessToken),
                     new("pro_type", customerId)
@@ -85,12 +84,11 @@ public static partial class RequestsAsync
                             
                     var postData = new FormUrlEncodedContent(new KeyValuePair<string, string>[]
                     {
-                        //Add Parameters here
                         new("app_id", appId),
                         new("pro_type", orderId),
                         new("order_id", orderIdValue),
                         new("order_amount", orderAmount),
-                        new("order_currency", apiKey),
+                        new("order_currency", currency),
                         new("order_note", ""),
                         new("customer_name", customerName),
                         new("customer_email", customerEmail),
@@ -156,7 +154,6 @@ public static partial class RequestsAsync
                 
                 var data = new List<KeyValuePair<string, string>>
                 {
-                    //Add Parameters here
                     new("access_token", Current.AccessToken),
                     new("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     new("package_id", orderId)

@@ -39,28 +39,28 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("values", values),
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestUrl, formContent), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.WithdrawalRequestUrl, formContent), 4);
 
-                    var respondString = await respond.Content.ReadAsStringAsync();
+                    var responseString = await response.Content.ReadAsStringAsync();
                     // Only the api_status field in the body decides the branch, and the HTTP
                     // status code is never read. A missing field becomes "0" and goes to default.
                     // A body that is not a JSON object makes JObject.Parse throw, and that ends as
                     // 404.
-                    switch (Newtonsoft.Json.Linq.JObject.Parse(respondString)["api_status"]?.ToString() ?? "0")
+                    switch (Newtonsoft.Json.Linq.JObject.Parse(responseString)["api_status"]?.ToString() ?? "0")
                     {
                         // The field is compared as text. A JSON number 200 and a JSON string "200"
                         // both give "200" here.
                         case "200":
                             {
-                                var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(respondString);
+                                var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(responseString);
                                 return (200, obj);
                             }
                         default:
                             {
                                 // Every status other than 200 is read as an ErrorObject, so the
                                 // caller sees 400 whatever code the server sent.
-                                var errorobject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(respondString);
-                                return (400, errorobject);
+                                var errorObject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                                return (400, errorObject);
                             }
                     }
                 }
@@ -111,8 +111,8 @@ namespace DeepSoundClient.Requests
                         }
                         default:
                         {
-                            var errorobject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
-                            return (400, errorobject);
+                            var errorObject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                            return (400, errorObject);
                         }
                     }
                 }
@@ -159,8 +159,8 @@ namespace DeepSoundClient.Requests
                         }
                         default:
                         {
-                            var errorobject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
-                            return (400, errorobject);
+                            var errorObject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                            return (400, errorObject);
                         }
                     }
                 }
@@ -206,31 +206,31 @@ namespace DeepSoundClient.Requests
                     // ConfigureAwait(false) lets the rest of this method run off the calling
                     // context. Callers that touch views after awaiting must switch back to the UI
                     // thread themselves.
-                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=create_playlist", formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=create_playlist", formContent).ConfigureAwait(false);
 
-                    var respondString = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     // This is a plain substring test, not a parse. A body that contains the text
                     // but is not valid JSON still throws, and the call returns 404 rather than the
                     // raw-response 400 below.
-                    if (respondString.Contains("api_status"))
-                        switch (Newtonsoft.Json.Linq.JObject.Parse(respondString)["api_status"]?.ToString() ?? "0")
+                    if (responseString.Contains("api_status"))
+                        switch (Newtonsoft.Json.Linq.JObject.Parse(responseString)["api_status"]?.ToString() ?? "0")
                         {
                             case "200":
                                 {
-                                    var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(respondString);
+                                    var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(responseString);
 
                                     return (200, obj);
                                 }
                             default:
                                 {
-                                    var errorobject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(respondString);
-                                    return (400, errorobject);
+                                    var errorObject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                                    return (400, errorObject);
                                 }
                         }
 
-                    // Reached only when the body has no api_status text at all. Here "respond" is
+                    // Reached only when the body has no api_status text at all. Here "response" is
                     // the HttpResponseMessage, so a cast to ErrorObject fails for this case.
-                    return (400, respond);
+                    return (400, response);
                 }
                 catch (Exception e)
                 {
@@ -263,26 +263,26 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("playlist_id", id),
                     });
 
-                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=delete_playlist", formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=delete_playlist", formContent).ConfigureAwait(false);
 
-                    var respondString = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    if (respondString.Contains("api_status"))
-                        switch (Newtonsoft.Json.Linq.JObject.Parse(respondString)["api_status"]?.ToString() ?? "0")
+                    var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    if (responseString.Contains("api_status"))
+                        switch (Newtonsoft.Json.Linq.JObject.Parse(responseString)["api_status"]?.ToString() ?? "0")
                         {
                             case "200":
                                 {
-                                    var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(respondString);
+                                    var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(responseString);
 
                                     return (200, obj);
                                 }
                             default:
                                 {
-                                    var errorobject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(respondString);
-                                    return (400, errorobject);
+                                    var errorObject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                                    return (400, errorObject);
                                 }
                         }
 
-                    return (400, respond);
+                    return (400, response);
                 }
                 catch (Exception e)
                 {
@@ -317,26 +317,26 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("playlists", playlists),
                     });
 
-                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=add_to_playlist", formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=add_to_playlist", formContent).ConfigureAwait(false);
 
-                    var respondString = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    if (respondString.Contains("api_status"))
-                        switch (Newtonsoft.Json.Linq.JObject.Parse(respondString)["api_status"]?.ToString() ?? "0")
+                    var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    if (responseString.Contains("api_status"))
+                        switch (Newtonsoft.Json.Linq.JObject.Parse(responseString)["api_status"]?.ToString() ?? "0")
                         {
                             case "200":
                                 {
-                                    var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(respondString);
+                                    var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(responseString);
 
                                     return (200, obj);
                                 }
                             default:
                                 {
-                                    var errorobject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(respondString);
-                                    return (400, errorobject);
+                                    var errorObject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                                    return (400, errorObject);
                                 }
                         }
 
-                    return (400, respond);
+                    return (400, response);
                 }
                 catch (Exception e)
                 {
@@ -374,27 +374,27 @@ namespace DeepSoundClient.Requests
 
                     // Unlike the Payments calls, the playlist calls post directly, without
                     // SendWithRetry. One failed attempt ends the call with 404.
-                    var respond = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=get_playlist_songs", formContent).ConfigureAwait(false);
+                    var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.WebsiteUrl + "/app_api.php?application=phone&type=get_playlist_songs", formContent).ConfigureAwait(false);
 
-                    var respondString = await respond.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    if (respondString.Contains("api_status"))
-                        switch (Newtonsoft.Json.Linq.JObject.Parse(respondString)["api_status"]?.ToString() ?? "0")
+                    var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    if (responseString.Contains("api_status"))
+                        switch (Newtonsoft.Json.Linq.JObject.Parse(responseString)["api_status"]?.ToString() ?? "0")
                         {
                             case "200":
                                 {
                                     // The success body is read as a MessageObject even here, so
                                     // song data is available only through whatever that type maps.
-                                    var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(respondString);
+                                    var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<MessageObject>(responseString);
                                     return (200, obj);
                                 }
                             default:
                                 {
-                                    var errorobject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(respondString);
-                                    return (400, errorobject);
+                                    var errorObject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                                    return (400, errorObject);
                                 }
                         }
 
-                    return (400, respond);
+                    return (400, response);
                 }
                 catch (Exception e)
                 {

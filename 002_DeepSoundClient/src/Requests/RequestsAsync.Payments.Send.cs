@@ -54,19 +54,19 @@ namespace DeepSoundClient.Requests
 
                     // A body that is not a JSON object makes Parse throw, and the call ends in the
                     // 404 path.
-                    var o = JObject.Parse(respond);
+                    var json = JObject.Parse(respond);
                     // Comparing the text makes a numeric 200 and a string "200" both count as
                     // success. A missing api_status gives null, which falls through to the error
                     // branch.
-                    if (o["api_status"]?.ToString() == "200")
+                    if (json["api_status"]?.ToString() == "200")
                     {
                         var dataObject = JsonConvert.DeserializeObject<MessageObject>(respond);
                         return (200, dataObject);
                     }
 
                     // Any status other than 200 is reported as 400, whatever the server sent.
-                    ErrorObject data = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, data);
+                    ErrorObject error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                    return (400, error);
 
                 }
                 catch (Exception e)
@@ -111,15 +111,15 @@ namespace DeepSoundClient.Requests
 
                     var respond = await response.Content.ReadAsStringAsync();
 
-                    var o = JObject.Parse(respond);
-                    if (o["api_status"]?.ToString() == "200")
+                    var json = JObject.Parse(respond);
+                    if (json["api_status"]?.ToString() == "200")
                     {
                         MessageObject dataObject = JsonConvert.DeserializeObject<MessageObject>(respond);
                         return (200, dataObject);
                     }
 
-                    ErrorObject data = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, data);
+                    ErrorObject error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                    return (400, error);
                 }
                 catch (Exception e)
                 {
@@ -162,15 +162,15 @@ namespace DeepSoundClient.Requests
 
                     var respond = await response.Content.ReadAsStringAsync();
 
-                    var o = JObject.Parse(respond);
-                    if (o["api_status"]?.ToString() == "200")
+                    var json = JObject.Parse(respond);
+                    if (json["api_status"]?.ToString() == "200")
                     {
                         MessageObject dataObject = JsonConvert.DeserializeObject<MessageObject>(respond);
                         return (200, dataObject);
                     }
 
-                    ErrorObject data = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    return (400, data);
+                    ErrorObject error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                    return (400, error);
                 }
                 catch (Exception e)
                 {
