@@ -46,17 +46,17 @@ namespace DeepSoundClient.Requests
                     // A reply without "api_status" defaults to "400", so it is read as an
                     // ErrorObject. A body that is not JSON makes Parse throw, which ends in the
                     // catch below as 404.
-                    var responseData = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
-                    if (responseData == "200")
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
+                    if (apiStatus == "200")
                     {
-                        var sessionJsonObject = JsonConvert.DeserializeObject<MessageObject>(respond);
+                        var message = JsonConvert.DeserializeObject<MessageObject>(respond);
 
-                        return (200, sessionJsonObject);
+                        return (200, message);
                     }
                     else
                     {
-                        var sessionJsonObject = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                        return (400, sessionJsonObject);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                        return (400, error);
                     }
                 }
                 catch (Exception e)
@@ -102,7 +102,7 @@ namespace DeepSoundClient.Requests
                     // Parsing runs on the thread pool through the holder, so its result codes come
                     // from ParseResponse rather than from the inline checks used by the other two
                     // methods.
-                    return await Task.Run(new Func<Task<(int, object)>>(responseHolder.ParseResponse));
+                    return await Task.Run<(int, object)>(responseHolder.ParseResponse);
                 }
                 catch (Exception e)
                 {
@@ -135,19 +135,19 @@ namespace DeepSoundClient.Requests
 
                     string respond = await response.Content.ReadAsStringAsync();
 
-                    var responseData = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
-                    if (responseData == "200")
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
+                    if (apiStatus == "200")
                     {
                         // A successful create returns the playlist shape, not the plain message
                         // that delete returns.
-                        var sessionJsonObject = JsonConvert.DeserializeObject<PlaylistSongsObject>(respond);
+                        var playlist = JsonConvert.DeserializeObject<PlaylistSongsObject>(respond);
 
-                        return (200, sessionJsonObject);
+                        return (200, playlist);
                     }
                     else
                     {
-                        var sessionJsonObject = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                        return (400, sessionJsonObject);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                        return (400, error);
                     }
                 }
                 catch (Exception e)

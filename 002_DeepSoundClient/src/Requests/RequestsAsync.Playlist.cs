@@ -44,7 +44,7 @@ public static partial class RequestsAsync
                 
                 // The fields are form-url-encoded, so a title or description containing spaces,
                 // "&" or "=" is escaped rather than splitting the body.
-                var client = new FormUrlEncodedContent(new[]
+                var formContent = new FormUrlEncodedContent(new[]
                 {
                     new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     new KeyValuePair<string, string>("client_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)), new (
@@ -54,7 +54,7 @@ public static partial class RequestsAsync
              
                 // The post goes through the shared retry helper with a count of 4. The retry rules
                 // are set by that helper, not here.
-                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreatePlaylist, client), 4);
+                var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreatePlaylist, formContent), 4);
                 // Reading and parsing the reply run on a thread-pool task. The awaited result is
                 // still the same (Code, Data) tuple.
                 return await Task.Run<(int Code, object Data)>(async () =>
@@ -76,8 +76,8 @@ public static partial class RequestsAsync
                             // api_status is compared as text, so a numeric 200 and the string
                             // "200" both match. A missing field is treated as "400". A body that
                             // is not a JSON object makes Parse throw into the catch.
-                            var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
-                            switch (jsonObject)
+                            var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
+                            switch (apiStatus)
                             {
                                 case "200":
                                 {
@@ -163,7 +163,7 @@ public static partial class RequestsAsync
 
                     // A separate client is created so its timeout, in minutes from the shared
                     // setting, can cover a slow upload.
-                    var requestMessage = new HttpClient { Timeout = TimeSpan.FromMinutes(DeepSoundApi.timeoutMinutes) };
+                    var httpClient = new HttpClient { Timeout = TimeSpan.FromMinutes(DeepSoundApi.timeoutMinutes) };
                     var httpRequestMessage = new HttpRequestMessage
                     {
                         RequestUri = new Uri(InitializeDeepSound.ApiEndpoints.EditPlaylist),
@@ -171,14 +171,14 @@ public static partial class RequestsAsync
                         Content = content
                     };
                     // Asks for a JSON reply, which the parsing below expects.
-                    httpRequestMessage.Headers.Add("Accept", [("application/json")]);
+                    httpRequestMessage.Headers.Add("Accept", ["application/json"]);
 
                     // The HTTP status is not checked on this branch. An error reply is judged only
                     // by the api_status in its body.
-                    var httpResponseMessage = await DeepSoundApi.SendWithRetry(requestMessage.SendAsync(httpRequestMessage), 4);
+                    var httpResponseMessage = await DeepSoundApi.SendWithRetry(httpClient.SendAsync(httpRequestMessage), 4);
                     var responseAsString = await httpResponseMessage.Content.ReadAsStringAsync();
-                    var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(responseAsString) ["api_status"]?.ToString() ?? "400";
-                    switch (jsonObject)
+                    var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(responseAsString) ["api_status"]?.ToString() ?? "400";
+                    switch (apiStatus)
                     {
                         case "200":
                         {
@@ -200,8 +200,8 @@ public static partial class RequestsAsync
            
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditPlaylist, content), 4);
                     var json = await response.Content.ReadAsStringAsync();
-                    var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
-                    switch (jsonObject)
+                    var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
+                    switch (apiStatus)
                     {
                         case "200":
                         {

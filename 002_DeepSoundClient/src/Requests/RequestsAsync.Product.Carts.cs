@@ -47,8 +47,8 @@ namespace DeepSoundClient.Requests
                         { "offset", offset },
                     };
 
-                    var request = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetCartsEndpoint, new FormUrlEncodedContent(dictionary)), 4);
-                    return await DeepSoundApi.ParseCartsResponse(request);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetCartsEndpoint, new FormUrlEncodedContent(dictionary)), 4);
+                    return await DeepSoundApi.ParseCartsResponse(response);
                 }
                 catch (Exception exception)
                 {
@@ -78,14 +78,13 @@ namespace DeepSoundClient.Requests
                         { "qty", qty },
                     };
 
-                    var request = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangeQtyProductEndpoint, new FormUrlEncodedContent(dictionary)), 4);
-                    var respond = await request.Content.ReadAsStringAsync();
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangeQtyProductEndpoint, new FormUrlEncodedContent(dictionary)), 4);
+                    var respond = await response.Content.ReadAsStringAsync();
                     // Success is read from the JSON "message" field being the string "200", not
                     // from the HTTP status. A non-JSON body throws here and becomes Code 404.
-                    var result = JObject.Parse(respond);
                     // A missing message field becomes an empty string and so falls to the error
                     // branch.
-                    var resultMessage = result["message"]?.ToString() ?? "";
+                    var resultMessage = JObject.Parse(respond)["message"]?.ToString() ?? "";
                     if (resultMessage == "200")
                     {
                         var respondObject = JsonConvert.DeserializeObject<MessageObject>(respond);
@@ -127,8 +126,8 @@ namespace DeepSoundClient.Requests
                         { "offset", offset },
                     };
 
-                    var request = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserProductsEndpoint, new FormUrlEncodedContent(dictionary)), 4);
-                    return await DeepSoundApi.ParseProductResponse(request);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserProductsEndpoint, new FormUrlEncodedContent(dictionary)), 4);
+                    return await DeepSoundApi.ParseProductResponse(response);
                 }
                 catch (Exception exception)
                 {
@@ -158,10 +157,9 @@ namespace DeepSoundClient.Requests
                         { "address_id", addressId },
                     };
 
-                    var request = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BuyProductEndpoint, new FormUrlEncodedContent(dictionary)), 4);
-                    var respond = await request.Content.ReadAsStringAsync();
-                    var result = JObject.Parse(respond);
-                    var resultMessage = result["message"]?.ToString() ?? "";
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BuyProductEndpoint, new FormUrlEncodedContent(dictionary)), 4);
+                    var respond = await response.Content.ReadAsStringAsync();
+                    var resultMessage = JObject.Parse(respond)["message"]?.ToString() ?? "";
                     // Same rule as the quantity change: only a "200" message is success, and
                     // anything else, including a missing field, gives Code 400.
                     if (resultMessage == "200")

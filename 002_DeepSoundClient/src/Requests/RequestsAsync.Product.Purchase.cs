@@ -52,13 +52,13 @@ namespace DeepSoundClient.Requests
 
                     // JToken.ToString makes both a numeric 200 and the string "200" compare equal
                     // to "200". A reply with no api_status counts as "400".
-                    var data = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
                     // Only "200" gets the success type. Any other value, such as "404" or "500",
                     // is read as an ErrorObject and reported as 400.
-                    if (data == "200")
+                    if (apiStatus == "200")
                     {
-                        var respondList = JsonConvert.DeserializeObject<MessageObject>(respond);
-                        return (200, respondList);
+                        var message = JsonConvert.DeserializeObject<MessageObject>(respond);
+                        return (200, message);
                     }
 
                     var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
@@ -113,11 +113,11 @@ namespace DeepSoundClient.Requests
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Get_Products_API, formContent), 4);
                     var respond = await response.Content.ReadAsStringAsync();
 
-                    var data = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
-                    if (data == "200")
+                    var apiStatus = JObject.Parse(respond)["api_status"]?.ToString() ?? "400";
+                    if (apiStatus == "200")
                     {
-                        var respondList = JsonConvert.DeserializeObject<GetProductDataObject>(respond);
-                        return (200, respondList);
+                        var productData = JsonConvert.DeserializeObject<GetProductDataObject>(respond);
+                        return (200, productData);
                     }
 
                     var error = JsonConvert.DeserializeObject<ErrorObject>(respond);

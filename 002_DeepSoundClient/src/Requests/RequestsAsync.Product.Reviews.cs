@@ -140,8 +140,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("review", reviewText),
                     });
                     
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.CreateProductReviews, formContent), 4);
-                    holder.Response = response;
+                    holder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.Api.CreateProductReviews, formContent), 4);
 
                     // Code and payload here come from holder.ParseResponse, which runs on the
                     // thread pool after the response has been stored in the holder.

@@ -28,7 +28,7 @@ namespace DeepSoundClient.Requests
             /// any other api_status, or (404, string message) when any step throws. Callers must
             /// check the status before casting the object.
             /// </summary>
-            public static async Task<(int apiStatus, object respond)> ChangeQtyAsync(string FirstValue, string Quantity)
+            public static async Task<(int apiStatus, object respond)> ChangeQtyAsync(string postId, string quantity)
             {
                 try
                 {
@@ -44,16 +44,16 @@ namespace DeepSoundClient.Requests
                     {
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("app_version", InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
-                        new KeyValuePair<string, string>("post_id", FirstValue),
-                        new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1934221242 << 3 ^ 1706063788), 61089), Quantity)
+                        new KeyValuePair<string, string>("post_id", postId),
+                        new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1934221242 << 3 ^ 1706063788), 61089), quantity)
                     });
 
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangeQty, formContent), 4);
                     var result = await response.Content.ReadAsStringAsync();
                     // A reply without api_status is treated as "400". A body that is not JSON
                     // makes JObject.Parse throw, which ends in the 404 branch.
-                    var respond = JObject.Parse(result)["api_status"]?.ToString() ?? "400";
-                    if (respond == "200")
+                    var apiStatus = JObject.Parse(result)["api_status"]?.ToString() ?? "400";
+                    if (apiStatus == "200")
                     {
                         var dataObject = JsonConvert.DeserializeObject<MessageObject>(result);
                         return (200, dataObject);
@@ -101,18 +101,18 @@ namespace DeepSoundClient.Requests
                     // A null or empty list adds no file parts, and the form fields are still sent.
                     if (Attachments?.Count > 0)
                     {
-                        foreach (var attachmentsObject in Attachments)
+                        foreach (var attachment in Attachments)
                         {
                             // A missing or null FileUrl makes OpenRead throw. The whole upload is
                             // then abandoned with a 404 result and nothing is sent.
-                            var streamContent = new StreamContent(System.IO.File.OpenRead(attachmentsObject.FileUrl));
+                            var streamContent = new StreamContent(System.IO.File.OpenRead(attachment.FileUrl));
                             // The extension is the text after the last dot. For example,
                             // "/sdcard/a.png" gives "png". A path without a dot passes the whole
                             // path to the lookup.
-                            streamContent.Headers.ContentType = new MediaTypeHeaderValue(MimeTypeMap.GetMimeType(attachmentsObject.FileUrl?.Split('.').LastOrDefault()));
+                            streamContent.Headers.ContentType = new MediaTypeHeaderValue(MimeTypeMap.GetMimeType(attachment.FileUrl?.Split('.').LastOrDefault()));
                             streamContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                             {
-                                Name = "thumbnail", FileName = attachmentsObject.FileUrl?.Split('\\').LastOrDefault()?.Split('/').LastOrDefault()
+                                Name = "thumbnail", FileName = attachment.FileUrl?.Split('\\').LastOrDefault()?.Split('/').LastOrDefault()
                             };
                             multiContent.Add(streamContent);
                         }
@@ -129,8 +129,8 @@ namespace DeepSoundClient.Requests
                     var result = await response.Content.ReadAsStringAsync();
                     // Same status mapping as ChangeQtyAsync. On success the parsed object is
                     // GetProductDataObject.
-                    var respond = JObject.Parse(result)["api_status"]?.ToString() ?? "400";
-                    if (respond == "200")
+                    var apiStatus = JObject.Parse(result)["api_status"]?.ToString() ?? "400";
+                    if (apiStatus == "200")
                     {
                         var dataObject = JsonConvert.DeserializeObject<GetProductDataObject>(result);
                         return (200, dataObject);

@@ -66,8 +66,8 @@ public static partial class RequestsAsync
                         var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                         // api_status is matched as text. A missing field counts as "400", and a
                         // non-object body throws into the catch.
-                        var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
-                        switch (jsonObject)
+                        var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
+                        switch (apiStatus)
                         {
                             case "200":
                             {
@@ -95,7 +95,7 @@ public static partial class RequestsAsync
         /// Create Products
         /// </summary>
         /// <returns>This method will return if the exhibition was successfully Create Products or not!</returns>
-        public static async Task<(int Code, object Data)> CreateProductAsync(string title, string desc, string tags, string price, string units, string related, string category, List<AttachmentsObject> list)
+        public static async Task<(int Code, object Data)> CreateProductAsync(string title, string desc, string tags, string price, string units, string related, string category, List<AttachmentsObject> attachments)
         {
             try
             {
@@ -108,10 +108,10 @@ public static partial class RequestsAsync
                 // Only attachments with an empty IsLink are treated as local files to upload.
                 // Linked entries are not sent.
                 var attachmentsFile = new List<KeyValuePair<string, string>>();
-                foreach (var data in list.Where(data => string.IsNullOrEmpty(data.IsLink)))
+                foreach (var attachment in attachments.Where(attachment => string.IsNullOrEmpty(attachment.IsLink)))
                 {
                     // Each entry maps the attachment's Xname to its local file path.
-                    attachmentsFile.Add(new KeyValuePair<string, string>(data.Xname, data.FileUrl));
+                    attachmentsFile.Add(new KeyValuePair<string, string>(attachment.Xname, attachment.FileUrl));
                 }
                 
                 var request = new List<KeyValuePair<string, string>>
@@ -151,21 +151,21 @@ public static partial class RequestsAsync
 
                     // A dedicated client with a 30-minute timeout keeps a large upload from timing
                     // out on the shared client's setting.
-                    var requestMessage = new HttpClient { Timeout = TimeSpan.FromMinutes(30) };
+                    var httpClient = new HttpClient { Timeout = TimeSpan.FromMinutes(30) };
                     var httpRequestMessage = new HttpRequestMessage
                     {
                         RequestUri = new Uri(InitializeDeepSound.ApiEndpoints.CreateProduct),
                         Method = HttpMethod.Post,
                         Content = content
                     };
-                    httpRequestMessage.Headers.Add("Accept", [("application/json")]);
+                    httpRequestMessage.Headers.Add("Accept", ["application/json"]);
 
                     // Sent once with no retry. The HTTP status is not checked, so the outcome
                     // rests on api_status alone.
-                    var httpResponseMessage = await requestMessage.SendAsync(httpRequestMessage).ConfigureAwait(false);
+                    var httpResponseMessage = await httpClient.SendAsync(httpRequestMessage).ConfigureAwait(false);
                     var responseAsString = await httpResponseMessage.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(responseAsString) ["api_status"]?.ToString() ?? "400";
-                    switch (jsonObject)
+                    var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(responseAsString) ["api_status"]?.ToString() ?? "400";
+                    switch (apiStatus)
                     {
                         case "200":
                         {
@@ -186,8 +186,8 @@ public static partial class RequestsAsync
                     var content = new FormUrlEncodedContent(request);
                     var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.CreateProduct, content).ConfigureAwait(false);
                     var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
-                    switch (jsonObject)
+                    var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
+                    switch (apiStatus)
                     {
                         case "200":
                         {
@@ -255,8 +255,8 @@ public static partial class RequestsAsync
                     default:
                     {
                         var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
-                        switch (jsonObject)
+                        var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
+                        switch (apiStatus)
                         {
                             case "200":
                             {
@@ -315,8 +315,8 @@ public static partial class RequestsAsync
                     default:
                     {
                         var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
-                        switch (jsonObject)
+                        var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
+                        switch (apiStatus)
                         {
                             case "200":
                             {
@@ -374,8 +374,8 @@ public static partial class RequestsAsync
                     default:
                     {
                         var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
-                        switch (jsonObject)
+                        var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
+                        switch (apiStatus)
                         {
                             case "200":
                             {
@@ -434,8 +434,8 @@ public static partial class RequestsAsync
                     default:
                     {
                         var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
-                        switch (jsonObject)
+                        var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
+                        switch (apiStatus)
                         {
                             case "200":
                             {
@@ -496,8 +496,8 @@ public static partial class RequestsAsync
                     default:
                     {
                         var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                        var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
-                        switch (jsonObject)
+                        var apiStatus = Newtonsoft.Json.Linq.JObject.Parse(json) ["api_status"]?.ToString() ?? "400";
+                        switch (apiStatus)
                         {
                             case "200":
                             {

@@ -20,7 +20,7 @@ namespace DeepSoundClient.Requests
             /// an ErrorObject for any other api_status, and 404 with an "Error: " string on any
             /// exception, so callers must check Code before casting respond.
             /// </summary>
-            public static async Task<(int Code, object? respond)> GetAllTracksToCategories(string mode)
+            public static async Task<(int Code, object? respond)> GetAllTracksToCategories(string categoryName)
             {
                 try
                 {
@@ -37,7 +37,7 @@ namespace DeepSoundClient.Requests
 
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
                     {
-                        new KeyValuePair<string, string>("category_name", mode),
+                        new KeyValuePair<string, string>("category_name", categoryName),
                         new KeyValuePair<string, string>("server_key", Current.AccessToken),
                         new KeyValuePair<string, string>("user_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                     });
@@ -71,7 +71,7 @@ namespace DeepSoundClient.Requests
             /// Same return contract as GetAllTracksToCategories, but a success parses as
             /// MessageObject.
             /// </summary>
-            public static async Task<(int Code, object? respond)> GetAllTracksBy(string title, string description, bool useAlternateEndpoint)
+            public static async Task<(int Code, object? respond)> GetAllTracksBy(string id, string type, bool useAlternateEndpoint)
             {
                 try
                 {
@@ -85,14 +85,14 @@ namespace DeepSoundClient.Requests
                     }
 
                     HttpResponseMessage response;
-                    // The title goes out as "id" and the description as "type"; the one form
+                    // The id goes out as "id" and the type as "type"; the one form
                     // serves whichever endpoint is chosen below.
                     FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
                     {
-                        new KeyValuePair<string, string>("id", title),
+                        new KeyValuePair<string, string>("id", id),
                         new KeyValuePair<string, string>("server_key", Current.AccessToken),
                         new KeyValuePair<string, string>("user_id", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
-                        new KeyValuePair<string, string>("type", description),
+                        new KeyValuePair<string, string>("type", type),
                     });
                     if (useAlternateEndpoint)
                     {
@@ -103,15 +103,15 @@ namespace DeepSoundClient.Requests
                         response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserTracks, formContent), 4);
                     }
 
-                    var respond = await response.Content.ReadAsStringAsync();
-                    if (JObject.Parse(respond)["api_status"]?.ToString() == "200")
+                    var json = await response.Content.ReadAsStringAsync();
+                    if (JObject.Parse(json)["api_status"]?.ToString() == "200")
                     {
-                        var respondList = JsonConvert.DeserializeObject<MessageObject>(respond);
-                        return (200, respondList);
+                        var message = JsonConvert.DeserializeObject<MessageObject>(json);
+                        return (200, message);
                     }
                     else
                     {
-                        var error = JsonConvert.DeserializeObject<ErrorObject>(respond);
+                        var error = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (400, error);
                     }
                 }

@@ -52,15 +52,12 @@ public static partial class RequestsAsync
                 if (respondStatus == "200")
                 {
                     var result = JsonConvert.DeserializeObject<AddModeTrackObject>(respond);
-                    var model = (200, result);
-
-                    return model;
+                    return (200, result);
                 }
                 else
                 {
                     var result = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    var model = (400, result);
-                    return model;
+                    return (400, result);
                 }
             }
             catch (Exception e)
@@ -83,20 +80,18 @@ public static partial class RequestsAsync
                     throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(Resource.String.Lbl_SessionNotfound)));
 
                 // The flag maps to the who_can_comment code: true sends "1", false sends "2".
-                var sIsPublic = isPublic ? "1" : "2";
+                var whoCanComment = isPublic ? "1" : "2";
 
                 var keyValues = new List<KeyValuePair<string, string>>();
-                {
-                    keyValues.Add(new KeyValuePair<string, string>("title", title));
-                    keyValues.Add(new KeyValuePair<string, string>("who_can_comment", sIsPublic));
-                    keyValues.Add(new KeyValuePair<string, string>("access_token", Current.AccessToken));
-                    keyValues.Add(new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)));
-                    // Caller fields go after the fixed keys, in dictionary enumeration order.
-                    // FormUrlEncodedContent keeps duplicate keys, so a field named "title" or
-                    // "access_token" is sent alongside the fixed one rather than replacing it.
-                    keyValues.AddRange(from entry in fields
-                        select entry);
-                }
+                keyValues.Add(new KeyValuePair<string, string>("title", title));
+                keyValues.Add(new KeyValuePair<string, string>("who_can_comment", whoCanComment));
+                keyValues.Add(new KeyValuePair<string, string>("access_token", Current.AccessToken));
+                keyValues.Add(new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)));
+                // Caller fields go after the fixed keys, in dictionary enumeration order.
+                // FormUrlEncodedContent keeps duplicate keys, so a field named "title" or
+                // "access_token" is sent alongside the fixed one rather than replacing it.
+                keyValues.AddRange(from entry in fields
+                    select entry);
                 var formContent = new FormUrlEncodedContent(keyValues);
 
                 var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.EditTrack, formContent), 4);
@@ -106,15 +101,12 @@ public static partial class RequestsAsync
                 if (respondStatus == "200")
                 {
                     var result = JsonConvert.DeserializeObject<EditTrackObject>(respond);
-                    var model = (200, result);
-
-                    return model;
+                    return (200, result);
                 }
                 else
                 {
                     var result = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    var model = (400, result);
-                    return model;
+                    return (400, result);
                 }
             }
             catch (Exception e)
@@ -148,15 +140,12 @@ public static partial class RequestsAsync
                 if (respondStatus == "200")
                 {
                     var result = JsonConvert.DeserializeObject<SpotLightObject>(respond);
-                    var model = (200, result);
-
-                    return model;
+                    return (200, result);
                 }
                 else
                 {
                     var result = JsonConvert.DeserializeObject<ErrorObject>(respond);
-                    var model = (400, result);
-                    return model;
+                    return (400, result);
                 }
             }
             catch (Exception e)

@@ -7,10 +7,7 @@ using DeepSound.Networking;
 using DeepSoundClient.Classes.Global;
 using DeepSoundClient.Classes.Tracks;
 using InAppBilling.AppCore;
-using Exception = System.Exception;
-using Task = System.Threading.Tasks.Task;
 using Newtonsoft.Json;
-using Object = System.Object;
 
 namespace DeepSoundClient.Requests
 {
@@ -21,7 +18,7 @@ namespace DeepSoundClient.Requests
             /// <summary>
             ///  Export songs list
             /// </summary>
-            public static async Task<(int apiStatus, Object respond)> ExportAllTracksAPI(string qualityAudio = "mp3")
+            public static async Task<(int apiStatus, object respond)> ExportAllTracksAPI(string qualityAudio = "mp3")
             {
                 try
                 {
@@ -46,8 +43,7 @@ namespace DeepSoundClient.Requests
 
                     var client = DeepSoundApi.GetClient();
 
-                    var response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.ExportTracksEndpoint, new FormUrlEncodedContent(values)), 4);
-                    fetchState.Response = response;
+                    fetchState.Response = await DeepSoundApi.SendWithRetry(() => client.PostAsync(InitializeDeepSound.ApiEndpoints.ExportTracksEndpoint, new FormUrlEncodedContent(values)), 4);
                     // This endpoint's body is parsed by fetchState rather than inline, and
                     // fetchState's result tuple is returned unchanged.
                     return await Task.Run(fetchState.ParseResponseAsync);
@@ -66,7 +62,7 @@ namespace DeepSoundClient.Requests
             /// <summary>
             /// Get Tracks List Api
             /// </summary>
-            public static async Task<(int apiStatus, Object respond)> GetTracksByGenresAPI(string offset, string limit, string genreType)
+            public static async Task<(int apiStatus, object respond)> GetTracksByGenresAPI(string offset, string limit, string genreType)
             {
                 try
                 {
@@ -96,11 +92,11 @@ namespace DeepSoundClient.Requests
                     var json = await response.Content.ReadAsStringAsync();
                     // A missing "message" becomes "", which takes the error branch. A body that is
                     // not a JSON object makes Parse throw, which ends in 404.
-                    var respondObject = Newtonsoft.Json.Linq.JObject.Parse(json)["message"]?.ToString() ?? "";
-                    if (respondObject == "success")
+                    var message = Newtonsoft.Json.Linq.JObject.Parse(json)["message"]?.ToString() ?? "";
+                    if (message == "success")
                     {
-                        var respondList = JsonConvert.DeserializeObject<GetTracksByGenresObject>(json);
-                        return (200, respondList);
+                        var tracks = JsonConvert.DeserializeObject<GetTracksByGenresObject>(json);
+                        return (200, tracks);
                     }
                     else
                     {
@@ -120,7 +116,7 @@ namespace DeepSoundClient.Requests
             /// <summary>
             ///  To Add Song
             /// </summary>
-            public static async Task<(int apiStatus, Object respond)> AddModeTrackAPI(string mode)
+            public static async Task<(int apiStatus, object respond)> AddModeTrackAPI(string mode)
             {
                 try
                 {
@@ -144,11 +140,11 @@ namespace DeepSoundClient.Requests
                     var json = await response.Content.ReadAsStringAsync();
                     // Only an exact, case-sensitive "success" counts as success. Anything else is
                     // deserialized as ErrorObject and returned with 400.
-                    var respondObject = Newtonsoft.Json.Linq.JObject.Parse(json)["message"]?.ToString() ?? "";
-                    if (respondObject == "success")
+                    var message = Newtonsoft.Json.Linq.JObject.Parse(json)["message"]?.ToString() ?? "";
+                    if (message == "success")
                     {
-                        var respondList = JsonConvert.DeserializeObject<AddModeTrackObject>(json);
-                        return (200, respondList);
+                        var addModeTrack = JsonConvert.DeserializeObject<AddModeTrackObject>(json);
+                        return (200, addModeTrack);
                     }
                     else
                     {

@@ -23,7 +23,7 @@ public static partial class RequestsAsync
         /// </summary>
         public static async Task<(int Code, object Data)> SubmitTrackAsync(string Title, string Description, string Genre,
             string Privacy, string License, string Artist, string Album, string Language, string Credits, string Label,
-            string Privacy2, string Comment)
+            string Privacy2, string trackMedia)
         {
             // Callers tell outcomes apart by Code: 200 carries a SubmitTrackObject, 400 an
             // ErrorObject, and 404 a message string for any exception.
@@ -37,7 +37,7 @@ public static partial class RequestsAsync
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                     throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
 
-                var dictionary = new List<KeyValuePair<string, string>>
+                var formFields = new List<KeyValuePair<string, string>>
                 {
                     new("access_token", Current.AccessToken),
                     new("AdsId", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
@@ -54,14 +54,14 @@ public static partial class RequestsAsync
                     new(nameof(Privacy2), Privacy2),
                 };
 
-                // A null or empty Comment leaves this field out of the form rather than sending it
+                // A null or empty trackMedia leaves this field out of the form rather than sending it
                 // blank.
-                if (!string.IsNullOrEmpty(Comment))
+                if (!string.IsNullOrEmpty(trackMedia))
                 {
-                    dictionary.Add(new KeyValuePair<string, string>(API_Request_Filter.track_media, Comment));
+                    formFields.Add(new KeyValuePair<string, string>(API_Request_Filter.track_media, trackMedia));
                 }
 
-                var submitTrackRequest = new FormUrlEncodedContent(dictionary);
+                var submitTrackRequest = new FormUrlEncodedContent(formFields);
                 var submitTrackResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.
                         GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SubmitTrack, submitTrackRequest), 4);
 
@@ -80,8 +80,8 @@ public static partial class RequestsAsync
                     return (200, data);
                 }
 
-                var data1 = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
-                return (400, data1);
+                var error = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                return (400, error);
             }
             catch (Exception exception)
             {
@@ -93,8 +93,8 @@ public static partial class RequestsAsync
         /// <summary>
         /// Upload thumbnail.
         /// </summary>
-        /// <param name="FilePath">Thumbnail file path.</param>
-        public static async Task<(int Code, object Data)> UploadThumbnailAsync(string FilePath)
+        /// <param name="filePath">Thumbnail file path.</param>
+        public static async Task<(int Code, object Data)> UploadThumbnailAsync(string filePath)
         {
             // Returns the same Code and Data shapes as SubmitTrackAsync, with
             // UploadThumbnailObject on success.
@@ -106,20 +106,20 @@ public static partial class RequestsAsync
                 if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(PurchaseVerifier.EncodedKey)))
                     throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(Android.App.Application.Context.GetText(ResourceConstant.Id.noti_critical_APIV3System_text)));
 
-                var dictionary = new List<KeyValuePair<string, string>>
+                var formFields = new List<KeyValuePair<string, string>>
                 {
                     new("access_token", Current.AccessToken),
                     new("AdsId", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
                 };
 
                 // The file name is the text after the last backslash or slash.
-                var filename = FilePath.Split('\\', '/').Last();
+                var filename = filePath.Split('\\', '/').Last();
                 // The extension is the text after the last dot; a path with no dot passes the
                 // whole path to the lookup.
-                var mimeType = MimeTypeMap.GetMimeType(FilePath.Split('.').Last());
+                var mimeType = MimeTypeMap.GetMimeType(filePath.Split('.').Last());
                 // A missing or unreadable file throws here and returns 404 before anything is
                 // sent.
-                using var streamContent = new StreamContent(File.OpenRead(FilePath));
+                using var streamContent = new StreamContent(File.OpenRead(filePath));
                 streamContent.Headers.ContentType = new MediaTypeHeaderValue(mimeType);
                 streamContent.Headers.ContentDisposition = new ContentDispositionHeaderValue(API_Request_Filter.file_put_form_name)
                 {
@@ -128,18 +128,18 @@ public static partial class RequestsAsync
                 };
 
                 // Each request gets a fresh random boundary string.
-                var totalRequest = new MultipartFormDataContent(Guid.NewGuid().ToString());
-                foreach (var k in dictionary)
+                var multipartContent = new MultipartFormDataContent(Guid.NewGuid().ToString());
+                foreach (var field in formFields)
                 {
                     // Each form field becomes its own text part, named by its key, ahead of the
                     // file part.
-                    totalRequest.Add(new StringContent(k.Value), k.Key);
+                    multipartContent.Add(new StringContent(field.Value), field.Key);
                 }
 
-                totalRequest.Add(streamContent);
+                multipartContent.Add(streamContent);
 
                 var uploadThumbnailResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.
-                        GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadThumbnails, totalRequest), 4);
+                        GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadThumbnails, multipartContent), 4);
 
                 string responseString = await uploadThumbnailResponse.Content.ReadAsStringAsync();
                 var responseObject = Newtonsoft.Json.Linq.JObject.Parse(responseString);
@@ -152,8 +152,8 @@ public static partial class RequestsAsync
                     return (200, data);
                 }
 
-                var data1 = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
-                return (400, data1);
+                var error = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                return (400, error);
             }
             catch (Exception exception)
             {

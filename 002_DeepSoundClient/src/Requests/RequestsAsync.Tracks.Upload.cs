@@ -54,9 +54,9 @@ namespace DeepSoundClient.Requests
                     // whole path to the lookup.
                     var fileMimeType = MimeTypeMap.GetMimeType(path.Split('.').Last());
 
-                    using var fileStream = new StreamContent(File.OpenRead(path));
-                    fileStream.Headers.ContentType = new MediaTypeHeaderValue(fileMimeType!);
-                    fileStream.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
+                    using var fileContent = new StreamContent(File.OpenRead(path));
+                    fileContent.Headers.ContentType = new MediaTypeHeaderValue(fileMimeType!);
+                    fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                     {
                         Name = "file",
                         FileName = fileName
@@ -70,19 +70,19 @@ namespace DeepSoundClient.Requests
                     }
 
                     // The text fields go in first, then the file part, under the form name "file".
-                    multipartContent.Add(fileStream);
+                    multipartContent.Add(fileContent);
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadTrackApi, multipartContent), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UploadTrackApi, multipartContent), 4);
+                    var json = await response.Content.ReadAsStringAsync();
                     // If api_status is missing it counts as "400", so the body is read as an
                     // ErrorObject.
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<UploadTrackObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<UploadTrackObject>(json);
                         return (ApiStatusCode.Ok200, dataObject);
                     }
 
-                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (ApiStatusCode.BadRequest400, errorDataObject);
                 }
                 catch (Exception exception)

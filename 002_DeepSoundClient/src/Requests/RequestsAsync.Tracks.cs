@@ -21,7 +21,7 @@ public static partial class RequestsAsync
         /// failure, or (404, string) when anything throws. Callers must check Code before casting
         /// Object.
         /// </summary>
-        public static async Task<(int Code, object Object)> ConvertTrackAsync(string trackId, string title)
+        public static async Task<(int Code, object Object)> ConvertTrackAsync(string trackId, string privacy)
         {
             try
             {
@@ -41,7 +41,7 @@ public static partial class RequestsAsync
                 var values = new FormUrlEncodedContent(new[]
                 {
                     new KeyValuePair<string, string>("track_id", trackId),
-                    new KeyValuePair<string, string>("privacy", title),
+                    new KeyValuePair<string, string>("privacy", privacy),
                     new KeyValuePair<string, string>("access_token", Current.AccessToken),
                     new KeyValuePair<string, string>("server_key", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                 });
@@ -53,22 +53,21 @@ public static partial class RequestsAsync
 
                 // A body that is not a JSON object, such as an HTML error page, makes Parse throw
                 // and ends in the 404 path.
-                var data = JObject.Parse(responseString);
                 // A missing api_status is treated as "400", so it takes the error branch. A
                 // numeric 200 also becomes "200" through ToString.
-                var status = data["api_status"]?.ToString() ?? "400";
+                var status = JObject.Parse(responseString)["api_status"]?.ToString() ?? "400";
 
                 // Any status other than "200" is reported as 400, whatever the server actually
                 // sent.
                 if (status == "200")
                 {
-                    var textConvertApiToken = JsonConvert.DeserializeObject<ConvertTrackObject>(responseString);
-                    return (200, textConvertApiToken);
+                    var convertedTrack = JsonConvert.DeserializeObject<ConvertTrackObject>(responseString);
+                    return (200, convertedTrack);
                 }
                 else
                 {
-                    var errorApiToken = JsonConvert.DeserializeObject<ErrorObject>(responseString);
-                    return (400, errorApiToken);
+                    var error = JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                    return (400, error);
                 }
             }
             catch (Exception e)
@@ -105,19 +104,18 @@ public static partial class RequestsAsync
                 var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.AddTrackUrl, values), 4);
                 var responseString = await response.Content.ReadAsStringAsync();
 
-                var data = JObject.Parse(responseString);
-                var status = data["api_status"]?.ToString() ?? "400";
+                var status = JObject.Parse(responseString)["api_status"]?.ToString() ?? "400";
 
                 // Only the exact string "200" counts as success.
                 if (status == "200")
                 {
-                    var textConvertApiToken = JsonConvert.DeserializeObject<AddModeTrackObject>(responseString);
-                    return (200, textConvertApiToken);
+                    var addModeTrack = JsonConvert.DeserializeObject<AddModeTrackObject>(responseString);
+                    return (200, addModeTrack);
                 }
                 else
                 {
-                    var errorApiToken = JsonConvert.DeserializeObject<ErrorObject>(responseString);
-                    return (400, errorApiToken);
+                    var error = JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                    return (400, error);
                 }
             }
             catch (Exception e)
@@ -153,19 +151,18 @@ public static partial class RequestsAsync
                 var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SellTrackUrl, values), 4);
                 var responseString = await response.Content.ReadAsStringAsync();
 
-                var data = JObject.Parse(responseString);
-                var status = data["api_status"]?.ToString() ?? "400";
+                var status = JObject.Parse(responseString)["api_status"]?.ToString() ?? "400";
 
                 // Only the exact string "200" counts as success.
                 if (status == "200")
                 {
-                    var textConvertApiToken = JsonConvert.DeserializeObject<MessageObject>(responseString);
-                    return (200, textConvertApiToken);
+                    var message = JsonConvert.DeserializeObject<MessageObject>(responseString);
+                    return (200, message);
                 }
                 else
                 {
-                    var errorApiToken = JsonConvert.DeserializeObject<ErrorObject>(responseString);
-                    return (400, errorApiToken);
+                    var error = JsonConvert.DeserializeObject<ErrorObject>(responseString);
+                    return (400, error);
                 }
             }
             catch (Exception e)

@@ -99,9 +99,9 @@ namespace DeepSoundClient.Requests
                     // the error branch. A body that is not JSON throws and ends as 404.
                     if (JObject.Parse(result)[Application.Context.GetText(Resource.String.Lbl_Status)]?.ToString() == Application.Context.Resources.GetString(Resource.String.Lbl_200))
                     {
-                        var Data = JsonConvert.DeserializeObject<GeneralObject>(result);
+                        var data = JsonConvert.DeserializeObject<GeneralObject>(result);
 
-                        return (200, Data);
+                        return (200, data);
                     }
                     else
                     {
@@ -154,9 +154,9 @@ namespace DeepSoundClient.Requests
 
                     if (JObject.Parse(result)[Application.Context.GetText(Resource.String.Lbl_Status)]?.ToString() == Application.Context.Resources.GetString(Resource.String.Lbl_200))
                     {
-                        var Data = JsonConvert.DeserializeObject<MessageObject>(result);
+                        var message = JsonConvert.DeserializeObject<MessageObject>(result);
 
-                        return (200, Data);
+                        return (200, message);
                     }
                     else
                     {
@@ -203,9 +203,9 @@ namespace DeepSoundClient.Requests
 
                     if (JObject.Parse(result)[Application.Context.GetText(Resource.String.Lbl_Status)]?.ToString() == Application.Context.Resources.GetString(Resource.String.Lbl_200))
                     {
-                        var Data = JsonConvert.DeserializeObject<GetSoundDataObject>(result);
+                        var soundData = JsonConvert.DeserializeObject<GetSoundDataObject>(result);
 
-                        return (200, Data);
+                        return (200, soundData);
                     }
                     else
                     {

@@ -42,15 +42,12 @@ namespace DeepSoundClient.Requests
 
                     // SendWithRetry calls PostAsync, and calls it again, up to 4 more times, while
                     // it fails on the network.
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LoginUrl, formContent), 4);
+                    handler.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.LoginUrl, formContent), 4);
                     // The response must be assigned before ParseResponse runs, because parsing
                     // reads it from the handler.
-                    handler.Response = response;
                     // Task.Run keeps parsing off the calling thread, which on Android is often the
                     // UI thread.
-                    var result = await Task.Run(handler.ParseResponse);
-
-                    return result;
+                    return await Task.Run(handler.ParseResponse);
                 }
                 catch (Exception e)
                 {
@@ -85,11 +82,8 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("access_token_fb", access_token_fb)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Fb_AuthUrl, formContent), 4);
-                    handler.Response = response;
-                    var result = await Task.Run(handler.ParseResponse);
-
-                    return result;
+                    handler.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Fb_AuthUrl, formContent), 4);
+                    return await Task.Run(handler.ParseResponse);
                 }
                 catch (Exception e)
                 {
@@ -122,11 +116,8 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("password", password)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.RegisterUrl, formContent), 4);
-                    handler.Response = response;
-                    var result = await Task.Run(handler.ParseResponse);
-
-                    return result;
+                    handler.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.RegisterUrl, formContent), 4);
+                    return await Task.Run(handler.ParseResponse);
                 }
                 catch (Exception e)
                 {

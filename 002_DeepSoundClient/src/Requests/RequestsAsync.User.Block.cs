@@ -44,20 +44,20 @@ namespace DeepSoundClient.Requests
                     });
                     // Both endpoints take the identical form. Only the URL depends on block.
                     var response = block ? await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BlockUser, formContent), 4) : await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UnBlockUser, formContent), 4);
-                    var sourceAll = await response.Content.ReadAsStringAsync();
+                    var json = await response.Content.ReadAsStringAsync();
                     // Success is decided only by one field of the JSON body, never by the HTTP
                     // status code. A missing field falls back to a default that is compared
                     // instead. A body that is not a JSON object makes JObject.Parse throw, and the
                     // call returns 404.
-                    if ((JObject.Parse(sourceAll)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1437135637 ^ -1437162183), 60259)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-1435431549 + 297271544) ^ -1138186343), 58193)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(986561226 + 466659745) ^ 1453313415), 59746))
+                    if ((JObject.Parse(json)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1437135637 ^ -1437162183), 60259)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-1435431549 + 297271544) ^ -1138186343), 58193)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(986561226 + 466659745) ^ 1453313415), 59746))
                     {
-                        var data = JsonConvert.DeserializeObject<MessageObject>(sourceAll);
+                        var data = JsonConvert.DeserializeObject<MessageObject>(json);
                         return (200, data);
                     }
 
                     // A body that parses but does not match the success value is treated as a
                     // server error, whatever its HTTP status.
-                    var error = JsonConvert.DeserializeObject<ErrorObject>(sourceAll);
+                    var error = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (400, error);
                 }
                 catch (Exception exception)
@@ -96,14 +96,14 @@ namespace DeepSoundClient.Requests
                     // There is no endpoint choice here. The form goes to ChangePassword with the
                     // same retry count of 4 used by the other calls.
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangePassword, formContent), 4);
-                    var sourceAll = await response.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(sourceAll)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(983458518 - 1041972262) ^ -58553616), 58073)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~-835134354 ^ 835096513), 62368)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2114608991 >> 3 ^ 264300465), 60986))
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(983458518 - 1041972262) ^ -58553616), 58073)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~-835134354 ^ 835096513), 62368)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(2114608991 >> 3 ^ 264300465), 60986))
                     {
-                        var data = JsonConvert.DeserializeObject<MessageObject>(sourceAll);
+                        var data = JsonConvert.DeserializeObject<MessageObject>(json);
                         return (200, data);
                     }
 
-                    var error = JsonConvert.DeserializeObject<ErrorObject>(sourceAll);
+                    var error = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (400, error);
                 }
                 catch (Exception exception)
@@ -137,14 +137,14 @@ namespace DeepSoundClient.Requests
                     // The gate checks above run first, so an unlicensed app never reaches the
                     // delete endpoint.
                     var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAccount, formContent), 4);
-                    var sourceAll = await response.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(sourceAll)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-(1290830267)) ^ -1290874667), 62414)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1018461195 ^ 1018518643), 57846)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(636132298 ^ 636211086), 63218))
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-(1290830267)) ^ -1290874667), 62414)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1018461195 ^ 1018518643), 57846)) == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(636132298 ^ 636211086), 63218))
                     {
-                        var data = JsonConvert.DeserializeObject<MessageObject>(sourceAll);
+                        var data = JsonConvert.DeserializeObject<MessageObject>(json);
                         return (200, data);
                     }
 
-                    var error = JsonConvert.DeserializeObject<ErrorObject>(sourceAll);
+                    var error = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (400, error);
                 }
                 catch (Exception exception)

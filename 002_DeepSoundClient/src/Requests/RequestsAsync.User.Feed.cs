@@ -23,7 +23,7 @@ namespace DeepSoundClient.Requests
 
             //////////////////////////////////////////// User \\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\
 
-            public static async Task<(int Code, Object Data)> GetFeedByFilterAsync(string postId, string filterType, string limitGet)
+            public static async Task<(int Code, object Data)> GetFeedByFilterAsync(string postId, string filterType, string limitGet)
             {
                 // Returns (200, GetFeedObject) on success, (400, server error) on a failed status
                 // or empty list, and (404, message) on any exception. The guards below throw into
@@ -57,7 +57,7 @@ namespace DeepSoundClient.Requests
 
                     // Reads and parses the body on the thread pool. Exceptions there are caught by
                     // the inner handler, not the outer one.
-                    var data = await Task.Run<(int Code, Object Data)>(async () =>
+                    return await Task.Run<(int Code, object Data)>(async () =>
                     {
                         try
                         {
@@ -89,7 +89,6 @@ namespace DeepSoundClient.Requests
                             return (404, e.Message + PlStorageHelper.Util.Get(-312525988));
                         }
                     });
-                    return data;
                 }
                 catch (Exception e)
                 {
@@ -104,7 +103,7 @@ namespace DeepSoundClient.Requests
             /// <summary>
             /// Get Recent Full Feed  
             /// </summary>
-            public static async Task<(int Code, Object Data)> GetRecentFeedAsync(string afterPostId, string limit, string type)
+            public static async Task<(int Code, object Data)> GetRecentFeedAsync(string afterPostId, string limit, string type)
             {
                 // The same contract as GetFeedByFilterAsync: 200, 400 or 404, and the guard failures
                 // surface as 404.
@@ -150,7 +149,7 @@ namespace DeepSoundClient.Requests
                 }
             }
 
-            public static async Task<(int Code, Object Data)> GetPostDataAsync(string postId)
+            public static async Task<(int Code, object Data)> GetPostDataAsync(string postId)
             {
                 // Fetches one post. The result is read into the same GetFeedObject type as the
                 // feed calls.
@@ -176,7 +175,7 @@ namespace DeepSoundClient.Requests
                     // As in GetFeedByFilterAsync, parse errors are reported and returned as 404 from
                     // inside the task, so the outer catch only sees failures from the guards and
                     // the send.
-                    var data = await Task.Run<(int Code, Object Data)>(async () =>
+                    return await Task.Run<(int Code, object Data)>(async () =>
                     {
                         try
                         {
@@ -202,7 +201,6 @@ namespace DeepSoundClient.Requests
                             return (404, e.Message + PlStorageHelper.Util.Get(468256202 - 1390039023));
                         }
                     });
-                    return data;
                 }
                 catch (Exception e)
                 {

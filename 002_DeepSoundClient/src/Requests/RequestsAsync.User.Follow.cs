@@ -20,7 +20,7 @@ namespace DeepSoundClient.Requests
             //======================================   USER    =======================================  
             //======================================================================================== 
 
-            public static async Task<(int Code, object Respond)> FollowUnFollowUserByTypeAsync(string firstValue, bool useAlternateEndpoint)
+            public static async Task<(int Code, object Respond)> FollowUnFollowUserByTypeAsync(string type, bool useAlternateEndpoint)
             {
                 // Callers get one of three results: 200 with a MessageObject, 400 with the
                 // server's ErrorObject, or 404 with a string. They must check Code before casting
@@ -37,7 +37,7 @@ namespace DeepSoundClient.Requests
 
                     var formContent = new FormUrlEncodedContent(new[]
                     {
-                        new KeyValuePair<string, string>("type", firstValue),
+                        new KeyValuePair<string, string>("type", type),
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("s", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
@@ -54,21 +54,21 @@ namespace DeepSoundClient.Requests
                         response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UnFollowUser, formContent), 4);
                     }
 
-                    String contentMsg = await response.Content.ReadAsStringAsync();
+                    string json = await response.Content.ReadAsStringAsync();
 
                     // The HTTP status code is never checked, so the body decides the outcome. A
                     // missing "api_status" gives null and takes the error branch, and a body that
                     // is not JSON makes Parse throw, which ends in the 404 result.
-                    if (JObject.Parse(contentMsg)["api_status"]?.ToString() == "200")
+                    if (JObject.Parse(json)["api_status"]?.ToString() == "200")
                     {
-                        var respond = JsonConvert.DeserializeObject<MessageObject>(contentMsg);
-                        // The element name "Api" is discarded. The declared return type's names,
-                        // Code and Respond, are what callers see.
-                        return (Api: 200, respond);
+                        var respond = JsonConvert.DeserializeObject<MessageObject>(json);
+                        // The element name "Code" matches the declared return type's names,
+                        // Code and Respond, which are what callers see.
+                        return (Code: 200, respond);
                     }
                     else
                     {
-                        var respond = JsonConvert.DeserializeObject<ErrorObject>(contentMsg);
+                        var respond = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (Code: 400, respond);
                     }
                 }
@@ -99,18 +99,18 @@ namespace DeepSoundClient.Requests
 
                     HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Genres, formContent), 4);
 
-                    String contentMsg = await response.Content.ReadAsStringAsync();
+                    string json = await response.Content.ReadAsStringAsync();
 
                     // The status is compared as text, so a JSON number 200 and the string "200"
                     // both count as success.
-                    if (JObject.Parse(contentMsg)["api_status"]?.ToString() == "200")
+                    if (JObject.Parse(json)["api_status"]?.ToString() == "200")
                     {
-                        var respond = JsonConvert.DeserializeObject<GenresObject>(contentMsg);
-                        return (Api: 200, respond);
+                        var respond = JsonConvert.DeserializeObject<GenresObject>(json);
+                        return (Code: 200, respond);
                     }
                     else
                     {
-                        var respond = JsonConvert.DeserializeObject<ErrorObject>(contentMsg);
+                        var respond = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (Code: 400, respond);
                     }
                 }
@@ -122,13 +122,13 @@ namespace DeepSoundClient.Requests
             }
 
             /// <summary>
-            /// userName is sent as the "user_id" field and password as the "type" field.
+            /// userId is sent as the "user_id" field and type as the "type" field.
             /// </summary>
-            public static async Task<(int Code, object Respond)> GetArtistsByTypeAsync(string userName, string password)
+            public static async Task<(int Code, object Respond)> GetArtistsByTypeAsync(string userId, string type)
             {
                 try
                 {
-                    var context = new ParseResponseHolder();
+                    var holder = new ParseResponseHolder();
 
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD("=QP5kBCdkFmSEpQZ"));
@@ -140,17 +140,17 @@ namespace DeepSoundClient.Requests
                     {
                         new KeyValuePair<string, string>("access_token", Current.AccessToken),
                         new KeyValuePair<string, string>("s", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
-                        new KeyValuePair<string, string>("user_id", userName),
-                        new KeyValuePair<string, string>("type", password),
+                        new KeyValuePair<string, string>("user_id", userId),
+                        new KeyValuePair<string, string>("type", type),
                     });
 
-                    // The response is stored on the context so ParseResponse can read it.
+                    // The response is stored on the holder so ParseResponse can read it.
                     // Classifying the reply is left entirely to ParseResponseHolder.
-                    context.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Artists, formContent), 4);
+                    holder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Artists, formContent), 4);
 
                     // ParseResponse runs on a thread-pool thread. Any exception it throws is
                     // caught below and becomes the 404 result.
-                    return await Task.Run<(int, object)>(context.ParseResponse);
+                    return await Task.Run<(int, object)>(holder.ParseResponse);
                 }
                 catch (Exception exception)
                 {

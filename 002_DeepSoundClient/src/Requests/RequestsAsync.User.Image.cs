@@ -51,16 +51,16 @@ namespace DeepSoundClient.Requests
                     var json = await response.Content.ReadAsStringAsync();
                     // A missing api_status field falls back to "400" and takes the error branch. A
                     // numeric 200 in the JSON still matches, because ToString renders it as "200".
-                    var respond = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
-                    if (respond == "200")
+                    var apiStatus = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
+                    if (apiStatus == "200")
                     {
                         var result = JsonConvert.DeserializeObject<SearchStationsObject>(json);
-                        return (Api_status: 200, Respond: result);
+                        return (apiStatus: 200, respond: result);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(json);
-                        return (Api_status: 400, Respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
@@ -69,7 +69,7 @@ namespace DeepSoundClient.Requests
                     // Every exception ends here as 404 with a string, never a parsed object. That
                     // includes a failed precondition, a network failure, or a body JObject.Parse
                     // rejects.
-                    return (Api_status: 404, Respond: "Request not complete" + exception.Message);
+                    return (apiStatus: 404, respond: "Request not complete" + exception.Message);
                 }
             }
 
@@ -93,22 +93,22 @@ namespace DeepSoundClient.Requests
                     };
                     // For "/storage/pics/me.jpg" the file name is "me.jpg" and the MIME lookup
                     // gets "jpg". A path with no dot passes the whole path as the extension.
-                    string id = filePath.Split('\\', '/').Last(),
+                    string fileName = filePath.Split('\\', '/').Last(),
                         contentType = MimeTypeMap.GetMimeType(filePath.Split('.').Last());
 
                     using var streamContent = new StreamContent(File.OpenRead(filePath));
                     streamContent.Headers.ContentType = new MediaTypeHeaderValue(contentType);
                     // The file part goes under the form field "avatar".
                     streamContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
-                    { Name = "avatar", FileName = id };
+                    { Name = "avatar", FileName = fileName };
 
                     // A fresh GUID gives each upload its own multipart boundary.
                     var boundary = Guid.NewGuid();
                     var multiForm = new MultipartFormDataContent(boundary.ToString());
-                    foreach (var par in parameters)
+                    foreach (var field in parameters)
                     {
                         // The token and key go as plain string parts before the file part.
-                        multiForm.Add(new StringContent(par.Value), par.Key);
+                        multiForm.Add(new StringContent(field.Value), field.Key);
                     }
 
                     multiForm.Add(streamContent);
@@ -122,22 +122,22 @@ namespace DeepSoundClient.Requests
                     request.Headers.TryAddWithoutValidation("User-Agent", new[] { "https://www.client.example" });
                     var response = await DeepSoundApi.SendWithRetry(client.SendAsync(request), 4);
                     var json = await response.Content.ReadAsStringAsync();
-                    var respond = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
-                    if (respond == "200")
+                    var apiStatus = JObject.Parse(json)["api_status"]?.ToString() ?? "400";
+                    if (apiStatus == "200")
                     {
                         var result = JsonConvert.DeserializeObject<GeneralObject>(json);
-                        return (Api_status: 200, Respond: result);
+                        return (apiStatus: 200, respond: result);
                     }
                     else
                     {
                         var error = JsonConvert.DeserializeObject<ErrorObject>(json);
-                        return (Api_status: 400, Respond: error);
+                        return (apiStatus: 400, respond: error);
                     }
                 }
                 catch (Exception exception)
                 {
                     RetryState.LogException(exception);
-                    return (Api_status: 404, Respond: "Request not complete" + exception.Message);
+                    return (apiStatus: 404, respond: "Request not complete" + exception.Message);
                 }
             }
         }

@@ -24,7 +24,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    ResponseHolder request = new ResponseHolder();
+                    ResponseHolder holder = new ResponseHolder();
                     // Both guards throw rather than return, so a missing licence or key reaches
                     // the catch block and the caller gets 404 with the message appended, not an
                     // exception.
@@ -48,12 +48,11 @@ namespace DeepSoundClient.Requests
 
                     // SendWithRetry posts again, up to 4 more times, while the post fails on the
                     // network.
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetBlocksUrl, formContent), 4);
-                    request.Response = response;
+                    holder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetBlocksUrl, formContent), 4);
 
                     // Parsing runs on the thread pool so the caller's thread is not held while the
                     // body is read and deserialised.
-                    return await Task.Run(() => request.ParseResponse());
+                    return await Task.Run(() => holder.ParseResponse());
                 }
                 catch (System.Exception ex)
                 {
@@ -71,7 +70,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    ResponseHolder request = new ResponseHolder();
+                    ResponseHolder holder = new ResponseHolder();
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new System.Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-244677343 ^ -244632825), 57754)));
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
@@ -86,10 +85,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1574215163 << 2 ^ -2001977480), 59099), Category),
                     });
 
-                    HttpResponseMessage response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFavoriteUrl, formContent), 4);
-                    request.Response = response;
+                    holder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFavoriteUrl, formContent), 4);
 
-                    return await Task.Run(() => request.ParseResponse());
+                    return await Task.Run(() => holder.ParseResponse());
                 }
                 catch (System.Exception ex)
                 {

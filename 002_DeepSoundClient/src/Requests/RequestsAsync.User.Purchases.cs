@@ -22,7 +22,7 @@ namespace DeepSoundClient.Requests
             /// Returns (200, LikedObject), (400, ErrorObject) or (404, exception message as
             /// string). Callers must check Code before casting Data.
             /// </summary>
-            public static async Task<(int Code, Object Data)> GetMyPurchases(string userId, string limit, string offset)
+            public static async Task<(int Code, object Data)> GetMyPurchases(string userId, string limit, string offset)
             {
                 try
                 {
@@ -56,8 +56,8 @@ namespace DeepSoundClient.Requests
                     var respondCode = JObject.Parse(respond)["status"]?.ToString() ?? "";
                     if (respondCode == "200")
                     {
-                        var ddata = JsonConvert.DeserializeObject<LikedObject>(respond);
-                        return (200, ddata);
+                        var data = JsonConvert.DeserializeObject<LikedObject>(respond);
+                        return (200, data);
                     }
                     else
                     {
@@ -79,7 +79,7 @@ namespace DeepSoundClient.Requests
             /// <summary>
             /// Same checks and result shape as GetMyPurchases. A success carries GetFeedObject.
             /// </summary>
-            public static async Task<(int Code, Object Data)> GetFeed(string limit, string offset)
+            public static async Task<(int Code, object Data)> GetFeed(string limit, string offset)
             {
                 try
                 {
@@ -105,8 +105,8 @@ namespace DeepSoundClient.Requests
                     var respondCode = JObject.Parse(respond)["status"]?.ToString() ?? "";
                     if (respondCode == "200")
                     {
-                        var ddata = JsonConvert.DeserializeObject<GetFeedObject>(respond);
-                        return (200, ddata);
+                        var data = JsonConvert.DeserializeObject<GetFeedObject>(respond);
+                        return (200, data);
                     }
                     else
                     {
@@ -124,7 +124,7 @@ namespace DeepSoundClient.Requests
             /// <summary>
             /// Sends only the session token and server key. A success carries TopArtistsObject.
             /// </summary>
-            public static async Task<(int Code, Object Data)> GetProUserData()
+            public static async Task<(int Code, object Data)> GetProUserData()
             {
                 try
                 {
@@ -147,8 +147,8 @@ namespace DeepSoundClient.Requests
                     var respondCode = JObject.Parse(respond)["status"]?.ToString() ?? "";
                     if (respondCode == "200")
                     {
-                        var ddata = JsonConvert.DeserializeObject<TopArtistsObject>(respond);
-                        return (200, ddata);
+                        var data = JsonConvert.DeserializeObject<TopArtistsObject>(respond);
+                        return (200, data);
                     }
                     else
                     {

@@ -54,19 +54,19 @@ public static partial class RequestsAsync
                 // The HTTP status code is never examined. Success or failure is decided only by
                 // the JSON body read below.
                 var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.SignIn, formContent), 4);
-                var t = await response.Content.ReadAsStringAsync();
+                var json = await response.Content.ReadAsStringAsync();
                 // A body that is not a JSON object makes JObject.Parse throw, which yields a 404.
                 // A missing field falls back to the default string, so the request is treated as
                 // failed unless that default equals the success value.
-                var data = JObject.Parse(t)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1749508568 >> 4 ^ 109417493), 63366)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-274605625 << 5 ^ -197469448), 58158);
+                var apiStatus = JObject.Parse(json)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1749508568 >> 4 ^ 109417493), 63366)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-274605625 << 5 ^ -197469448), 58158);
                 // Only an exact, case-sensitive string match counts as success. Anything else is
                 // deserialised as an ErrorObject.
-                if (data == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1018461195 ^ 1018472865), 63509))
+                if (apiStatus == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1018461195 ^ 1018472865), 63509))
                 {
-                    var respond = JsonConvert.DeserializeObject<MessageObject>(t);
+                    var respond = JsonConvert.DeserializeObject<MessageObject>(json);
                     return (200, respond);
                 }
-                var respondError = JsonConvert.DeserializeObject<ErrorObject>(t);
+                var respondError = JsonConvert.DeserializeObject<ErrorObject>(json);
                 return (400, respondError);
             }
             catch (Exception ex)
@@ -107,14 +107,14 @@ public static partial class RequestsAsync
                 });
 
                 var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserData, formContent), 4);
-                var t = await response.Content.ReadAsStringAsync();
-                var data = JObject.Parse(t)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1020027525 + -736886522) ^ 283215815), 57964)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1592333262 ^ -1592326034), 63039);
-                if (data == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1381637512 - -407662646) ^ 1789356504), 57997))
+                var json = await response.Content.ReadAsStringAsync();
+                var apiStatus = JObject.Parse(json)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1020027525 + -736886522) ^ 283215815), 57964)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1592333262 ^ -1592326034), 63039);
+                if (apiStatus == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1381637512 - -407662646) ^ 1789356504), 57997))
                 {
-                    var respond = JsonConvert.DeserializeObject<MessageDataObject>(t);
+                    var respond = JsonConvert.DeserializeObject<MessageDataObject>(json);
                     return (200, respond);
                 }
-                var respondError = JsonConvert.DeserializeObject<ErrorObject>(t);
+                var respondError = JsonConvert.DeserializeObject<ErrorObject>(json);
                 return (400, respondError);
             }
             catch (Exception ex)
@@ -150,16 +150,16 @@ public static partial class RequestsAsync
                 });
 
                 var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpgradeMembership, formContent), 4);
-                var t = await response.Content.ReadAsStringAsync();
+                var json = await response.Content.ReadAsStringAsync();
                 // Here too the outcome depends on one field of the reply body, not on the HTTP
                 // status.
-                var data = JObject.Parse(t)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1919645842 ^ 1919589910), 63059)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(286524704 << 1 ^ 573172948), 59679);
-                if (data == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(974785092 ^ 974908634), 59837))
+                var apiStatus = JObject.Parse(json)[StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1919645842 ^ 1919589910), 63059)]?.ToString() ?? StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(286524704 << 1 ^ 573172948), 59679);
+                if (apiStatus == StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(974785092 ^ 974908634), 59837))
                 {
-                    var respond = JsonConvert.DeserializeObject<UpgradeMembershipObject>(t);
+                    var respond = JsonConvert.DeserializeObject<UpgradeMembershipObject>(json);
                     return (200, respond);
                 }
-                var respondError = JsonConvert.DeserializeObject<ErrorObject>(t);
+                var respondError = JsonConvert.DeserializeObject<ErrorObject>(json);
                 return (400, respondError);
             }
             catch (Exception ex)

@@ -42,8 +42,8 @@ public static partial class RequestsAsync
                 // Only the token and the user id are sent in this request.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("user_id", id), // ? ==> user_id
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("user_id", id),
                 });
 
                 // Every method in this class posts to the same Station endpoint. Only the form
@@ -107,12 +107,12 @@ public static partial class RequestsAsync
                 // device id and a code derived from LicenseResponse.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName), // ? ==> packageName
-                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("two_factor", twoFactor), // ? ==> two_factor
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName),
+                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("user_id", userId),
+                    new KeyValuePair<string, string>("two_factor", twoFactor),
                 });
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -160,12 +160,12 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName), // ? ==> packageName
-                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("code_verify", codeVerify), // ? ==> code_verify
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName),
+                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("user_id", userId),
+                    new KeyValuePair<string, string>("code_verify", codeVerify),
                 });
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -215,11 +215,11 @@ public static partial class RequestsAsync
                 // them or checks their range. This request carries no package or code field.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("limit", limit), // ? ==> limit
-                    new KeyValuePair<string, string>("offset", offset), // ? ==> offset
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("user_id", userId),
+                    new KeyValuePair<string, string>("limit", limit),
+                    new KeyValuePair<string, string>("offset", offset),
                 });
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -267,11 +267,11 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("limit", limit), // ? ==> limit
-                    new KeyValuePair<string, string>("offset", offset), // ? ==> offset
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("user_id", userId),
+                    new KeyValuePair<string, string>("limit", limit),
+                    new KeyValuePair<string, string>("offset", offset),
                 });
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -319,11 +319,11 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("limit", limit), // ? ==> limit
-                    new KeyValuePair<string, string>("offset", offset), // ? ==> offset
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("user_id", userId),
+                    new KeyValuePair<string, string>("limit", limit),
+                    new KeyValuePair<string, string>("offset", offset),
                 });
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -371,11 +371,11 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("limit", limit), // ? ==> limit
-                    new KeyValuePair<string, string>("offset", offset), // ? ==> offset
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("user_id", userId),
+                    new KeyValuePair<string, string>("limit", limit),
+                    new KeyValuePair<string, string>("offset", offset),
                 });
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -423,11 +423,11 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("limit", limit), // ? ==> limit
-                    new KeyValuePair<string, string>("offset", offset), // ? ==> offset
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("user_id", userId),
+                    new KeyValuePair<string, string>("limit", limit),
+                    new KeyValuePair<string, string>("offset", offset),
                 });
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -475,11 +475,11 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("limit", limit), // ? ==> limit
-                    new KeyValuePair<string, string>("offset", offset), // ? ==> offset
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("user_id", userId),
+                    new KeyValuePair<string, string>("limit", limit),
+                    new KeyValuePair<string, string>("offset", offset),
                 });
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -532,11 +532,11 @@ public static partial class RequestsAsync
                 // returns 404.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName), // ? ==> packageName
-                    new KeyValuePair<string, string>("user_id", userId), // ? ==> user_id
-                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName),
+                    new KeyValuePair<string, string>("user_id", userId),
+                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)),
                 }.Concat(settings.Select(keyValuePair => new KeyValuePair<string, string>(keyValuePair.Key, keyValuePair.Value))));
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -587,13 +587,13 @@ public static partial class RequestsAsync
                 // terms.
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName), // ? ==> packageName
-                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)), // ? ==> code
-                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId), // ? ==> device_id
-                    new KeyValuePair<string, string>("keyword", keyword), // ? ==> keyword
-                    new KeyValuePair<string, string>("country", country), // ? ==> country
-                    new KeyValuePair<string, string>("genre", genre), // ? ==> genre
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("package", Android.App.Application.Context.PackageName),
+                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.BinaryD(InitializeDeepSound.Api.LicenseResponse)),
+                    new KeyValuePair<string, string>("device_id", AppSettings.DeviceId),
+                    new KeyValuePair<string, string>("keyword", keyword),
+                    new KeyValuePair<string, string>("country", country),
+                    new KeyValuePair<string, string>("genre", genre),
                 });
 
                 var response = await DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.Station, formContent);
@@ -641,14 +641,14 @@ public static partial class RequestsAsync
 
                 var formContent = new FormUrlEncodedContent(new[]
                 {
-                    new KeyValuePair<string, string>("access_token", Current.AccessToken), // ? ==> accessToken
-                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)), // ? ==> code
-                    new KeyValuePair<string, string>("id", id), // ? ==> user id
-                    new KeyValuePair<string, string>("station", station), // ? ==> station name
-                    new KeyValuePair<string, string>("url", url), // ? ==> url name
-                    new KeyValuePair<string, string>("logo", logo), // ? ==> logo name
-                    new KeyValuePair<string, string>("genre", genre), // ? ==> genre name
-                    new KeyValuePair<string, string>("country", country), // ? ==> country name
+                    new KeyValuePair<string, string>("access_token", Current.AccessToken),
+                    new KeyValuePair<string, string>("code", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)),
+                    new KeyValuePair<string, string>("id", id),
+                    new KeyValuePair<string, string>("station", station),
+                    new KeyValuePair<string, string>("url", url),
+                    new KeyValuePair<string, string>("logo", logo),
+                    new KeyValuePair<string, string>("genre", genre),
+                    new KeyValuePair<string, string>("country", country),
                 });
 
                 // The post is handed to SendWithRetry with a count of 4, and the response it

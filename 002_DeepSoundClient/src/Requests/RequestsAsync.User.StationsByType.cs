@@ -39,7 +39,7 @@ namespace DeepSoundClient.Requests
 
                     // id, type and value are sent exactly as given, after the user's token and the
                     // app key.
-                    var formUrl = new FormUrlEncodedContent(new[]
+                    var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(570066548 ^ 570117430), 60238), Current.AccessToken),
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(-109831290 - -1463405798) ^ 1353505368), 57894), InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
@@ -48,7 +48,7 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1213471800 ^ 1213585222), 63106), value)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserAlbums, formUrl), 4);
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserAlbums, formContent), 4);
 
                     string responseContent = await response.Content.ReadAsStringAsync();
                     // The HTTP status is never read. Only this field of the body decides success.
@@ -93,7 +93,7 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(983240220 ^ 983221030), 62378)));
 
-                    var formUrl = new FormUrlEncodedContent(new[]
+                    var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(unchecked(1381637512 - -407662646) ^ 1789345848), 62676), Current.AccessToken),
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1015303668 ^ 1015382102), 57813), InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
@@ -102,14 +102,12 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~502910346 ^ -502792273), 61505), value)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserLatestSong, formUrl), 4);
+                    holder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserLatestSong, formContent), 4);
                     // ParseResponse takes no arguments, so the response has to reach the holder
-                    // through this property before it runs.
-                    holder.Response = response;
+                    // through the Response property above.
 
                     // Parsing runs on a pool thread, and its tuple is returned unchanged.
-                    var respond = await Task.Run<(int, object)>(holder.ParseResponse);
-                    return respond;
+                    return await Task.Run<(int, object)>(holder.ParseResponse);
                 }
                 catch (Exception exception)
                 {
@@ -134,7 +132,7 @@ namespace DeepSoundClient.Requests
                     if (string.IsNullOrEmpty(InitializeDeepSound.StringDecoder.GetKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)))
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1633332159 ^ -1633379377), 62653)));
 
-                    var formUrl = new FormUrlEncodedContent(new[]
+                    var formContent = new FormUrlEncodedContent(new[]
                     {
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1819104245 >> 4 ^ 113711845), 60939), Current.AccessToken),
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1846069188 ^ -1846142860), 60801), InitializeDeepSound.StringDecoder.GetAccessKey(InAppBilling.AppCore.PurchaseVerifier.EncodedKey)),
@@ -143,13 +141,11 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(1479800755 ^ 279011811 ^ 1217611334), 60436), value)
                     });
 
-                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserStations, formUrl), 4);
-                    holder.Response = response;
+                    holder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserStations, formContent), 4);
 
                     // The holder's tuple is returned as is. The meaning of the result code depends
                     // on ParseResponse, not on this method.
-                    var respond = await Task.Run<(int, object)>(holder.ParseResponse);
-                    return respond;
+                    return await Task.Run<(int, object)>(holder.ParseResponse);
                 }
                 catch (Exception exception)
                 {

@@ -22,7 +22,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var request = new ResponseHolder();
+                    var holder = new ResponseHolder();
 
                     // Runs before any form is built or request sent, so an unpurchased state never
                     // reaches the network. The thrown exception is caught below and comes back as
@@ -46,14 +46,12 @@ namespace DeepSoundClient.Requests
 
                     // The retry wrapper calls PostAsync, with the count 4. The same pattern is used
                     // in all three methods.
-                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserStoreUrl, formUrlEncodedContent), 4);
-                    request.Response = respond;
+                    holder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserStoreUrl, formUrlEncodedContent), 4);
 
                     // Task.Run moves parsing onto a thread-pool thread, off the caller's thread.
                     // ParseResponse reads the Response set on the line above, so that assignment
                     // must come first.
-                    var respond2 = await Task.Run<(int, object)>(request.ParseResponse);
-                    return respond2;
+                    return await Task.Run<(int, object)>(holder.ParseResponse);
                 }
                 catch (Exception e)
                 {
@@ -73,7 +71,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var request = new ResponseHolder();
+                    var holder = new ResponseHolder();
 
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(-1652211658 ^ -1652255970), 59135)));
@@ -90,11 +88,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~2058206323 ^ -2058119400), 58171), thirdValue)
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserTopSongUrl, formUrlEncodedContent), 4);
-                    request.Response = respond;
+                    holder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UserTopSongUrl, formUrlEncodedContent), 4);
 
-                    var respond2 = await Task.Run<(int, object)>(request.ParseResponse);
-                    return respond2;
+                    return await Task.Run<(int, object)>(holder.ParseResponse);
                 }
                 catch (Exception e)
                 {
@@ -113,7 +109,7 @@ namespace DeepSoundClient.Requests
             {
                 try
                 {
-                    var request = new ResponseHolder();
+                    var holder = new ResponseHolder();
 
                     if (!RetryState.PurchaseState.IsPurchased)
                         throw new Exception(InitializeDeepSound.StringDecoder.BinaryD(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(570066548 ^ 570138550), 59333)));
@@ -129,11 +125,9 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>(StringDecryptor.Decrypt(ResourceDecoder.ReadUnicodeString(~502910346 ^ -502798453), 57559), InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey))
                     });
 
-                    var respond = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdatePasswordUrl, formUrlEncodedContent), 4);
-                    request.Response = respond;
+                    holder.Response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdatePasswordUrl, formUrlEncodedContent), 4);
 
-                    var respond2 = await Task.Run<(int, object)>(request.ParseResponse);
-                    return respond2;
+                    return await Task.Run<(int, object)>(holder.ParseResponse);
                 }
                 catch (Exception e)
                 {

@@ -24,7 +24,7 @@ namespace DeepSoundClient.Requests
         {
             //==============================================  Account Setting Tab  ==============================================
 
-            public static async Task<(int apiStatus, object respond)> DeleteAccountAsync(string userId, string cPass)
+            public static async Task<(int apiStatus, object respond)> DeleteAccountAsync(string userId, string password)
             {
                 // A success reply and a failure reply are both read as ErrorObject, so only the
                 // returned status code tells them apart. Any exception, including a reply that is
@@ -48,21 +48,21 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("access_token", Current.AccessToken!),
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!),
                          new KeyValuePair<string, string>("user_id", userId),
-                         new KeyValuePair<string, string>("password", cPass)
+                         new KeyValuePair<string, string>("password", password)
                      };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAccountApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.DeleteAccountApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
                     // The comparison uses the string form of api_status, so a numeric 200 and a
                     // string "200" both pass. A missing field falls back to "400".
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -104,18 +104,18 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("confirm", confirmNewPassword),
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangePasswordApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.ChangePasswordApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
                     // On success the body is parsed as PasswordObject. On failure it is parsed as
                     // ErrorObject.
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<PasswordObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<PasswordObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -186,16 +186,16 @@ namespace DeepSoundClient.Requests
                             }
                     }
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserDataApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserDataApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<GeneralObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<GeneralObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -249,16 +249,16 @@ namespace DeepSoundClient.Requests
                             }
                     }
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserDataApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateUserDataApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<GeneralObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<GeneralObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -304,10 +304,10 @@ namespace DeepSoundClient.Requests
 
                     // File.OpenRead throws if the path does not exist. The catch turns that into a
                     // 404 before anything is sent.
-                    using var fileStream = new StreamContent(File.OpenRead(path));
+                    using var fileContent = new StreamContent(File.OpenRead(path));
 
-                    fileStream.Headers.ContentType = new MediaTypeHeaderValue(fileMimeType!);
-                    fileStream.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
+                    fileContent.Headers.ContentType = new MediaTypeHeaderValue(fileMimeType!);
+                    fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                     {
                         Name = "file",
                         FileName = fileName
@@ -323,18 +323,18 @@ namespace DeepSoundClient.Requests
 
                     // The file part is added last, after the three text fields, under the form
                     // name "file".
-                    multipartContent.Add(fileStream);
+                    multipartContent.Add(fileContent);
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateCoverUserApi, multipartContent), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateCoverUserApi, multipartContent), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<GeneralObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<GeneralObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -375,10 +375,10 @@ namespace DeepSoundClient.Requests
 
                     var fileMimeType = MimeTypeMap.GetMimeType(path.Split('.').Last());
 
-                    using var fileStream = new StreamContent(File.OpenRead(path));
+                    using var fileContent = new StreamContent(File.OpenRead(path));
 
-                    fileStream.Headers.ContentType = new MediaTypeHeaderValue(fileMimeType!);
-                    fileStream.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
+                    fileContent.Headers.ContentType = new MediaTypeHeaderValue(fileMimeType!);
+                    fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                     {
                         Name = "file",
                         FileName = fileName
@@ -391,18 +391,18 @@ namespace DeepSoundClient.Requests
                         multipartContent.Add(new StringContent(data.Value), data.Key);
                     }
 
-                    multipartContent.Add(fileStream);
+                    multipartContent.Add(fileContent);
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateAvatarUserApi, multipartContent), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpdateAvatarUserApi, multipartContent), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<GeneralObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<GeneralObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -440,16 +440,16 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                      };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BlockUnBlockApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.BlockUnBlockApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -487,16 +487,16 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                      };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.FollowApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.FollowApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -529,16 +529,16 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("fetch", fetch)
                     };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserDataApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserDataApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<UserDataObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<UserDataObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -573,16 +573,16 @@ namespace DeepSoundClient.Requests
                                 new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                           };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GenresApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GenresApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<GenresObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<GenresObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -624,16 +624,16 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<FollowersObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<FollowersObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -672,16 +672,16 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<FollowersObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<FollowersObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -721,16 +721,16 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<FollowersObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<FollowersObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -770,16 +770,16 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<FollowersObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<FollowersObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
                     else
                     {
-                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                        var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                         return (ApiStatusCode.BadRequest400, errorDataObject!);
                     }
                 }
@@ -817,15 +817,15 @@ namespace DeepSoundClient.Requests
                          new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                      };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpgradeMembershipApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.UpgradeMembershipApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<UpgradeMembershipObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<UpgradeMembershipObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 
-                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (ApiStatusCode.BadRequest400, errorDataObject!);
                 }
                 catch (Exception exception)
@@ -861,15 +861,15 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("api", InitializeDeepSound.StringDecoder.GetAccessKey(PurchaseVerifier.EncodedKey)!)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetProUserApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetProUserApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<TopArtistsObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<TopArtistsObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 
-                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (ApiStatusCode.BadRequest400, errorDataObject!);
                 }
                 catch (Exception exception)
@@ -909,15 +909,15 @@ namespace DeepSoundClient.Requests
                         new KeyValuePair<string, string>("type", "123")
                     };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetUserApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<TopArtistsObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<TopArtistsObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 
-                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (ApiStatusCode.BadRequest400, errorDataObject!);
                 }
                 catch (Exception exception)
@@ -956,15 +956,15 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<RecentlyPlayedObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<RecentlyPlayedObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 
-                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (ApiStatusCode.BadRequest400, errorDataObject!);
                 }
                 catch (Exception exception)
@@ -1003,15 +1003,15 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<GetFeedObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<GetFeedObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 
-                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (ApiStatusCode.BadRequest400, errorDataObject!);
                 }
                 catch (Exception exception)
@@ -1048,15 +1048,15 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.NewsFeedApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.NewsFeedApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<GetFeedObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<GetFeedObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 
-                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (ApiStatusCode.BadRequest400, errorDataObject!);
                 }
                 catch (Exception exception)
@@ -1094,15 +1094,15 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<LikedObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<LikedObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 
-                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (ApiStatusCode.BadRequest400, errorDataObject!);
                 }
                 catch (Exception exception)
@@ -1141,15 +1141,15 @@ namespace DeepSoundClient.Requests
                     new KeyValuePair<string, string>("offset", offset)
                 };
 
-                    var getResponse = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
-                    var stringData = await getResponse.Content.ReadAsStringAsync();
-                    if ((JObject.Parse(stringData)["api_status"]?.ToString() ?? "400") == "200") // Success
+                    var response = await DeepSoundApi.SendWithRetry(() => DeepSoundApi.GetClient().PostAsync(InitializeDeepSound.ApiEndpoints.GetFollowersApi, new FormUrlEncodedContent(postData)), 4);
+                    var json = await response.Content.ReadAsStringAsync();
+                    if ((JObject.Parse(json)["api_status"]?.ToString() ?? "400") == "200") // Success
                     {
-                        var dataObject = JsonConvert.DeserializeObject<LikedObject>(stringData);
+                        var dataObject = JsonConvert.DeserializeObject<LikedObject>(json);
                         return (ApiStatusCode.Ok200, dataObject!);
                     }
 
-                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(stringData);
+                    var errorDataObject = JsonConvert.DeserializeObject<ErrorObject>(json);
                     return (ApiStatusCode.BadRequest400, errorDataObject!);
                 }
                 catch (Exception exception)
