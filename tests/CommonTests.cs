@@ -12,8 +12,6 @@ namespace DeepSoundClient.Tests
     {
         private static string Message(string text) => new JObject { ["api_status"] = "200", ["message"] = text }.ToString();
 
-        private static string Sent(WebApiStandIn api, string field) => Assert.Single(api.Requests).Form[field];
-
         private static void AssertSignedIn(StandInRequest request)
         {
             Assert.Equal(new[] { GrantedLicence.ServerKey, GrantedLicence.UserId, GrantedLicence.AccessToken },

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using App.Support;
 using DeepSound.Networking;
-using DeepSoundClient;
 using DeepSoundClient.Classes;
 using InAppBilling.AppCore;
 using Newtonsoft.Json.Linq;

@@ -4,7 +4,7 @@ namespace DialogHelpers
 {
     internal class ConfirmDialogHelper
     {
-        internal static void ShowDialog(Android.Content.Context a)
+        internal static void ShowDialog(Android.Content.Context context)
         {
         }
     }

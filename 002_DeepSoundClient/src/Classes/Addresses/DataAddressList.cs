@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 namespace DeepSoundClient.Classes.Addresses
 {
     /// <summary>
-    /// This variant also maps "address_limit". No call shown here deserializes into it.
+    /// This variant also maps "address_limit".
     /// </summary>
     public class DataAddressList
     {

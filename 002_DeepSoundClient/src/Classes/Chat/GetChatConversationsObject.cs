@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
 using DeepSoundClient.Classes.Global;
 
 namespace DeepSoundClient.Classes.Chat

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
 using DeepSoundClient.Classes.Global;
 
 namespace DeepSoundClient.Classes.Comments

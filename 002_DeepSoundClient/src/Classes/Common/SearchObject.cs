@@ -47,7 +47,7 @@ namespace DeepSoundClient.Classes.Common
             /// </summary>
             public static implicit operator SearchSongsDataUnion(System.Collections.Generic.List <DeepSoundClient.Classes.Global.SoundDataObject> anythingArray) => new SearchSongsDataUnion { AnythingArray = anythingArray };
 
-            public static implicit operator SearchSongsDataUnion(System.Collections.Generic.Dictionary <string, DeepSoundClient.Classes.Global.SoundDataObject> postColorsList) => new SearchSongsDataUnion { NewReleasesDataList = postColorsList };
+            public static implicit operator SearchSongsDataUnion(System.Collections.Generic.Dictionary <string, DeepSoundClient.Classes.Global.SoundDataObject> songsById) => new SearchSongsDataUnion { NewReleasesDataList = songsById };
         }
 
         internal class SearchSongsDataUnionConverter : Newtonsoft.Json.JsonConverter
